@@ -1,0 +1,187 @@
+using UnityEngine;
+
+public class AI_Targeting : AIBase {
+    [HeaderAttribute("Public Members")]
+    public static bool enableTurning = true;
+
+    public bool autoStart = true;
+    public float turnSpeed = 4.0f;
+    public float xSpread = 45.0f;
+    public float xAddition = 15.0f;
+    public float ySpread = 45.0f;
+
+    [HeaderAttribute("Debug (Readonly)")]
+    public bool autoStarted = false;
+    public bool isRunning = false;
+    public bool isCrouching = false;
+    public bool inTransition = false;
+    public bool lastInTransition = false;
+
+    public Animator soldier;
+
+    public Transform aimTarget;
+
+    public AimAction currentAction;
+    public enum AimAction {
+        nothing,
+        turning,
+        aiming,
+    }
+
+    public AI_Targeting() {
+    }
+
+    public AI_Targeting SetCrouch(bool inCrouch) {
+        isCrouching = inCrouch;
+        return this;
+    }
+
+    public AI_Targeting SetTarget(Transform inTarget) {
+        aimTarget = inTarget;
+        return this;
+    }
+
+    public override void ManualStart(string inCachedLastReason) {
+        base.ManualStart(inCachedLastReason);
+        this.enabled = true;
+        AimAtPlayer();
+    }
+
+    public override void ManualStop() {
+    }
+
+    public void AimAtPlayer() {
+        isRunning = true;
+        GotoAction(AimAction.turning);
+    }
+
+    public void GotoAction(AimAction inAction) {
+
+        if (inAction == AimAction.aiming) {
+            currentAction = inAction;
+        }
+
+        if (inAction == AimAction.turning) {
+            if (this.soldier.transform.InverseTransformPoint(aimTarget.transform.position + aimTarget.transform.forward).x > 0.0f) {
+                soldier.CrossFadeInFixedTime("turn_right", TURN_TRANSITION_TIME, 0);
+            }
+            else {
+                soldier.CrossFadeInFixedTime("turn_left", TURN_TRANSITION_TIME, 0);
+            }
+            currentAction = inAction;
+            bipedScript.sel_DisableLaser();
+        }
+
+        if (inAction == AimAction.aiming) {
+            string aAnimationName = isCrouching ? "aiming_crouching" : "aiming_standing";
+
+            soldier.CrossFadeInFixedTime(aAnimationName, TURN_TRANSITION_TIME, 0);
+            soldier.CrossFadeInFixedTime(aAnimationName, TURN_TRANSITION_TIME, 1);
+        }
+    }
+
+    void Update() {
+        if (!bipedScript.shouldTick) {
+            return;
+        }
+        if (autoStart && !autoStarted && aimTarget != null) {
+            autoStarted = true;
+            AimAtPlayer();
+        }
+
+        if (aimTarget == null) {
+            Debug.LogWarning("No target - targeting player");
+            aimTarget = CameraManager.Instance.activeCamera.transform;
+        }
+
+        inTransition = soldier.IsInTransition(0);
+        if (inTransition && !lastInTransition) {
+        }
+
+        lastInTransition = inTransition;
+
+        if (isRunning && aimTarget != null) {
+            Vector3 aTargetDelta = aimTarget.position - soldier.transform.position;
+            aTargetDelta.y = 0.0f;
+            Vector3 aTargetDeltaNormal = aTargetDelta.normalized;
+
+            float aForwardDot = Vector3.Dot(aTargetDeltaNormal, soldier.transform.forward);
+
+            if (currentAction == AimAction.turning) {
+
+                bool shouldGoToAim = (aForwardDot > 0.85f);
+
+
+                Quaternion temp1 = soldier.transform.rotation;
+                soldier.transform.LookAt(aimTarget.position);
+                soldier.transform.localEulerAngles = new Vector3(0, soldier.transform.localEulerAngles.y, 0);
+                Quaternion temp2 = soldier.transform.rotation;
+                Quaternion temp3 = Quaternion.Lerp(temp1, temp2, Time.deltaTime * turnSpeed);
+
+                soldier.transform.rotation = temp3;
+
+                if(shouldGoToAim || !enableTurning) {
+                    if (currentAction == AimAction.turning) {
+                        GotoAction(AimAction.aiming);
+                    }
+                }
+            }
+
+            if (currentAction == AimAction.aiming) {
+                bipedScript.LaserTarget(this.aimTarget.position);
+
+                float aAttempt_x = Mathf.Atan2(
+                    aimTarget.transform.position.z - soldier.transform.position.z,
+                    aimTarget.transform.position.x - soldier.transform.position.x
+                );
+                aAttempt_x *= -57.29578f;
+                aAttempt_x -= transform.eulerAngles.y;
+                aAttempt_x += 90.0f;
+                aAttempt_x = fixAngle(aAttempt_x);
+
+                float aAttempt_y = Mathf.Atan2(
+                    aimTarget.transform.position.z - soldier.transform.position.z,
+                    aimTarget.transform.position.y - soldier.transform.position.y
+                );
+                aAttempt_y *= 57.29578f;
+                aAttempt_y -= transform.localEulerAngles.x;
+                aAttempt_y += 90.0f;
+                aAttempt_y = fixAngle(aAttempt_y);
+
+                if (isCrouching) {
+                    aAttempt_y = 0.0f;
+                }
+
+
+
+                aAttempt_x += (bipedScript.myWobbler.shakeVal.x * 4.0f);
+                aAttempt_y += (bipedScript.myWobbler.shakeVal.y * 4.0f);
+
+
+
+                soldier.SetFloat("aim_x", aAttempt_x / xSpread);
+                soldier.SetFloat("aim_y", aAttempt_y / ySpread);
+
+                bool shouldTurnAround = aForwardDot < 0.45f;
+                if(shouldTurnAround && enableTurning && currentAction == AimAction.aiming) {
+                    GotoAction(AimAction.turning);
+                }
+            }
+        }
+    }
+    
+    public float fixAngle(float inAngle) {
+        float aAngle = inAngle;
+        while(aAngle > 360) {
+            aAngle -= 360;
+        }
+        while(aAngle < 0) {
+            aAngle += 360;
+        }
+
+        if(aAngle > 180) {
+            aAngle -= 360.0f;
+        }
+        return aAngle;
+    }
+}

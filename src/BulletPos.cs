@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class BulletPos : MonoBehaviour
+{
+	public Transform targetTransform;
+
+	[ContextMenu("UpdateNow")]
+	public void SetPos()
+	{
+		Shader.SetGlobalVector("_BulletPos", targetTransform.position);
+	}
+
+	private void OnValidate()
+	{
+		SetPos();
+	}
+
+	private void Reset()
+	{
+		SetPos();
+	}
+
+	private void Update()
+	{
+		SetPos();
+	}
+}

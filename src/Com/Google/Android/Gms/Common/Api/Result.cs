@@ -1,0 +1,17 @@
+/*
+ * Interfaces mirroring the Google Play services Result and its typed result callback.
+ */
+using UnityEngine;
+
+namespace Com.Google.Android.Gms.Common.Api
+{
+    public interface Result
+    {
+        Status getStatus();
+    }
+
+    public interface ResultCallback<R> where R : Result
+    {
+        void onResult(R arg_Result_1);
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine.Advertisements;
+
+using UnityEngine;
+
+public class InfoPanel : MonoBehaviour
+{
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class LoadPercent : MonoBehaviour
+{
+	public LoadPercent ()
+	{
+	}
+
+	private void Update ()
+	{
+		float num = SceneLoader.Instance.targLoadPercent * 0.25f;
+		base.GetComponent<SpriteRenderer> ().transform.localScale = new Vector3 (1f * num, 1f, 1f);
+	}
+}

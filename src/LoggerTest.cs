@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class LoggerTest : MonoBehaviour
+{
+	public LoggerTest ()
+	{
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Notification permission states; NotDetermined is 0 and so the default.
+/// </summary>
+public enum OSNotificationPermission
+{
+	NotDetermined,
+	Denied,
+	Authorized
+}

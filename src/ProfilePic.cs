@@ -1,0 +1,67 @@
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+using System.Text;
+
+public class ProfilePic : MonoBehaviour
+{
+	#region Classes
+
+	#endregion
+
+	#region Members
+	[Header("Public Members")]
+	public UILabel nameLabel;
+	public UIWidget loginButton;
+	static public LoginModule lastActive;
+	public UITexture playerAvatar;
+
+	[Header("Debug (ReadOnly)")]
+	public bool setDownloadedImage = false;
+	#endregion
+
+	public void OnEnable()
+	{
+
+		if( !setDownloadedImage )
+		{
+			string tempString = PlayerPrefs.GetString("cached_avatar",string.Empty);
+			if (tempString != string.Empty)
+			{
+				Texture2D secretImage = SimpleSerial.DecryptTexture2D(tempString);
+				if(secretImage != null) 
+				{
+					playerAvatar.mainTexture = secretImage;
+				}
+			}
+			string tempNameString = PlayerPrefs.GetString("cached_name",string.Empty);
+			if( tempNameString != null && nameLabel != null )
+			{
+				nameLabel.text = tempNameString;
+			}
+		}
+
+	}
+	public void Update()
+	{
+		if( !setDownloadedImage && Social.Active != null && Social.Active.localUser != null && Social.Active.localUser.image != null)
+		{
+			setDownloadedImage = true;
+			playerAvatar.mainTexture = Social.Active.localUser.image;
+
+			
+			string secretFormat = SimpleSerial.EncryptTexture2D(playerAvatar.mainTexture as Texture2D);
+			PlayerPrefs.SetString ("cached_avatar", secretFormat);
+			PlayerPrefs.Save();
+
+			if( nameLabel != null )
+				nameLabel.text = Social.Active.localUser.userName;
+		}
+
+		if( Social.Active != null && Social.Active.localUser != null && Social.Active.localUser.userName != string.Empty && nameLabel != null )
+			nameLabel.text = Social.Active.localUser.userName;
+
+		
+		if( Social.Active != null && Social.Active.localUser.authenticated && loginButton != null )
+			loginButton.gameObject.SetActive(false);
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SoloUpgrade : MonoBehaviour
+{
+	public Renderer myRenderer;
+	public string myName = "UNSET";
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class WeaponListHeader : MonoBehaviour {
+	public UIWidget myWidget;
+	public UILabel myLabel;
+	public UISprite myVLine;
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class aooooooooooo1 : MonoBehaviour
+{
+	void Start ()
+	{
+		
+	}
+
+	void Update ()
+	{
+		
+	}
+}

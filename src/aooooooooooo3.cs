@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class aooooooooooo3 : MonoBehaviour
+{
+	void Start ()
+	{
+		
+	}
+
+	void Update ()
+	{
+		
+	}
+}

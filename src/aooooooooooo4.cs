@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class aooooooooooo4 : MonoBehaviour
+{
+	void Start ()
+	{
+		
+	}
+
+	void Update ()
+	{
+		
+	}
+}

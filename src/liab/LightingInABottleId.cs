@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace liab
+{
+	public class LightingInABottleId : MonoBehaviour
+	{
+		public LightingInABottleId ()
+		{
+		}
+	}
+}
