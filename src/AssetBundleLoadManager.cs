@@ -113,7 +113,7 @@ public class AssetBundleLoadManager : MonoBehaviour
 				Debug.LogError("Failed to get bundle info! Error: " + getBundleInfoRequest.error);
 				GoogleAnalytics.Instance.LogError("Failed to get bundle info! Error : " + getBundleInfoRequest.error,false);
 
-				if (bundleVersionStatus == BundleVersionState.NONE)
+				if (bundleVersionStatus == BundleVersionState.PENDING)
 				{
 					bundleVersionStatus = BundleVersionState.FAILED;
 				}
@@ -125,7 +125,7 @@ public class AssetBundleLoadManager : MonoBehaviour
 		}
 		else
 		{
-			if (bundleVersionStatus == BundleVersionState.NONE)
+			if (bundleVersionStatus == BundleVersionState.PENDING)
 			{
 				bundleVersionStatus = BundleVersionState.FAILED;
 			}
@@ -358,7 +358,7 @@ public class AssetBundleLoadManager : MonoBehaviour
 			// SECOND / THIRD - Try to find the file in cache, web if not
 			if (bundle == null)
 			{
-				while (!Caching.ready || bundleVersionStatus == BundleVersionState.NONE)
+				while (!Caching.ready || bundleVersionStatus == BundleVersionState.PENDING)
 				{
 					yield return null;
 				}

@@ -275,7 +275,7 @@ public class AugManager : MonoBehaviour {
    }
 
    public Augment DefaultAugForType(AugType inType) {
-      if(inType == AugType.NONE)
+      if(inType == AugType.none)
          return defaultEmptyAugment;
 
       foreach(Augment item in defaultAugs) {

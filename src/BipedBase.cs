@@ -169,7 +169,7 @@ public class BipedBase : DamageTaker {
 			inCheckWeap.gameObject.SetActive(false);
 		}
 		
-		if (myWeaponType == NPCWeaponTypes.WEAP_NONE) {	//The biped has no weapon
+		if (myWeaponType == NPCWeaponTypes.none) {	//The biped has no weapon
             return;   
         }
 
@@ -705,7 +705,7 @@ public class BipedBase : DamageTaker {
 			if (CameraManager.Instance.currentMode == CamMode.INTRO) {
 				delayed = true;
 			}
-			if (CameraManager.Instance.currentMode == CamMode.NONE) {
+			if (CameraManager.Instance.currentMode == CamMode.UNSET) {
 				delayed = true;
 			}
 		}

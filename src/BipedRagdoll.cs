@@ -152,7 +152,7 @@ public class BipedRagdoll : MonoBehaviour {
   }
 
   public void ApplyNormalisedDamage(DamageTaker inSource) {
-    if (inSource == null || inSource.myDamageType == DamageTaker.DAMAGETYPE.NONE) {
+    if (inSource == null || inSource.myDamageType == DamageTaker.DamageType.none) {
       return;
     }
     ApplyNormalisedDamage(inSource.transform.position);

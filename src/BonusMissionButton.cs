@@ -90,7 +90,7 @@ public class BonusMissionButton : MonoBehaviour
 
         if (RewardAds.Instance.isShowing) return;
 
-        if (MenuManager.Instance.currentPanel == MenuPanel.None) return;
+        if (MenuManager.Instance.currentPanel == MenuPanel.PANEL_INIT) return;
 
         if (ShouldShow())
         {

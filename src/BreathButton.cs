@@ -43,7 +43,7 @@ public class BreathButton : MonoBehaviour
                 cooldownSprite.gameObject.SetActive(true);
                 cooldownSprite.fillAmount = CameraManager.Instance.cam_ingame.breathHoldCooldownPercent;
             }
-            else if (state == BreathState.inactive)
+            else if (state == BreathState.idle)
             {
                 mainSprite.color = Color.white;
                 countdownSprite.gameObject.SetActive(false);
@@ -62,7 +62,7 @@ public class BreathButton : MonoBehaviour
         if (CameraManager.Instance != null)
         {
             BreathState state = CameraManager.Instance.cam_ingame.breathState;
-            if (state == BreathState.inactive)
+            if (state == BreathState.idle)
             {
                 CameraManager.Instance.cam_ingame.sel_HoldBreath();
             }

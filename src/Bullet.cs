@@ -85,12 +85,12 @@ public class Bullet : MonoBehaviour {
       if (allowBodySplatter == true && numTriggers > 0) {
         float currentGougeDeltaTime = Time.unscaledTime - lastGougingTime;
         if (currentGougeDeltaTime > CameraManager.Instance.cam_bullet.cachedTarget.GetGougingParticleSpeed()) {
-          if (CameraManager.Instance.cam_bullet.cachedTarget.bulletGougingParticle1 != ExplosionGraphics.None) {
+          if (CameraManager.Instance.cam_bullet.cachedTarget.bulletGougingParticle1 != ExplosionGraphics.none) {
             ParticleManager.Instance.SpawnParticle(CameraManager.Instance.cam_bullet.cachedTarget.bulletGougingParticle1, transform.position);
             lastGougingTime = Time.unscaledTime;
           }
 
-          if (CameraManager.Instance.cam_bullet.cachedTarget.bulletGougingParticle2 != ExplosionGraphics.None) {
+          if (CameraManager.Instance.cam_bullet.cachedTarget.bulletGougingParticle2 != ExplosionGraphics.none) {
             ParticleManager.Instance.SpawnParticle(CameraManager.Instance.cam_bullet.cachedTarget.bulletGougingParticle2, transform.position);
             lastGougingTime = Time.unscaledTime;
           }

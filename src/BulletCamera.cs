@@ -268,7 +268,7 @@ public class BulletCamera : CameraBase
 
 	public ParticleBase InternalSpawn(ExplosionGraphics inGraphics, Vector3 inVector)
 	{
-		if (inGraphics == ExplosionGraphics.None)
+		if (inGraphics == ExplosionGraphics.none)
 		{
 			return null;
 		}
@@ -320,12 +320,12 @@ public class BulletCamera : CameraBase
 		if (zoomPercent >= 1f && !spawnedEntryDecal)
 		{
 			spawnedEntryDecal = true;
-			if (cachedTarget.slowmoEntryParticle != ExplosionGraphics.None)
+			if (cachedTarget.slowmoEntryParticle != ExplosionGraphics.none)
 			{
 				entryParticleOrDecal1 = ParticleManager.Instance.SpawnParticle(cachedTarget.slowmoEntryParticle, cachedTargetPoint);
 				entryParticleOrDecal1.transform.forward = flightNormal;
 			}
-			if (cachedTarget.slowmoEntryParticle2 != ExplosionGraphics.None)
+			if (cachedTarget.slowmoEntryParticle2 != ExplosionGraphics.none)
 			{
 				entryParticleOrDecal2 = ParticleManager.Instance.SpawnParticle(cachedTarget.slowmoEntryParticle2, cachedTargetPoint);
 				entryParticleOrDecal2.transform.forward = flightNormal;

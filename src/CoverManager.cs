@@ -86,7 +86,7 @@ public class CoverManager : MonoBehaviour
             {
                 if (!excludeLastPoint || (lastReturnedPoint != p))
                 {
-                    if (ingroup == CoverGroup.NOT_SET || (ingroup == p.myGroup))
+                    if (ingroup == CoverGroup.ANY || (ingroup == p.myGroup))
                     {
                         if (p == null)
                         {

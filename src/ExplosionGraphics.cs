@@ -30,4 +30,6 @@ public enum ExplosionGraphics
     MenuSpark_Yellow,
     MenuSpark_White,
     Menu_Blood_Cutout,
+    levelExplosionSpecial,
+    levelExplosionRegular,
 };

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Rendering;
 
-public enum Highlight { off, running, waiting }
 
 public class Highlighter : MonoBehaviour {
 

@@ -25,7 +25,7 @@ public class Info_Generic : MonoBehaviour
         bodyLabel.text = inAugment.description;
         myStatsgroup.ShowStatsForAugment(inAugment);
 
-        if (inAugment.isCash || inAugment.myType == AugType.CASH)
+        if (inAugment.isCash)
         {
             inCanSell = false;
         }

@@ -705,11 +705,11 @@ public class IngameCamera : CameraBase {
 
 						float actualDamage = taker.TakeDamageFromDamageSource (this, myWeapon.actualSpawnPosition.position, hit.point, this.cachedDamageWasHeadhshot);
 
-						if (taker.hitscanEntryParticle1 != ParticleType.NONE) {
+						if (taker.hitscanEntryParticle1 != ExplosionGraphics.none) {
 							ParticleBase p = ParticleManager.Instance.SpawnParticle (taker.hitscanEntryParticle1, hit.point);
 							p.transform.forward = myWeapon.actualSpawnPosition.forward * -1f;
 						}
-						if (taker.hitscanEntryParticle2 != ParticleType.NONE) {
+						if (taker.hitscanEntryParticle2 != ExplosionGraphics.none) {
 							ParticleBase p = ParticleManager.Instance.SpawnParticle (taker.hitscanEntryParticle2, hit.point);
 							p.transform.forward = myWeapon.actualSpawnPosition.forward * -1f;
 						}
@@ -720,7 +720,7 @@ public class IngameCamera : CameraBase {
 					}
 
 				} else {
-					if (taker.hitscanEntryParticle1 != ParticleType.NONE) {
+					if (taker.hitscanEntryParticle1 != ExplosionGraphics.none) {
 						ParticleBase p = ParticleManager.Instance.SpawnParticle (taker.hitscanEntryParticle1, hit.point);
 						p.transform.forward = myWeapon.actualSpawnPosition.forward * -1f;
 					}
@@ -917,7 +917,7 @@ public class IngameCamera : CameraBase {
 			}
 		} else 
 		{
-			SoundManager.Instance.PlaySound((myWeapon.myWeaponType == WeaponType.sniper) ? SoundID.pistol_empty : SoundID.assrifle_empty,this.transform.position);
+			SoundManager.Instance.PlaySound((myWeapon.myWeaponType == WeaponType.sniper) ? SoundID.sniper_empty : SoundID.assrifle_empty,this.transform.position);
 			sel_Reload ();
 			return true;
 		}
@@ -987,9 +987,9 @@ public class IngameCamera : CameraBase {
 		} else {
 
 			if (myWeapon.UpgradeForType (UpgradeType.muzzle).actualTier > 0) {
-				SoundManager.Instance.PlaySound ((myWeapon.myWeaponType == WeaponType.sniper) ? SoundID.tier1_pistol : SoundID.tier1_sniper, myWeapon.muzzleSmokePosition.position);
+				SoundManager.Instance.PlaySound ((myWeapon.myWeaponType == WeaponType.sniper) ? SoundID.sniper_silenced : SoundID.assrifle_silenced, myWeapon.muzzleSmokePosition.position);
 			} else {
-				SoundManager.Instance.PlaySound ((myWeapon.myWeaponType == WeaponType.sniper) ? SoundID.pistol : SoundID.shoot_rifle, myWeapon.muzzleSmokePosition.position);
+				SoundManager.Instance.PlaySound ((myWeapon.myWeaponType == WeaponType.sniper) ? SoundID.sniper_single : SoundID.assrifle_single, myWeapon.muzzleSmokePosition.position);
 			}
 
 			SoundManager.Instance.PlaySound (SoundID.headshot, myWeapon.muzzleSmokePosition.position);
@@ -1115,7 +1115,7 @@ public class IngameCamera : CameraBase {
 	public void sel_Reload()
 	{
 		SetState (ShootyState.reloading);
-        SoundManager.Instance.PlaySound((myWeapon.myWeaponType == WeaponType.sniper) ? SoundID.pistol_reload : SoundID.assrifle_reload, myWeapon.muzzleSmokePosition.position);
+        SoundManager.Instance.PlaySound((myWeapon.myWeaponType == WeaponType.sniper) ? SoundID.sniper_reload : SoundID.assrifle_reload, myWeapon.muzzleSmokePosition.position);
 		myWeapon.sel_Anim_Reload ();
 	}
 

@@ -2,8 +2,8 @@ using UnityEngine;
 
 public class InventoryButton : MonoBehaviour
 {
-    public InventoryButtonType myButtonType = InventoryButtonType.defaultClick;
-    public ClaimButtonType myClaimType = ClaimButtonType.defaultClick;
+    public InventoryButtonType myButtonType = InventoryButtonType.none;
+    public ClaimButtonType myClaimType = ClaimButtonType.none;
 
 
     public KeyCode keyboardKey = KeyCode.None;
@@ -23,18 +23,18 @@ public class InventoryButton : MonoBehaviour
             Debug.LogError("PopupManager is cancelling clicks..");
         }
         SoundManager.Instance.PlaySound(SoundID.swoosh);
-        if (myButtonType == InventoryButtonType.defaultClick && myClaimType == ClaimButtonType.defaultClick)
+        if (myButtonType == InventoryButtonType.none && myClaimType == ClaimButtonType.none)
         {
             Debug.Log("Forgot to set default button type on me!" + base.gameObject);
         }
         else if (IconContainer.currentContainerInstance != null)
         {
             Debug.Log("Cliiick " + IconContainer.currentContainerInstance);
-            if (myButtonType != InventoryButtonType.defaultClick)
+            if (myButtonType != InventoryButtonType.none)
             {
                 IconContainer.currentContainerInstance.ButtonClicked(myButtonType);
             }
-            if (myClaimType != ClaimButtonType.defaultClick)
+            if (myClaimType != ClaimButtonType.none)
             {
                 ChestBase.lastInstance.ButtonClicked(myClaimType);
             }

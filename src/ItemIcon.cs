@@ -82,7 +82,7 @@ public class ItemIcon : MonoBehaviour
         // Type icons cannot be dragged. GetComponent assumes the prefab carries a UIDragDropItem.
         i.gameObject.GetComponent<UIDragDropItem> ().enabled = false;
         
-        if ( inType == AugType.NONE )
+        if ( inType == AugType.none )
         {
             i.mainWidget.alpha = 0.1f;
         }
@@ -133,7 +133,7 @@ public class ItemIcon : MonoBehaviour
     {
         ItemIcon i = this;
 
-        if (cachedHideStack || readOnlyAugment.maxStackSize == 1 || readOnlyAugment.myType == AugType.NONE)
+        if (cachedHideStack || readOnlyAugment.maxStackSize == 1 || readOnlyAugment.myType == AugType.none)
         {
             i.stackLabel.gameObject.SetActive (false);
             i.stackSlider.gameObject.SetActive (false);
@@ -695,7 +695,7 @@ public class ItemIcon : MonoBehaviour
     #region NOTIFY.
     public HeaderTemplate linkedheader = null;
 
-    public Challenge linkedChallenge = null;
+    public Challenge linkedChallenge;
 
     public Augment readOnlyAugment;
 

@@ -1,15 +1,5 @@
 using UnityEngine;
 
-public enum HintStrings{
-	SHOOT_ENEMIES,
-	WATCH_COVER,
-	STRIKETEAM,
-	CONSUME_ENERGY,
-	SOLDIERSVILLAGERS_MULT,
-	MORE_WEAPONS,
-	POWERUPS,
-	MENU_TIMEWARNING
-}
 public static class HintStringsExtensions
 {
 	public static string text( this HintStrings inVal){
@@ -40,7 +30,7 @@ public class LoadingPanel : MonoBehaviour
 		hintLabel.text = GetRandomHint ();
 	}
 	public void Update(){
-		if (SceneLoader.Instance.currentState == LoadState.NORMAL) {
+		if (SceneLoader.Instance.currentState == LoadState.none) {
 			panel_Loading.gameObject.SetActive (true);
 			loadingSlider.value = 0;
 			loadingLabel.text = "Initialising...";

@@ -1,13 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public enum PopupEyeCandy
-{
-	none,
-	newbossunlock,
-	claimitem,
-	restartround
-}
 
 public class PopupManager : MonoBehaviour 
 {

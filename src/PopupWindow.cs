@@ -1,13 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public enum WindowState
-{
-	inactive,
-	poppingup,
-	active,
-	poppingdown
-}
 
 public class PopupWindow : MonoBehaviour
 {

@@ -5,7 +5,7 @@ public class RewardAdButton : MonoBehaviour {
 	public UIWidget mainWidget=null;
 	public UIWidget disabledWidget=null;
 	
-	public AdPlacements myplacement = AdPlacements.NONE;
+	public AdPlacements myplacement = AdPlacements.none;
 	
 	[Header("Public Members")]
 	public float duration = 3f;

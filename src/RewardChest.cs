@@ -266,7 +266,7 @@ public class RewardChest : MonoBehaviour
             {
                 foreach (ItemIcon iter in backgroundIcons) {
                     if(iter != null)
-                        iter.Select(inForce: true, forceScale: true);
+                        iter.Select(true, true);
                 }
             }
 
@@ -448,7 +448,7 @@ public class RewardChest : MonoBehaviour
 
     public void TweenMyIconFromChest(int inIndex){
         bool isLast = inIndex == cachedAugments.Count - 1;
-        foregroundIcons[inIndex].TweenFromChest(spawnPoints[inIndex].transform.position, backgroundIcons[inIndex].transform.position, callback: (isLast) ? new ItemIcon.TweenCallback(IconTweenFinished) : NullCallback);
+        foregroundIcons[inIndex].TweenFromChest(spawnPoints[inIndex].transform.position, backgroundIcons[inIndex].transform.position, inCallback: (isLast) ? new ItemIcon.TweenCallback(IconTweenFinished) : NullCallback);
 		backgroundIcons[inIndex].TweenScaleIn(NullCallback);
     }
 
@@ -457,14 +457,14 @@ public class RewardChest : MonoBehaviour
 	
 		bool isLast = inIndex == cachedAugments.Count - 1;
         backgroundIcons[inIndex].ShowForeground(true);
-		backgroundIcons[inIndex].TweenScaleIn(callback: (isLast) ? new ItemIcon.TweenCallback(IconTweenFinished) : NullCallback);
+		backgroundIcons[inIndex].TweenScaleIn(inCallback: (isLast) ? new ItemIcon.TweenCallback(IconTweenFinished) : NullCallback);
     }
 	
     public void TweenMyIconToInventory(int inIndex){
         bool isLast = inIndex == cachedAugments.Count - 1;
 		backgroundIcons[inIndex].ShowForeground(true);
         if(foregroundIcons != null && foregroundIcons[inIndex] != null)
-			foregroundIcons[inIndex].TweenToInventory(callback: (isLast) ? new ItemIcon.TweenCallback(IconTweenFinished) : NullCallback);
+			foregroundIcons[inIndex].TweenToInventory(inCallback: (isLast) ? new ItemIcon.TweenCallback(IconTweenFinished) : NullCallback);
     }
 	
 	public void BackgroundIconsShowForeground(bool inVal) {

@@ -334,7 +334,7 @@ public class RewardManager : MonoBehaviour
         ReminderManager.AddBlob(BlobType.rewards);
 			
 		if(TutorialManager.showFirstClaim) {
-			PopupManager.Instance.Showpopup_DailyReward(optionalCallback : optionalCallback != null ? optionalCallback : nullCallback, dayOfCalendar: inDayOfCalendar, bonusID: firstBonusIndex, itemID: firstItemIndex, daySlot: daySlotForPopup, wasBonusComplete: wasBonusComplete);
+			PopupManager.Instance.Showpopup_DailyReward(optionalCallback != null ? optionalCallback : nullCallback, inDayOfCalendar, firstBonusIndex, firstItemIndex, daySlotForPopup, wasBonusComplete);
 		}
 		else{
 		}

@@ -343,7 +343,7 @@ public class SelectableManager : MonoBehaviour {
 
 	public void DealSplashDamage(DamageTaker inSource){
 
-		if (inSource.myDamageType == DamageType.none) {
+		if (inSource.myDamageType == DamageTaker.DamageType.none) {
 			return;
 		}
 

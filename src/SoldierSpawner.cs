@@ -15,7 +15,7 @@ public class SoldierSpawner : MonoBehaviour {
 	public bool 							useLevelDefaultParts = true;
 	public GameObject						sourcePrefab;
 
-	public PreviewType						myPreviewType = PreviewType.none;
+	public PreviewType						myPreviewType = PreviewType.notPreview;
 	public PartChoserArray					partsChoser;
 
 	public BipedBase.MacroState				defaultMacroState;
@@ -79,7 +79,7 @@ public class SoldierSpawner : MonoBehaviour {
 
 	public string GenerateSoldierName(){
 
-		if (myPreviewType != PreviewType.none) {
+		if (myPreviewType != PreviewType.notPreview) {
 			return myPreviewType.ToString ();
 		}
 

@@ -192,7 +192,7 @@ public class SoundManager : MonoBehaviour
 	private AudioChannel FindAFreeChannel(SoundID inID)
 	{	
 		SourcePair pair = pairForID[inID];
-		if( pair.myMultiplay == MultiPlay.multiplay )
+		if( pair.myMultiplay == MultiPlay.allowMultiple )
 		{
 			foreach( AudioChannel chan in audioChannels )
 			{

@@ -82,8 +82,8 @@ public class StatLabel : MonoBehaviour
 			showMaxValue = true;
 		}
 
-		float inActualValue = inWeapon.ValueForStat (mystat, showMaxValue ? StatType.MAX_TIER : StatType.ACTUAL );
-		float inPreviewValue = inWeapon.ValueForStat (mystat, showMaxValue ? StatType.MAX_TIER : StatType.PREVIEW );
+		float inActualValue = inWeapon.ValueForStat (mystat, showMaxValue ? StatType.MAXED : StatType.ACTUAL );
+		float inPreviewValue = inWeapon.ValueForStat (mystat, showMaxValue ? StatType.MAXED : StatType.PREVIEW );
 		
 		bool affected = UpgradeTypeExtensions.AffectsStat(WeapSelect.Instance.focusType, mystat);
 		bool inValueGreaterThanCurrent = UpgradeTypeExtensions.AffectsStat(WeapSelect.Instance.focusType, mystat) && inPreviewValue > inActualValue; 

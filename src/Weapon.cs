@@ -690,7 +690,7 @@ public class Weapon : Selectable
         myAnimator.enabled = true;
         myAnimator.speed = 1f;
         myAnimator.CrossFadeInFixedTime("Show", 0.1f);
-        SoundManager.Instance.PlaySound(myWeaponType == WeaponType.rifle ? SoundID.weaponShow : SoundID.pistolShow, transform.position);
+        SoundManager.Instance.PlaySound(myWeaponType == WeaponType.rifle ? SoundID.assrifle_equip : SoundID.sniper_equip, transform.position);
     }
 
     public void ShowFast()
@@ -704,7 +704,7 @@ public class Weapon : Selectable
     {
         myAnimator.speed = 1f;
         myAnimator.CrossFadeInFixedTime("Hide", 0.1f);
-        SoundManager.Instance.PlaySound(myWeaponType == WeaponType.rifle ? SoundID.weaponShow : SoundID.pistolHide, transform.position);
+        SoundManager.Instance.PlaySound(myWeaponType == WeaponType.rifle ? SoundID.assrifle_unequip : SoundID.sniper_unequip, transform.position);
     }
 
     public virtual void sel_Anim_Idle()
@@ -741,19 +741,19 @@ public class Weapon : Selectable
     {
         myAnimator.speed = 1f;
         myAnimator.CrossFadeInFixedTime("Zoom", 0.1f);
-        SoundManager.Instance.PlaySound(myWeaponType == WeaponType.rifle ? SoundID.weaponZoomIn : SoundID.pistolZoomIn, transform.position);
+        SoundManager.Instance.PlaySound(myWeaponType == WeaponType.rifle ? SoundID.assrifle_zoom : SoundID.sniper_zoom, transform.position);
     }
 
     public virtual void sel_Anim_Zoomout()
     {
         myAnimator.speed = 1f;
         myAnimator.CrossFadeInFixedTime("UnZoom", 0.1f);
-        SoundManager.Instance.PlaySound(SoundID.weaponZoomOut, transform.position);
+        SoundManager.Instance.PlaySound(SoundID.assrifle_unzoom, transform.position);
     }
 
     public virtual void sel_Anim_Breech()
     {
-        SoundManager.Instance.PlaySound(SoundID.weaponBreech, transform.position);
+        SoundManager.Instance.PlaySound(SoundID.sniper_reload, transform.position);
         myAnimator.speed = defactoReloadSpeed(StatType.ACTUAL);
         myAnimator.CrossFadeInFixedTime("Slide", 0.1f);
     }

@@ -3,23 +3,6 @@ using UnityEngine;
 
 
 
-public enum WeaponType { 
-	  sniper,
-	  rifle,
-	  pistol,
-    strawberry,
-    letter,
-    tool,
-    laser,
-    golden,
-    spaceman,
-    paint,
-    controller,
-    fruitGun,
-    cake,
-    popgun,
-	COUNT
- }
 
   public class WeaponDetails : MonoBehaviour
   {

@@ -91,7 +91,7 @@ public class WeaponList : MonoBehaviour {
 
 	public void UpdateLabels(){
 		foreach(StatLabel stats in spawnedLabels){
-			stats.Refresh(WeapSelect.Instance.currentWeapon);
+			stats.Refresh(WeapSelect.Instance.currentWeapon, false);
 		}
 		foreach(WeaponListButton but in spawnedButtons){
 			but.ownedSprite.gameObject.SetActive(!but.myCachedWeapon.isOwned);
