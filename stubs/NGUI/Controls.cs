@@ -95,6 +95,9 @@ public class UIToggle : MonoBehaviour
 
     bool mIsActive = false;
 
+    /// <summary>
+    /// Whether the toggle is on.
+    /// </summary>
     public bool value
     {
         get { return mIsActive; }

@@ -10,6 +10,9 @@ using UnityEngine;
 /// </summary>
 public class EventDelegate
 {
+    /// <summary>
+    /// A parameterless callback.
+    /// </summary>
     public delegate void Callback ();
 
     /// <summary>
@@ -17,6 +20,9 @@ public class EventDelegate
     /// </summary>
     public MonoBehaviour target;
 
+    /// <summary>
+    /// Name of the method called on target.
+    /// </summary>
     public string methodName;
 
     Callback mCallback;
@@ -105,6 +111,9 @@ public class EventDelegate
 /// </summary>
 public class UIButton : MonoBehaviour
 {
+    /// <summary>
+    /// Run on each click.
+    /// </summary>
     public List<EventDelegate> onClick = new List<EventDelegate> ();
 
     protected void OnClick ()

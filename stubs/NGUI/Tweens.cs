@@ -24,6 +24,9 @@ public abstract class UITweener : MonoBehaviour
     /// </summary>
     public static UITweener current;
 
+    /// <summary>
+    /// What happens at the end.
+    /// </summary>
     public Style style = Style.Once;
 
     /// <summary>
@@ -198,6 +201,9 @@ public abstract class UITweener : MonoBehaviour
 /// </summary>
 public class TweenAlpha : UITweener
 {
+    /// <summary>
+    /// Alpha at factor 0 (from) and 1 (to).
+    /// </summary>
     public float from = 1f;
     public float to = 1f;
 
@@ -212,6 +218,9 @@ public class TweenAlpha : UITweener
 /// </summary>
 public class TweenColor : UITweener
 {
+    /// <summary>
+    /// Colour at factor 0 (from) and 1 (to).
+    /// </summary>
     public Color from = Color.white;
     public Color to = Color.white;
 
@@ -226,6 +235,9 @@ public class TweenColor : UITweener
 /// </summary>
 public class TweenRotation : UITweener
 {
+    /// <summary>
+    /// Euler angles at factor 0 (from) and 1 (to).
+    /// </summary>
     public Vector3 from;
     public Vector3 to;
 
@@ -243,6 +255,9 @@ public class TweenRotation : UITweener
 /// </summary>
 public class TweenScale : UITweener
 {
+    /// <summary>
+    /// Scale at factor 0 (from) and 1 (to).
+    /// </summary>
     public Vector3 from = Vector3.one;
     public Vector3 to = Vector3.one;
 
@@ -257,6 +272,9 @@ public class TweenScale : UITweener
 /// </summary>
 public class TweenFill : UITweener
 {
+    /// <summary>
+    /// Fill amount at factor 0 (from) and 1 (to).
+    /// </summary>
     public float from = 1f;
     public float to = 1f;
 

@@ -23,8 +23,19 @@ public abstract class UIRect : MonoBehaviour
     /// </summary>
     public class AnchorPoint
     {
+        /// <summary>
+        /// What the edge follows; null leaves the edge free.
+        /// </summary>
         public Transform target;
+
+        /// <summary>
+        /// Fraction along the target, 0 = its left or bottom edge, 1 = its right or top edge.
+        /// </summary>
         public float relative = 0f;
+
+        /// <summary>
+        /// Pixel offset added after the fraction.
+        /// </summary>
         public int absolute = 0;
 
         public AnchorPoint ()
@@ -56,6 +67,9 @@ public abstract class UIRect : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The four edge anchors. By default each sits on the same edge of its target.
+    /// </summary>
     public AnchorPoint leftAnchor = new AnchorPoint ();
     public AnchorPoint rightAnchor = new AnchorPoint (1f);
     public AnchorPoint bottomAnchor = new AnchorPoint ();
@@ -432,6 +446,9 @@ public class UILabel : UIWidget
     /// </summary>
     public int fontSize = 16;
 
+    /// <summary>
+    /// Effect drawn behind the text.
+    /// </summary>
     public Effect effectStyle = Effect.None;
 
     /// <summary>
@@ -450,6 +467,9 @@ public class UISprite : UIWidget
 {
     float mFillAmount = 1f;
 
+    /// <summary>
+    /// Name of the atlas sprite shown.
+    /// </summary>
     public string spriteName;
 
     /// <summary>
@@ -467,6 +487,9 @@ public class UISprite : UIWidget
 /// </summary>
 public class UITexture : UIWidget
 {
+    /// <summary>
+    /// The texture shown.
+    /// </summary>
     public Texture mainTexture;
 
     /// <summary>

@@ -25,7 +25,7 @@ namespace UnityEngine
         static void Write(object message, LogType type, string stack = "")
         {
             string text = message == null ? "Null" : message.ToString();
-            if (toConsole) Console.Error.WriteLine("[" + type + "] " + text);
+            if (toConsole) Console.Error.WriteLine("[" + type + "] " + text + (stack != "" ? "\n" + stack : ""));
             Application.RaiseLog(text, stack, type);
         }
         public static void Log(object message) { Write(message, LogType.Log); }

@@ -195,6 +195,7 @@ namespace UnityEngine
         {
             Component c = (Component)Activator.CreateInstance(type, true);
             c.owner = this;
+            Cloner.FillSerialized(c, 0);
             components.Add(c);
             if (activeInHierarchy) Engine.Activate(c);
             return c;
@@ -360,6 +361,31 @@ namespace UnityEngine
                 fieldCache[type] = fields;
                 return fields;
             }
+        }
+
+        /// <summary>As the engine's serializer does for a new component: serialized fields that hold
+        /// a list, an array, a curve, a string or a [Serializable] class are never null.</summary>
+        internal static void FillSerialized(object target, int depth)
+        {
+            if (depth > 7) return;
+            for (Type t = target.GetType(); t != null && t.Assembly != stubAssembly && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsNotSerialized || f.IsInitOnly || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(target) != null) continue;
+                    Type ft = f.FieldType;
+                    object value = null;
+                    if (ft == typeof(string)) value = "";
+                    else if (ft.IsArray && ft.GetArrayRank() == 1) value = Array.CreateInstance(ft.GetElementType(), 0);
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
+                    else if (ft == typeof(AnimationCurve)) value = new AnimationCurve();
+                    else if (!ft.IsValueType && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
+                        && ft.GetCustomAttribute<SerializableAttribute>() != null && ft.GetConstructor(Type.EmptyTypes) != null && ft.Assembly != typeof(object).Assembly)
+                    {
+                        value = Activator.CreateInstance(ft);
+                        FillSerialized(value, depth + 1);
+                    }
+                    if (value != null) f.SetValue(target, value);
+                }
         }
 
         static void CopyFields(object source, object target, Dictionary<Object, Object> map, int depth)

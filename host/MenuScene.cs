@@ -1,0 +1,142 @@
+/*
+ * Scene 0 (the intro: the shared loading overlay and the intro loader) and scene 1 (the menu
+ * scene: the managers, the menu panels and the popups), as their scene files would hold them.
+ */
+using System.Collections.Generic;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    static void BuildIntro()
+    {
+        GameObject shared = Obj("SharedLoader");
+        Add<SharedLoader>(shared, s =>
+        {
+            s.progressBar.bar = Obj("progressBar", shared.transform).AddComponent<UIProgressBar>();
+            s.fadeWidget = shared.AddComponent<UIWidget>();
+        });
+        Add<IntroLoader>(Obj("IntroLoader"));
+    }
+
+    static void BuildMenu()
+    {
+        // Managers: saves and time first; AugManager, then AugParser, then InventoryManager.
+        Add<SaveDataManager>(Obj("SaveDataManager"));
+        Add<TimeManager>(Obj("TimeManager"));
+        Add<Stats>(Obj("Stats"));
+        Add<SoundManager>(Obj("SoundManager"), s =>
+        {
+            s.maxAudioChannels = 8;
+            s.sourcePairs = new List<SourcePair>();
+            for (int i = 0; i < (int)SoundID.COUNT; i++)
+            {
+                SoundID id = (SoundID)i;
+                string n = id.ToString();
+                s.sourcePairs.Add(new SourcePair
+                {
+                    name = n, myID = id, myClips = new[] { new AudioClip { name = n, length = n.StartsWith("music") ? 60f : 0.5f } },
+                    loop = n.StartsWith("music"), myMultiplay = n.StartsWith("music") ? MultiPlay.ignore : MultiPlay.allowMultiple,
+                });
+            }
+        });
+        Add<AugManager>(Obj("AugManager"), a => a.iconSourcePrefab = PrefabObj("icon"));
+        Add<AugParser>(Obj("AugParser"));
+        Add<InventoryManager>(Obj("InventoryManager"));
+        Add<ChallengeManager>(Obj("ChallengeManager"));
+        Add<SelectableManager>(Obj("SelectableManager"));
+        Add<ParticleManager>(Obj("ParticleManager"));
+        Add<MotionManager>(Obj("MotionManager"));
+        Add<AssetBundleLoadManager>(Obj("AssetBundleLoadManager"), a => a.debugOverrideBaseURL = Setting("GAME_BUNDLE_URL", "http://127.0.0.1:8765/bundles/"));
+        Add<SceneLoader>(Obj("SceneLoader"));
+        LevelDetails details = Add<LevelDetails>(Obj("LevelDetails"));
+        details.worlds = Worlds();
+        Add<LevelManager>(Obj("LevelManager"));
+        Add<TutorialManager>(Obj("TutorialManager"));
+        Add<RewardManager>(Obj("RewardManager"));
+        Add<RewardAds>(Obj("RewardAds"), r => r.gameID = "local");
+        Add<ShopData>(Obj("ShopData"));
+        Add<DebugLogger>(Obj("DebugLogger"));
+
+        // The menu: panels by MenuPanel index, the top bar, the popups.
+        GameObject uiRoot = Obj("UIRoot");
+        UIRoot root = uiRoot.AddComponent<UIRoot>();
+        GameObject popups = Obj("Popups", uiRoot.transform);
+        PopupManager pm = Add<PopupManager>(popups, p =>
+        {
+            p.popup_generic = Popup(popups.transform, "popup_generic");
+            p.popup_genericNag = Popup(popups.transform, "popup_genericNag");
+            p.popup_login = Popup(popups.transform, "popup_login");
+            p.popup_dailyreward = Popup(popups.transform, "popup_dailyreward", typeof(DailyRewardsClaimScreen));
+            p.popup_chestcomplete = Popup(popups.transform, "popup_chestcomplete", typeof(ChestClaimScreen));
+            p.popup_genericclaim = Popup(popups.transform, "popup_genericclaim", typeof(GenericClaimScreen));
+            p.popup_unlockScreen = Popup(popups.transform, "popup_unlockScreen", typeof(UnlockScreen));
+            p.popup_refillScreen = Popup(popups.transform, "popup_refillScreen", typeof(EnergyScreen));
+            p.popup_levelUp = Popup(popups.transform, "popup_levelUp", typeof(LevelupScreen));
+            p.popup_bonusMission = Popup(popups.transform, "popup_bonusMission");
+            p.popup_minisell = Popup(popups.transform, "popup_minisell", typeof(MiniSellScreen));
+        });
+        Add<PopupChain>(Obj("PopupChain", uiRoot.transform));
+        GameObject menu = Obj("MenuManager", uiRoot.transform);
+        Add<MenuManager>(menu, m =>
+        {
+            m.menuRoot = root;
+            for (int i = 0; i < (int)MenuPanel.NUM_PANELS; i++)
+                m.panels.Add(Obj(((MenuPanel)i).ToString(), menu.transform, false));
+            m.gdprWindow = Add<GDPRScreen>(Obj("GDPRScreen", menu.transform));
+            m.shopWindow = Add<ShopScreen>(m.panels[(int)MenuPanel.PANEL_SHOP]);
+            m.tempLoadingPanel = Obj("tempLoadingPanel", menu.transform, false);
+            MainMenu(m.panels[(int)MenuPanel.PANEL_INTRO].transform);
+            BackScreen(m.panels[(int)MenuPanel.PANEL_BACKSCREEN].transform);
+            Add<LoadingPanel>(m.panels[(int)MenuPanel.PANEL_LOADING]);
+        });
+        Delegate(menu.transform.Find("GDPRScreen"), "accept", menu.transform.Find("GDPRScreen").GetComponent<GDPRScreen>(), "AcceptClicked");
+        Delegate(menu.transform.Find("GDPRScreen"), "decline", menu.transform.Find("GDPRScreen").GetComponent<GDPRScreen>(), "DeclineClicked");
+        Label(menu.transform.Find("GDPRScreen"), "title", "Personalised ads?");
+        Armoury(menu.GetComponent<MenuManager>());
+        MenuScreens(menu.GetComponent<MenuManager>(), pm);
+        LevelMenus(menu.GetComponent<MenuManager>());
+        Services(menu.GetComponent<MenuManager>());
+        Add<Bootstrap>(Obj("Bootstrap"));
+    }
+
+    /// <summary>A popup window as the scene holds it: inactive, with its labels and buttons.</summary>
+    static PopupWindow Popup(Transform parent, string name, System.Type screen = null)
+    {
+        GameObject go = Obj(name, parent, false);
+        if (screen != null) Fill((Component)go.AddComponent(screen));
+        PopupWindow w = Add<PopupWindow>(go, p =>
+        {
+            p.parentWidget = go.AddComponent<UIWidget>();
+            p.titleLabel = Label(go.transform, "title");
+            p.bodyLabel = Label(go.transform, "body");
+            p.okButton = Button(go.transform, ButtonType.cached_ok, "OK").GetComponent<UIWidget>();
+            p.cancelButton = Button(go.transform, ButtonType.cached_cancel, "Cancel").GetComponent<UIWidget>();
+            p.closeButton = Button(go.transform, ButtonType.cached_close, "X").GetComponent<UIWidget>();
+        });
+        return w;
+    }
+
+    static void MainMenu(Transform panel)
+    {
+        Button(panel, ButtonType.mainMenu_play, "PLAY");
+        Button(panel, ButtonType.mainMenu_shop, "SHOP");
+        Button(panel, ButtonType.mainmenu_options, "OPTIONS");
+        Button(panel, ButtonType.mainmenu_inventory, "INVENTORY");
+        Button(panel, ButtonType.mainmenu_dailyrewards, "DAILY");
+        Button(panel, ButtonType.mainmenu_challenge, "CHALLENGES");
+        Button(panel, ButtonType.loginbutton, "SIGN IN");
+    }
+
+    static void BackScreen(Transform panel)
+    {
+        Label(panel, "title", "Leaving already?");
+        Button(panel, ButtonType.exitGame, "EXIT");
+        Button(panel, ButtonType.mainMenu_back, "BACK");
+    }
+
+    static string Setting(string name, string fallback)
+    {
+        string v = System.Environment.GetEnvironmentVariable(name);
+        return string.IsNullOrEmpty(v) ? fallback : v;
+    }
+}
