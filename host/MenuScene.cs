@@ -55,7 +55,7 @@ public static partial class Scenes
         Add<RewardManager>(Obj("RewardManager"));
         Add<RewardAds>(Obj("RewardAds"), r => r.gameID = "local");
         Add<ShopData>(Obj("ShopData"));
-        Add<DebugLogger>(Obj("DebugLogger"));
+        Add<DebugLogger>(Obj("DebugLogger"), d => d.currentSettings.StartHidden = true);
 
         // The menu: panels by MenuPanel index, the top bar, the popups.
         GameObject uiRoot = Obj("UIRoot");
@@ -65,7 +65,9 @@ public static partial class Scenes
         {
             p.popup_generic = Popup(popups.transform, "popup_generic");
             p.popup_genericNag = Popup(popups.transform, "popup_genericNag");
-            p.popup_login = Popup(popups.transform, "popup_login");
+            p.popup_login = Popup(popups.transform, "popup_login", typeof(LoginModule));
+            Delegate(p.popup_login.transform, "login", p.popup_login.GetComponent<LoginModule>(), "LoginClicked");
+            Button(p.popup_login.transform, ButtonType.showLeaderboards_inPopup, "LEADERBOARDS");
             p.popup_dailyreward = Popup(popups.transform, "popup_dailyreward", typeof(DailyRewardsClaimScreen));
             p.popup_chestcomplete = Popup(popups.transform, "popup_chestcomplete", typeof(ChestClaimScreen));
             p.popup_genericclaim = Popup(popups.transform, "popup_genericclaim", typeof(GenericClaimScreen));
@@ -85,7 +87,12 @@ public static partial class Scenes
             m.gdprWindow = Add<GDPRScreen>(Obj("GDPRScreen", menu.transform));
             m.shopWindow = Add<ShopScreen>(m.panels[(int)MenuPanel.PANEL_SHOP]);
             m.tempLoadingPanel = Obj("tempLoadingPanel", menu.transform, false);
+            m.topBar = Obj("topBar", menu.transform);
+            m.backButton = Button(m.topBar.transform, ButtonType.mainMenu_back, "BACK").GetComponent<UIWidget>();
+            Button(m.topBar.transform, ButtonType.energyButton, "ENERGY");
+            Button(m.topBar.transform, ButtonType.xpButton, "XP");
             MainMenu(m.panels[(int)MenuPanel.PANEL_INTRO].transform);
+            Options(m.panels[(int)MenuPanel.PANEL_OPTIONS].transform);
             BackScreen(m.panels[(int)MenuPanel.PANEL_BACKSCREEN].transform);
             Add<LoadingPanel>(m.panels[(int)MenuPanel.PANEL_LOADING]);
         });
@@ -121,10 +128,31 @@ public static partial class Scenes
         Button(panel, ButtonType.mainMenu_play, "PLAY");
         Button(panel, ButtonType.mainMenu_shop, "SHOP");
         Button(panel, ButtonType.mainmenu_options, "OPTIONS");
-        Button(panel, ButtonType.mainmenu_inventory, "INVENTORY");
-        Button(panel, ButtonType.mainmenu_dailyrewards, "DAILY");
-        Button(panel, ButtonType.mainmenu_challenge, "CHALLENGES");
-        Button(panel, ButtonType.loginbutton, "SIGN IN");
+        Badge(Button(panel, ButtonType.mainmenu_inventory, "INVENTORY"), BlobType.inventory);
+        Badge(Button(panel, ButtonType.mainmenu_dailyrewards, "DAILY"), BlobType.rewards);
+        Badge(Button(panel, ButtonType.mainmenu_challenge, "CHALLENGES"), BlobType.challengeBlob);
+        Button(panel, ButtonType.showLeaderboards_mainMenu, "LEADERBOARDS");
+    }
+
+    /// <summary>A reminder badge on a menu button.</summary>
+    static void Badge(Buttons button, BlobType type)
+    {
+        GameObject go = Obj("badge", button.transform);
+        ReminderBlob blob = go.AddComponent<ReminderBlob>();
+        blob.myType = type;
+        blob.parentWidget = go.AddComponent<UIWidget>();
+        blob.textLabel = Label(go.transform, "count");
+    }
+
+    /// <summary>The options panel: the player's profile and sign-in.</summary>
+    static void Options(Transform panel)
+    {
+        Add<ProfilePic>(Obj("ProfilePic", panel), p =>
+        {
+            p.nameLabel = Label(p.transform, "name");
+            p.loginButton = Button(p.transform, ButtonType.loginbutton, "SIGN IN").GetComponent<UIWidget>();
+        });
+        Button(panel, ButtonType.showLeaderboards_mainMenu, "LEADERBOARDS");
     }
 
     static void BackScreen(Transform panel)

@@ -18,7 +18,7 @@ public static class GameHost
     public const float FrameTime = 1f / 30f;
 
     public const string Help =
-        "commands: wait SECONDS | click NAME | press NAME | release NAME | drag DX DY | zoom DELTA | key KEYCODE | tap X Y | screen | log [N] | quit";
+        "commands: wait SECONDS | click NAME | press NAME | release NAME | drag DX DY | zoom DELTA | slide NAME VALUE | key KEYCODE | tap X Y | screen | log [N] | quit";
 
     static readonly List<string> log = new List<string>();
 
@@ -117,19 +117,33 @@ public static class GameHost
                 Input.mousePosition = new Vector3(float.Parse(t[0], CultureInfo.InvariantCulture), float.Parse(t[1], CultureInfo.InvariantCulture), 0);
                 Input.PressKey(KeyCode.Mouse0);
                 break;
+            case "slide":
+                int space = arg.LastIndexOf(' ');
+                GameObject sliderObject = Scenes.FindActive(arg.Substring(0, space));
+                if (sliderObject == null || sliderObject.GetComponent<UIProgressBar>() == null) return "no active slider named " + arg.Substring(0, space);
+                sliderObject.GetComponent<UIProgressBar>().value = float.Parse(arg.Substring(space + 1), CultureInfo.InvariantCulture);
+                break;
             case "screen":
                 return Screen();
             case "log":
                 return string.Join("\n", LastLog(arg == "" ? 20 : int.Parse(arg)));
             case "quit":
-                Engine.SendToAll("OnApplicationQuit");
-                Application.quitRequested = true;
+                Quit();
                 return "";
             default:
                 return Help;
         }
         Frames(3);
         return result;
+    }
+
+    /// <summary>Leaves the program as a phone does: focus lost, paused, then quit.</summary>
+    public static void Quit()
+    {
+        Engine.SendToAll("OnApplicationFocus", false);
+        Engine.SendToAll("OnApplicationPause", true);
+        Engine.SendToAll("OnApplicationQuit");
+        Application.quitRequested = true;
     }
 
     /// <summary>Delivers an input message to the active object of that name: the topmost popup's first.</summary>
@@ -151,10 +165,27 @@ public static class GameHost
         sb.AppendLine("state: " + Scenes.StateLine());
         foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
         {
-            if (string.IsNullOrEmpty(label.text) || label.alpha <= 0f) continue;
+            if (string.IsNullOrEmpty(label.text) || !Visible(label.transform)) continue;
             sb.AppendLine("  " + Scenes.PathOf(label.transform) + ": " + label.text.Replace("\n", " / "));
         }
+        if (DebugLogger.Instance != null && DebugLogger.Instance.IsVisible)
+        {
+            sb.AppendLine("debug console, " + Mathf.RoundToInt(DebugLogger.Instance.lastKnownFramerate) + " fps:");
+            foreach (LogStorage line in DebugLogger.Instance.LogData.Skip(Math.Max(0, DebugLogger.Instance.LogData.Count - 10)))
+                sb.AppendLine("  [" + line.StringType + "] " + line.VisibleString);
+        }
         return sb.ToString().TrimEnd();
+    }
+
+    /// <summary>A label shows when no widget above it is transparent.</summary>
+    static bool Visible(Transform t)
+    {
+        for (; t != null; t = t.parent)
+        {
+            UIWidget w = t.GetComponent<UIWidget>();
+            if (w != null && (w.alpha <= 0f || !w.enabled)) return false;
+        }
+        return true;
     }
 
     static int Main(string[] args)
@@ -170,7 +201,7 @@ public static class GameHost
             string output = Execute(line);
             if (output != "") Console.WriteLine(output);
         }
-        if (!Application.quitRequested) Engine.SendToAll("OnApplicationQuit");
+        if (!Application.quitRequested) Quit();
         return 0;
     }
 }

@@ -83,7 +83,7 @@ public class Bootstrap : MonoBehaviour
         while (!levelAndSecureTimeReady)
         {
             yield return new WaitForEndOfFrame();
-            SharedLoader.SetPreloadPercent(0.5f + SceneLoader.Instance.currentLoadedPercent * 0.5f);
+            SharedLoader.SetPreloadPercent(0.5f + SceneLoader.Instance.currentLoadedPercent / 100f * 0.5f);
         }
 
         yield return new WaitForEndOfFrame();
@@ -117,7 +117,7 @@ public class Bootstrap : MonoBehaviour
         while (!levelAndSecureTimeReady)
         {
             yield return new WaitForEndOfFrame();
-            SharedLoader.SetPreloadPercent(0.5f + SceneLoader.Instance.currentLoadedPercent * 0.5f);
+            SharedLoader.SetPreloadPercent(0.5f + SceneLoader.Instance.currentLoadedPercent / 100f * 0.5f);
         }
 
         yield return new WaitForEndOfFrame();

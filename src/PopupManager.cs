@@ -271,7 +271,7 @@ public class PopupManager : MonoBehaviour
 		Instance.CheckConsistency();
 		for(int ii = registeredPopups.Count-1; ii >= 0; --ii)
 		{
-			if(excludeThisWindow == null || excludeThisWindow != null && registeredPopups[ii] == excludeThisWindow)
+			if(excludeThisWindow == null || excludeThisWindow != null && registeredPopups[ii] != excludeThisWindow)
 			{
 				registeredPopups[ii].PopDown(true);
 			}

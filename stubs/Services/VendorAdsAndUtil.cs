@@ -1,5 +1,5 @@
-// Stand-in for two vendor plugins imported by MenuManager (Com.Belbenix.GoogleAdsXPromoAndroid,
-// Com.Belbenix.GameUtil): the game imports the namespaces but uses none of their types.
+// Stand-in for two vendor plugins that MenuManager imports (the namespaces of its lines 5 and 7):
+// the game imports the namespaces but uses none of their types.
 
 namespace Com.Belbenix.GoogleAdsXPromoAndroid
 {

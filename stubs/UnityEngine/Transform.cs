@@ -35,6 +35,7 @@ namespace UnityEngine
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
             if (newParent == parentTransform) return;
+            if (newParent != null && newParent.IsChildOf(this)) { Debug.LogError("Cannot make " + name + " a child of its own child " + newParent.name); return; }
             bool wasActive = gameObject.activeInHierarchy;
             Vector3 pos = position; Quaternion rot = rotation; Vector3 scale = lossyScale;
             if (parentTransform != null) parentTransform.children.Remove(this);
