@@ -20,6 +20,7 @@ public static partial class Scenes
 
     static void BuildMenu()
     {
+        QuickStats.isDebugBuild = Setting("GAME_DEBUG", "") == "1";
         // Managers: saves and time first; AugManager, then AugParser, then InventoryManager.
         Add<SaveDataManager>(Obj("SaveDataManager"));
         Add<TimeManager>(Obj("TimeManager"));
@@ -28,14 +29,15 @@ public static partial class Scenes
         {
             s.maxAudioChannels = 8;
             s.sourcePairs = new List<SourcePair>();
-            for (int i = 0; i < (int)SoundID.COUNT; i++)
+            foreach (SoundID id in System.Enum.GetValues(typeof(SoundID)))
             {
-                SoundID id = (SoundID)i;
                 string n = id.ToString();
+                bool music = n.StartsWith("music");
+                bool ui = id == SoundID.buttonPressed || id == SoundID.click || n.StartsWith("window");
                 s.sourcePairs.Add(new SourcePair
                 {
-                    name = n, myID = id, myClips = new[] { new AudioClip { name = n, length = n.StartsWith("music") ? 60f : 0.5f } },
-                    loop = n.StartsWith("music"), myMultiplay = n.StartsWith("music") ? MultiPlay.ignore : MultiPlay.allowMultiple,
+                    name = n, myID = id, myClips = new[] { new AudioClip { name = n, length = music ? 60f : 0.5f } }, loop = music,
+                    myMultiplay = music ? MultiPlay.ignore : ui ? MultiPlay.restartSelf : MultiPlay.allowMultiple,
                 });
             }
         });
@@ -74,10 +76,21 @@ public static partial class Scenes
             p.popup_unlockScreen = Popup(popups.transform, "popup_unlockScreen", typeof(UnlockScreen));
             p.popup_refillScreen = Popup(popups.transform, "popup_refillScreen", typeof(EnergyScreen));
             p.popup_levelUp = Popup(popups.transform, "popup_levelUp", typeof(LevelupScreen));
+            p.popup_levelUp.gameObject.AddComponent<SoundOnenable>().onlyOnce = false;
             p.popup_bonusMission = Popup(popups.transform, "popup_bonusMission");
             p.popup_minisell = Popup(popups.transform, "popup_minisell", typeof(MiniSellScreen));
         });
         Add<PopupChain>(Obj("PopupChain", uiRoot.transform));
+        GameObject toaster = Obj("Toaster", uiRoot.transform);
+        Add<Toaster>(toaster, t =>
+        {
+            GameObject proto = Obj("toast", toaster.transform, false);
+            t.protoToast = proto.AddComponent<Toast>();
+            t.protoToast.myWidget = proto.AddComponent<UIWidget>();
+            t.protoToast.topLabel = Label(proto.transform, "title");
+            t.protoToast.bodyLabel = Label(proto.transform, "body");
+            t.protoToast.iconSprite = Obj("icon", proto.transform).AddComponent<UISprite>();
+        });
         GameObject menu = Obj("MenuManager", uiRoot.transform);
         Add<MenuManager>(menu, m =>
         {
@@ -119,6 +132,10 @@ public static partial class Scenes
             p.okButton = Button(go.transform, ButtonType.cached_ok, "OK").GetComponent<UIWidget>();
             p.cancelButton = Button(go.transform, ButtonType.cached_cancel, "Cancel").GetComponent<UIWidget>();
             p.closeButton = Button(go.transform, ButtonType.cached_close, "X").GetComponent<UIWidget>();
+            p.icon = Obj("icon", go.transform).AddComponent<UISprite>();
+            p.secondIcon = Obj("secondIcon", go.transform).AddComponent<UISprite>();
+            for (PopupEyeCandy candy = PopupEyeCandy.side_energy; candy <= PopupEyeCandy.side_goldpile; candy++)
+                p.optionalEyeCandyItems.Add(Obj(candy.ToString(), go.transform, false));
         });
         return w;
     }
@@ -132,6 +149,9 @@ public static partial class Scenes
         Badge(Button(panel, ButtonType.mainmenu_dailyrewards, "DAILY"), BlobType.rewards);
         Badge(Button(panel, ButtonType.mainmenu_challenge, "CHALLENGES"), BlobType.challengeBlob);
         Button(panel, ButtonType.showLeaderboards_mainMenu, "LEADERBOARDS");
+        GameObject debug = Obj("debug", panel);
+        debug.AddComponent<DebugDisable>();
+        Button(debug.transform, ButtonType.dbg_disable_debug, "DEBUG OFF");
     }
 
     /// <summary>A reminder badge on a menu button.</summary>

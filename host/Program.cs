@@ -49,12 +49,17 @@ public static class GameHost
         }
     }
 
+    /// <summary>Remembers the scripts' static fields as they are now, as the first values that each
+    /// start puts back (the first start does this itself).</summary>
+    public static void KeepFirstStatics() { Statics.Restore(); }
+
     /// <summary>Builds the scenes and boots the game from scene 0, as a fresh start of the program
     /// would: the scripts' static fields are put back to their first values.</summary>
     public static void Start()
     {
         Engine.Reset();
         Statics.Restore();
+        UnityEngine.Random.InitState(1);
         Application.quitRequested = false;
         Application.logMessageReceived -= Record;
         Application.logMessageReceived += Record;
@@ -183,7 +188,7 @@ public static class GameHost
         for (; t != null; t = t.parent)
         {
             UIWidget w = t.GetComponent<UIWidget>();
-            if (w != null && (w.alpha <= 0f || !w.enabled)) return false;
+            if (w != null && (w.alpha < 0.01f || !w.enabled)) return false;
         }
         return true;
     }

@@ -272,6 +272,7 @@ public class AssetBundleLoadManager : MonoBehaviour
 					bytesDownloaded += downloadRequest.downloadedBytes;
 					bytesUploaded += downloadRequest.uploadedBytes;
 					downloadRequest.Dispose();
+					if (!didFinishLoadingSuccessfully) yield break;
 				}
 				else
 				{

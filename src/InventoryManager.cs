@@ -321,6 +321,7 @@ public class InventoryManager: MonoBehaviour
 				if (items[i].actualStackSize == 0) {
 					DestroyItem (items[i]);
 				}
+				break;
 			}
 		}
 		
@@ -392,6 +393,7 @@ public class InventoryManager: MonoBehaviour
 		inItem.actualStackSize -= inQuantity;
 
 		if (inItem.actualStackSize < 0) {
+			inQuantity += inItem.actualStackSize;
 			inItem.actualStackSize = 0;
 		}
 		
@@ -611,7 +613,7 @@ public class InventoryManager: MonoBehaviour
 					if(!uniqueItem.isCash)
 					{
 						 PopupChain.pendingLowSpaceMessage = true;
-						AddSilver(uniqueItem.defactoValue);
+						Stats.AddSilver(uniqueItem.defactoValue, true);
 					}
 								
 					return false;
@@ -714,7 +716,7 @@ public class InventoryManager: MonoBehaviour
 
 		int randomIndex = UnityEngine.Random.Range(0, readOnlyRandomList.Count);
 		
-		Augment o = readOnlyRandomList[randomIndex];
+		Augment o = readOnlyRandomList[randomIndex].CloneMe();
 		o.actualStackSize = minimalSize ? 1 : o.defaultStackSize;
 		return o;
 	}

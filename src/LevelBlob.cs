@@ -96,7 +96,6 @@ public class LevelBlob : MonoBehaviour
 
 	public void addTime (float inVal)
 	{
-		timePassed -= inVal;
 		allotedTime += inVal;
 	}
 

@@ -28,7 +28,7 @@ public class LevelButton : MonoBehaviour {
 	}
 
 	public void Update(){
-		float froot = (float)cachedProgress / (float)maxProgress;
+		float froot = maxProgress > 0 ? (float)cachedProgress / (float)maxProgress : 0f;
 		myProgressBar.value += (froot - myProgressBar.value) * Time.deltaTime * 6f;
 	}
 

@@ -9,7 +9,7 @@ public static class LootGenerator
 		Augment[] array = new Augment[inNumItems];
 		for (int i = 0; i < inNumItems; i++) {
 			List<AugType> list = new List<AugType> ();
-			for (int j = 0; j < 13; j++) {
+			for (int j = 1; j < 13; j++) {
 				AugType augType = (AugType)j;
 				Augment augment = AugManager.Instance.DefaultAugForType (augType);
 				int num = 0;

@@ -291,7 +291,7 @@ public class MIAS : MonoBehaviour
 
     public void OnClick(string packageName, bool isBackscreen)
     {
-         GoogleAnalytics.Instance.IASLogEvent("IAS Views (mias)", Application.identifier + " " + (isBackscreen ? "(backscreen)" : "(main)"), packageName, 0);
+         GoogleAnalytics.Instance.IASLogEvent("IAS Clicks (mias)", Application.identifier + " " + (isBackscreen ? "(backscreen)" : "(main)"), packageName, 0);
     }
 
 

@@ -157,6 +157,7 @@ public class PopupChain : MonoBehaviour
 			        && nag_shown_unclaimed_challenges
 			        && SaveDataManager.Instance.playerAnalytics.dailyChallengeNagCount < 2)
 			{
+				SaveDataManager.Instance.playerAnalytics.dailyChallengeNagCount++;
 				SaveDataManager.Instance.playerAnalytics.secondLastNagID = SaveDataManager.Instance.playerAnalytics.lastNagID;
 				SaveDataManager.Instance.playerAnalytics.lastNagID = 4;
 				nag_shown_dailyChallenge = true;

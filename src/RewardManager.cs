@@ -244,8 +244,8 @@ public class RewardManager : MonoBehaviour
             SaveDataManager.SaveAnalytics();
             for(int x = 0; x < 13; x++) {
 				ChallengeType a = (ChallengeType)x;
-                a.SetCounter(0);
-                a.SetRecord(0);
+                a.SetCounter(0, true);
+                a.SetRecord(0, true);
             } //Reset the daily challenges
 
 

@@ -160,8 +160,8 @@ public class SoldierSpawner : MonoBehaviour {
 		ai.parentBlob = LevelBlob.Instance;
 
 		var defaultHealth = LevelManager.Instance.DefaultBipedHealth (LevelBlob.Instance);
-		ai.startHealth = health;
-		ai.health = health;
+		ai.startHealth = defaultHealth;
+		ai.health = defaultHealth;
 
 		ai.isBadGuy = isBadGuy;
 

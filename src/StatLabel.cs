@@ -94,9 +94,9 @@ public class StatLabel : MonoBehaviour
 		
 		if(WeapSelect.pendingMinStats != null)
 		{	
-			if (inActualValue > WeapSelect.pendingMinStats.ValueForStat (mystat)) {
+			if (inActualValue >= WeapSelect.pendingMinStats.ValueForStat (mystat)) {
 				highlightWidget.gameObject.SetActive (false);	
-			} else if (inPreviewValue > WeapSelect.pendingMinStats.ValueForStat (mystat)) {
+			} else if (inPreviewValue >= WeapSelect.pendingMinStats.ValueForStat (mystat)) {
 				highlightWidget.gameObject.SetActive (false);	
 			} else {
 				highlightWidget.gameObject.SetActive (true);	

@@ -403,6 +403,7 @@ namespace UnityEngine
             time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
             timeScale = 1f;
             fixedDeltaTime = 0.02f;
+            maximumDeltaTime = 0.3333333f;
             frameCount = 0;
         }
     }

@@ -1,0 +1,54 @@
+/*
+ * Starts the game through the start (GameHost) for the job tests: a new player in a fresh save
+ * folder, a returning player whose tutorial is done, and a restart with the same folder.
+ */
+using System.IO;
+using UnityEngine;
+
+/// <summary>Boots the game as the start does, in a save folder of the test's own.</summary>
+public static class GameBoot
+{
+    /// <summary>A fresh save folder: the next start is a new player.</summary>
+    public static string NewFolder()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
+        Directory.CreateDirectory(dir);
+        Application.persistentDataPath = dir;
+        Application.streamingAssetsPath = Path.Combine(dir, "streaming");
+        Debug.toConsole = false;
+        return dir;
+    }
+
+    /// <summary>A new player's first start, up to the consent window.</summary>
+    public static void NewPlayer()
+    {
+        NewFolder();
+        GameHost.Start();
+        GameHost.Wait(3);
+    }
+
+    /// <summary>Quits as a phone does and starts again with the same save folder.</summary>
+    public static void Restart(float seconds = 4)
+    {
+        GameHost.Execute("quit");
+        GameHost.Start();
+        GameHost.Wait(seconds);
+    }
+
+    /// <summary>A returning player on the main menu: consent given, tutorial done.</summary>
+    public static void Returning()
+    {
+        NewPlayer();
+        GameHost.Execute("click accept");
+        SimpleSerial.SetInt("TutState", (int)TutState.doneFirstLevel, true);
+        Restart();
+        for (int i = 0; i < 6 && PopupManager.Instance.topmostWindow != null; i++) ClosePopup();
+    }
+
+    /// <summary>Answers the open popup with its close button, as a player would.</summary>
+    public static void ClosePopup()
+    {
+        GameHost.Execute("click cached_close");
+        GameHost.Wait(1);
+    }
+}

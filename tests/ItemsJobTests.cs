@@ -1,0 +1,373 @@
+/*
+ * Jobs J15-J24 through the start: item definitions, the inventory, boosts, the daily reward,
+ * chests, rewarded and interstitial adverts, unlock/energy/level-up choices, the shop and the
+ * challenges; then the rules they rest on (stacking and the 999 cap, one charge per use, loot
+ * weights, day rollover, claiming once).
+ */
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class ItemsJobTests : IDisposable
+{
+    public void Dispose() { Engine.Reset(); }
+
+    static InventoryManager Inv { get { return InventoryManager.Instance; } }
+
+    /// <summary>A returning player on the menu with an empty inventory.</summary>
+    static void Menu()
+    {
+        GameBoot.Returning();
+        Inv.FakeLoadFromDisk(true);
+        Inv.SaveToDisk();
+    }
+
+    static void Give(AugType type, int count)
+    {
+        Augment a = AugManager.Instance.UniqueAugmentForType(type);
+        a.actualStackSize = count;
+        Inv.AddItem(a);
+    }
+
+    static int Count(AugType type) { return Inv.CountChargesForType(type); }
+
+    static string Popup() { return PopupManager.Instance.topmostWindow == null ? null : PopupManager.Instance.topmostWindow.name; }
+
+    static void Click(string name, float wait = 0.5f)
+    {
+        Assert.Equal("", GameHost.Execute("click " + name));
+        GameHost.Wait(wait);
+    }
+
+    /// <summary>The screen shows that text (the screen is in the failure message).</summary>
+    static void Shows(string text)
+    {
+        string screen = GameHost.Screen();
+        Assert.True(screen.Contains(text), "'" + text + "' not on the screen:\n" + screen);
+    }
+
+    /// <summary>Moves the game's clock on and lets the daily check (every five seconds) see it.</summary>
+    static void PassTime(long seconds, float wait = 6)
+    {
+        TimeManager.clockShiftSeconds += seconds;
+        GameHost.Wait(wait);
+    }
+
+    [Fact]
+    public void J15_TheItemTableGivesEveryItemTypeItsRow()
+    {
+        GameBoot.NewPlayer();
+        for (AugType t = AugType.gold; t < AugType.COUNT; t++)
+        {
+            Augment a = AugManager.Instance.DefaultAugForType(t);
+            Assert.NotNull(a);
+            Assert.False(string.IsNullOrEmpty(a.myName), t + " has no name");
+        }
+        Assert.Equal(10, AugManager.Instance.DefaultAugForType(AugType.gojuice).extraTimeSeconds);
+        Assert.True(AugManager.Instance.DefaultAugForType(AugType.eagle).broadcastSpotter);
+        Assert.True(AugManager.Instance.DefaultAugForType(AugType.superscope).broadcastXray);
+        Assert.Equal(2f, AugManager.Instance.DefaultAugForType(AugType.rampage).damageMultiplier);
+        Assert.Equal(3600L, AugManager.Instance.DefaultAugForType(AugType.crate_small).defaultUnlockTime);
+        Assert.Equal(1f, AugManager.Instance.DefaultAugForType(AugType.key).reloadSpeedMultiplier);
+        Assert.Equal(999, AugManager.Instance.DefaultAugForType(AugType.key).maxStackSize);
+    }
+
+    [Fact]
+    public void J16_ItemsStackSortAndSellAndTheSlotsSurviveARestart()
+    {
+        Menu();
+        Give(AugType.upgrade, 2);
+        Give(AugType.key, 3);
+        Give(AugType.upgrade, 3);
+        Click("mainmenu_inventory");
+        Assert.Equal(MenuPanel.PANEL_INVENTORY, MenuManager.Instance.currentPanel);
+        Shows("slot_0/icon_slot_0/stackLabel: 5");
+        Shows("slot_1/icon_slot_1/stackLabel: 3");
+
+        Click("tidy");
+        Assert.Equal(AugType.key, Inv.items[0].myType);
+        Assert.Equal(AugType.upgrade, Inv.items[1].myType);
+
+        Click("icon_slot_1");
+        Shows("info/title: Upgrade");
+        int silver = Stats.PlayerSilver;
+        Click("sell");
+        Assert.Equal("popup_minisell", Popup());
+        Click("sell_minus");
+        Shows("valueLabel: x[FFAA00]160");
+        GameHost.Execute("click cached_ok");
+        GameHost.Execute("click cached_ok");
+        GameHost.Wait(1);
+        int sold = 5 - Count(AugType.upgrade);
+        Assert.True(sold >= 4);
+        Assert.Equal(silver + 40 * sold, Stats.PlayerSilver);
+
+        GameBoot.Restart();
+        Assert.Equal(AugType.key, Inv.items[0].myType);
+        Assert.Equal(3, Inv.items[0].actualStackSize);
+        Assert.Equal(5 - sold, Count(AugType.upgrade));
+    }
+
+    [Fact]
+    public void J18_OnANewDayTheClaimPopupShowsTheItemAndStreakBonus_TheCalendarShowsTheStates()
+    {
+        Menu();
+        // The player has collected days 1-3 of the first streak and is due day 4.
+        for (int i = 0; i < RewardManager.MAX_ITEMS; i++) SaveDataManager.Instance.playerAnalytics.rewardDailyCompletion[i] = i < 3;
+        SaveDataManager.Instance.playerAnalytics.currentDayOfCalendar = 2;
+        RewardManager.Instance.LoadMonthlyCompletion();
+        RewardManager.Instance.Rebuild();
+
+        PassTime(86400 + 60);
+        Assert.Equal("popup_dailyreward", Popup());
+        GameHost.Wait(1);
+        Shows("titleLabel: Day 4 reward!");
+        Shows("bodyLabel: Rampage / + streak bonus: Large Crate");
+        Shows("streak_0/icon_streak_0/dayLabel: [FF2200]:tick:");
+        Shows("streak_3/icon_streak_3/dayLabel: [b][FF6600]4");
+        Assert.Equal(0, Count(AugType.rampage));
+
+        Click("cached_close", 1);
+        Assert.Null(Popup());
+        Assert.Equal(1, Count(AugType.rampage));
+        Assert.Equal(1, Count(AugType.crate_large));
+
+        Click("mainmenu_dailyrewards", 1.5f);
+        Shows("PANEL_REWARDS/title: Daily Rewards 4/28");
+        Shows("day_0/icon_day_0/dayLabel: [FF2200]:tick:");
+        Shows("day_3/icon_day_3/dayLabel: [b][FF6600]4");
+        Shows("day_4/icon_day_4/dayLabel: [b]5");
+        Shows("PANEL_REWARDS/timer: Next reward:");
+        Click("icon_day_4");
+        Shows("info/state: Come back in [DDDDFF]1 day[-] to unlock");
+    }
+
+    [Fact]
+    public void J19_AChestCountsDownOpensAndGrantsItsLoot()
+    {
+        Menu();
+        Give(AugType.crate_small, 2);
+        Click("mainmenu_inventory");
+        Click("icon_slot_0");
+        Click("equipChest");
+        Assert.Equal(AugType.crate_small, Chest.chest_one.GetAugType());
+        Assert.Equal(1, Count(AugType.crate_small));
+        Shows("chests/chestTimer_0: 1h 0m");
+
+        PassTime(3600, 1.5f);
+        Shows("chests/chestTimer_0: Open me!");
+        Click("icon_chest_0");
+        Click("claimChest");
+        Assert.Equal("popup_chestcomplete", Popup());
+        Assert.Equal(AugType.none, Chest.chest_one.GetAugType());
+        Augment[] loot = PopupManager.Instance.popup_chestcomplete.GetComponent<ChestClaimScreen>().cachedRewards;
+        Assert.Equal(3, loot.Length);
+        int gold = Stats.PlayerGold, silver = Stats.PlayerSilver, smallCrates = Count(AugType.crate_small);
+
+        Click("chestClicked", 5);
+        Click("reward_0");
+        Click("reward_1");
+        Click("reward_2", 2);
+        Assert.Null(Popup());
+        foreach (AugType t in loot.Select(a => a.myType).Distinct())
+        {
+            int n = loot.Where(a => a.myType == t).Sum(a => a.actualStackSize);
+            if (t == AugType.gold) Assert.Equal(gold + n, Stats.PlayerGold);
+            else if (t == AugType.silver) Assert.Equal(silver + n, Stats.PlayerSilver);
+            else Assert.Equal((t == AugType.crate_small ? smallCrates : 0) + n, Count(t));
+        }
+    }
+
+    [Fact]
+    public void J20_TheFreeRewardVideoGivesItsLoot()
+    {
+        Menu();
+        int gold = Stats.PlayerGold;
+        Click("freeReward");
+        Shows("title: Freebies!");
+        Click("cached_ok", 1);
+        Assert.Equal("popup_genericclaim", Popup());
+        Shows("titleLabel: Ka-Ching!");
+        Click("cached_close", 1);
+        Assert.Null(Popup());
+        Assert.True(Stats.PlayerGold > gold);
+        Assert.Equal(1, SaveDataManager.Instance.playerAnalytics.numRewardAdsShown);
+    }
+
+    [Fact]
+    public void J22_TheUnlockChoicesOpenALockedChest_EnergyRefillsByAdvertItemOrGold()
+    {
+        Menu();
+        Give(AugType.crate_med, 1);
+        Give(AugType.key, 1);
+        Click("mainmenu_inventory");
+        Click("icon_slot_0");
+        Click("equipChest");
+        Click("claimChest");
+        Assert.Equal("popup_unlockScreen", Popup());
+        Click("unlock_key");
+        Assert.Equal("popup_chestcomplete", Popup());
+        Assert.Equal(0, Count(AugType.key));
+        Click("chestClicked", 5);
+        Click("reward_0"); Click("reward_1"); Click("reward_2", 2);
+
+        for (int i = 0; i < 5; i++) Stats.Instance.ConsumeEnergy();
+        Click("energyButton");
+        Assert.Equal("popup_refillScreen", Popup());
+        Shows("titleLabel: Out of energy!");
+        Assert.Equal(0.2f, PopupManager.Instance.popup_refillScreen.GetComponent<EnergyScreen>().refillWidget.alpha);
+        Click("refill_advert", 1);
+        Assert.Equal(5, Stats.Instance.energy);
+
+        Stats.Instance.ConsumeEnergy();
+        Give(AugType.refill, 1);
+        Click("energyButton");
+        Click("refill_item", 1);
+        Assert.Equal(5, Stats.Instance.energy);
+        Assert.Equal(0, Count(AugType.refill));
+    }
+
+    [Fact]
+    public void J23_BuyingInTheShopIsNotChargedAndGrantsNothing_APaidReceiptGrantsTheItem()
+    {
+        Menu();
+        Click("mainMenu_shop");
+        Assert.Equal(MenuPanel.PANEL_SHOP, MenuManager.Instance.currentPanel);
+        Click("next");
+        ShopScreen shop = MenuManager.Instance.shopWindow;
+        Assert.Equal(DefaultItems.gold_pile_2, shop.offers[shop.currentOffer]);
+        Shows("titleLabel: Better pile of Gold!");
+        int gold = Stats.PlayerGold;
+        Click("buy", 1);
+        Shows("body: You have [ff6600]not[-] been charged!");
+        Assert.Equal(gold, Stats.PlayerGold);
+        Click("cached_ok", 1);
+
+        Click("buy", 1);
+        Click("cached_ok", 1);
+        Pay(shop.cachedUniquePayload);
+        GameHost.Wait(1);
+        Assert.Equal(gold + 600, Stats.PlayerGold);
+        Assert.False(SaveDataManager.Instance.canShowAds);
+    }
+
+    /// <summary>Makes the billing stand-in's store report a paid purchase (test code only).</summary>
+    static void Pay(string payload)
+    {
+        FieldInfo f = typeof(GoogleIABAgent).GetField("OnPurchaseCompleted", BindingFlags.Static | BindingFlags.NonPublic);
+        ((Action<GoogleIABReceipt>)f.GetValue(null)).Invoke(new GoogleIABReceipt { developerPayload = payload });
+    }
+
+    [Fact]
+    public void J24_ChallengeCountersRiseAndACompletedChallengeIsClaimedOnce_TheDailyChallengeHasItsTimer()
+    {
+        Menu();
+        Click("mainmenu_challenge", 1.5f);
+        Shows("PANEL_CHALLENGE/title: Challenges 0/49");
+        Shows("PANEL_CHALLENGE/timer: Time Left:");
+        Challenge daily = (Challenge)SaveDataManager.Instance.playerAnalytics.currentDailyChallenge;
+        Assert.True(daily.CanBeDaily());
+
+        Challenge first = Enumerable.Range(0, ChallengeManager.MAX_ITEMS).Select(i => (Challenge)i).First(c => c.GetChallengeType() == ChallengeType.kill_guys);
+        for (int i = 0; i < first.GetWantedQuantity(); i++) Stats.Instance.AddKill();
+        Assert.Equal(ChallengeState.complete_unclaimed, first.GetChallengeState(false));
+        PassTime(86400 + 60);
+        Click("cached_close", 1);
+        Assert.Equal(ChallengeState.complete_unclaimed, first.GetChallengeState(false));
+        Click("mainMenu_back");
+        Click("mainmenu_challenge", 1.5f);
+        Click("challenge_kill_guys");
+        Shows("info/state: Claim Me!");
+        Click("claim", 1);
+        Assert.Equal("popup_genericclaim", Popup());
+        Augment reward = ChallengeManager.Instance.ItemAt((int)first);
+        int before = Count(reward.myType) + (reward.isCash ? (reward.myType == AugType.gold ? Stats.PlayerGold : Stats.PlayerSilver) : 0);
+        Click("cached_close", 1);
+        Assert.Equal(ChallengeState.claimed, first.GetChallengeState(false));
+        Shows("PANEL_CHALLENGE/title: Challenges 1/49");
+        int after = Count(reward.myType) + (reward.isCash ? (reward.myType == AugType.gold ? Stats.PlayerGold : Stats.PlayerSilver) : 0);
+        Assert.Equal(before + reward.actualStackSize, after);
+    }
+
+    [Fact]
+    public void Stacks_FillTo999BeforeANewSlot_OneUseTakesOneCharge()
+    {
+        Menu();
+        Give(AugType.key, 600);
+        Give(AugType.key, 600);
+        Assert.Equal(999, Inv.items[0].actualStackSize);
+        Assert.Equal(201, Inv.items[1].actualStackSize);
+        Inv.RemoveChargeOfType(AugType.key);
+        Assert.Equal(1199, Count(AugType.key));
+    }
+
+    [Fact]
+    public void AFullInventoryTurnsTheNewItemIntoSilverAndSaysSo()
+    {
+        Menu();
+        for (int i = 0; i < InventoryManager.MAX_ITEMS; i++) Give(AugType.key, 999);
+        int silver = Stats.PlayerSilver;
+        PassTime(86400 + 60);
+        Augment item = PopupManager.Instance.popup_dailyreward.GetComponent<DailyRewardsClaimScreen>().cachedItem;
+        Click("cached_close", 1);
+        Assert.Equal("popup_generic", Popup());
+        Shows("title: Inventory full!");
+        Assert.Equal(silver + item.defactoValue, Stats.PlayerSilver);
+        Assert.All(Inv.items, a => Assert.Equal(999, a.actualStackSize));
+    }
+
+    [Fact]
+    public void ChestLootFollowsTheChestTypesWeights()
+    {
+        GameBoot.NewPlayer();
+        Chest.chest_one.SetAugType(AugType.crate_small);
+        int[] counts = new int[(int)AugType.COUNT];
+        for (int i = 0; i < 1000; i++)
+            foreach (Augment a in LootGenerator.GenerateLoot(Chest.chest_one, 3))
+            {
+                counts[(int)a.myType]++;
+                if (a.myType == AugType.gold) Assert.InRange(a.actualStackSize, 1, 2);
+                if (a.myType == AugType.silver) Assert.InRange(a.actualStackSize, 20, 49);
+            }
+        Assert.Equal(0, counts[(int)AugType.none]);
+        Assert.Equal(0, counts[(int)AugType.crate_large]);
+        Assert.InRange(counts[(int)AugType.silver], 3000 * 40 / 130 - 150, 3000 * 40 / 130 + 150);
+        Assert.InRange(counts[(int)AugType.crate_med], 3000 * 5 / 130 - 50, 3000 * 5 / 130 + 50);
+    }
+
+    [Fact]
+    public void TheDailyRewardComesOnceADay_PastTheLastDayTheCalendarStartsAgain()
+    {
+        Menu();
+        int day = (int)SaveDataManager.Instance.playerAnalytics.currentDayOfCalendar;
+        PassTime(86400 - 600);
+        Assert.Null(Popup());
+
+        PassTime(600 + 60);
+        Assert.Equal("popup_dailyreward", Popup());
+        Augment item = PopupManager.Instance.popup_dailyreward.GetComponent<DailyRewardsClaimScreen>().cachedItem;
+        int before = Count(item.myType);
+        GameHost.Execute("click cached_close");
+        GameHost.Execute("click cached_close");
+        GameHost.Wait(6);
+        Assert.Null(Popup());
+        Assert.Equal(before + item.actualStackSize, Count(item.myType));
+        Assert.Equal((day + 1) % 28, SaveDataManager.Instance.playerAnalytics.currentDayOfCalendar);
+
+        PassTime(86400L * (28 - (day + 1) % 28) + 60);
+        Assert.Equal("popup_dailyreward", Popup());
+        Assert.Equal(0, SaveDataManager.Instance.playerAnalytics.currentDayOfCalendar);
+        Assert.Equal(1, RewardManager.Instance.NumCompleted());
+    }
+
+    [Fact]
+    public void ARolledAdRewardIsANewItem_DoublingItLeavesTheItemTableAlone()
+    {
+        GameBoot.NewPlayer();
+        Augment roll = Inv.GetRandomActivatable(true);
+        roll.actualStackSize *= 2;
+        Assert.Equal(1, AugManager.Instance.UniqueAugmentForType(roll.myType).actualStackSize);
+    }
+}

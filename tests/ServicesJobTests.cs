@@ -1,0 +1,214 @@
+/*
+ * Jobs J35 (cross-promotion adverts) and J36 (asset bundles) through the start, with the address
+ * settings pointing at the sample files in tests/data/services (file://) or at a closed port of
+ * this machine; then the rules they rest on: a bad saved cache falls back to empty, the slot list's
+ * http addresses become https, three failed slot downloads go offline on the saved adverts, a
+ * failed bundle download is reported as failed and a kept bundle loads with no answer.
+ */
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+public class ServicesJobTests : IDisposable
+{
+    static readonly string data = DataDir();
+
+    static string DataDir([CallerFilePath] string here = "")
+    {
+        return Path.Combine(Path.GetDirectoryName(here), "data", "services");
+    }
+
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("GAME_ADVERT_URL", null);
+        Environment.SetEnvironmentVariable("GAME_BUNDLE_URL", null);
+    }
+
+    /// <summary>An address on this machine where nothing answers.</summary>
+    static string Nowhere(string path)
+    {
+        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return "http://127.0.0.1:" + port + "/" + path;
+    }
+
+    /// <summary>The sample slot list written with the images' file addresses; its file address.</summary>
+    static string SlotList(string imageBase)
+    {
+        string file = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName() + ".json");
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        File.WriteAllText(file, File.ReadAllText(Path.Combine(data, "slots.json")).Replace("file://DATA", imageBase));
+        return new Uri(file).AbsoluteUri;
+    }
+
+    static string SampleImages { get { return new Uri(data).AbsoluteUri; } }
+
+    static UITexture Tile(MenuPanel panel, string name)
+    {
+        return MenuManager.Instance.panels[(int)panel].transform.Find(name).GetComponent<UITexture>();
+    }
+
+    static int LogCount(string text) { return GameHost.LastLog(5000).Count(l => l.Contains(text)); }
+
+    static string SavedCache()
+    {
+        return Encoding.UTF8.GetString(Convert.FromBase64String(PlayerPrefs.GetString("MIASCache", "")));
+    }
+
+    [Fact]
+    public void J35_AdvertsDownloadSaveAndShowOnTheMenu_AClickOpensTheShownAdvertsAddress()
+    {
+        Environment.SetEnvironmentVariable("GAME_ADVERT_URL", SlotList(SampleImages));
+        int views = LogCount("IASLogEvent(IAS Views (mias), com.example.sniper (main), com.example.");
+        GameBoot.Returning();
+        GameHost.Wait(1);
+
+        Texture shown = Tile(MenuPanel.PANEL_INTRO, "mias_tile").mainTexture;
+        Assert.NotNull(shown);
+        Assert.Equal(64, shown.width);
+        Assert.True(LogCount("IASLogEvent(IAS Views (mias), com.example.sniper (main), com.example.") > views);
+        Assert.Equal(2, Directory.GetFiles(Application.persistentDataPath, "IAS_*.png").Length);
+        Assert.Contains("\"slotid\":\"1tanks\"", SavedCache());
+
+        GameHost.Execute("click mias_tile");
+        string address = shown.name.Substring(shown.name.IndexOf('_') + 1);
+        Assert.StartsWith("market://details?id=com.example.", address);
+        Assert.Contains("Application.OpenURL: " + address, GameHost.LastLog(5));
+        Assert.Equal(1, LogCount("IASLogEvent(IAS Clicks (mias), com.example.sniper (main), " + MIASCache.PackageFromURL(address)));
+
+        GameHost.Execute("key Escape");
+        GameHost.Wait(1);
+        Assert.NotNull(Tile(MenuPanel.PANEL_BACKSCREEN, "mias_back_0").mainTexture);
+        Assert.NotNull(Tile(MenuPanel.PANEL_BACKSCREEN, "mias_back_1").mainTexture);
+        Assert.NotSame(Tile(MenuPanel.PANEL_BACKSCREEN, "mias_back_0").mainTexture, Tile(MenuPanel.PANEL_BACKSCREEN, "mias_back_1").mainTexture);
+    }
+
+    [Fact]
+    public void J36_ABundleWorldDownloadsItsBundleKeepsItAndTheLoadingScreenFollows()
+    {
+        Environment.SetEnvironmentVariable("GAME_BUNDLE_URL", new Uri(Path.Combine(data, "bundles")).AbsoluteUri + "/");
+        string[] labels = StartBundleTutorial();
+
+        Assert.Equal(new[] { "Downloading...", "DLC Complete", "Loading..." }, labels);
+        Assert.Equal(BundleState.SUCCESS, AssetBundleLoadManager.instance.GetAssetBundleState("world0"));
+        Assert.Equal(File.ReadAllBytes(Path.Combine(data, "bundles", "world0")), AssetBundleLoadManager.instance.GetAssetBundle("world0").data);
+        Assert.Single(Directory.GetFiles(Path.Combine(Application.persistentDataPath, "bundle-cache", "world0")));
+        Assert.Equal(LevelType.tutorial, LevelManager.Instance.currentLevelType);
+        Assert.NotNull(LevelBlob.Instance);
+
+        // Kept: the next start loads it with the address pointing nowhere.
+        GameHost.Execute("quit");
+        AssetBundle.UnloadAllAssetBundles(true); // as the process ends
+        int failures = LogCount("Error: Failed to get bundle info!");
+        Environment.SetEnvironmentVariable("GAME_BUNDLE_URL", Nowhere("bundles/"));
+        Assert.Equal(new[] { "Downloading...", "DLC Complete", "Loading..." }, StartBundleTutorial(false));
+        Assert.Equal(BundleState.SUCCESS, AssetBundleLoadManager.instance.GetAssetBundleState("world0"));
+        Assert.Equal(BundleVersionState.SUCCESSFUL, AssetBundleLoadManager.instance.GetBundleVersionStatus());
+        Assert.Equal(failures + 1, LogCount("Error: Failed to get bundle info!"));
+    }
+
+    // ---- the rules the jobs rest on ----
+
+    [Fact]
+    public void ABadSavedAdvertCacheFallsBackToEmptyAndIsReplaced()
+    {
+        Environment.SetEnvironmentVariable("GAME_ADVERT_URL", SlotList(SampleImages));
+        int before = LogCount("Error: MIAS: Format Exception (Loading)");
+        GameBoot.NewFolder();
+        PlayerPrefs.SetString("MIASCache", "not a saved cache");
+        GameHost.Start();
+        GameHost.Wait(3);
+
+        Assert.Equal(before + 1, LogCount("Error: MIAS: Format Exception (Loading)"));
+        Assert.Contains("\"slotid\":\"1tanks\"", SavedCache());
+        Assert.Contains("\"slotid\":\"1racing\"", SavedCache());
+    }
+
+    [Fact]
+    public void TheSlotListsHttpAddressesBecomeHttps()
+    {
+        string server = Nowhere("");
+        Environment.SetEnvironmentVariable("GAME_ADVERT_URL", SlotList(server.TrimEnd('/')));
+        GameBoot.NewFolder();
+        GameHost.Start();
+        GameHost.Wait(3);
+        GameHost.Execute("quit");
+
+        string saved = SavedCache();
+        Assert.Contains("\"imgURL\":\"" + server.Replace("http://", "https://") + "uploads/adverts/tanks.png\"", saved);
+        Assert.DoesNotContain("http://", saved);
+    }
+
+    [Fact]
+    public void WithNoAnswerTheSlotListIsTriedThreeTimesFiveSecondsApart_ThenTheSavedAdvertsShow()
+    {
+        Environment.SetEnvironmentVariable("GAME_ADVERT_URL", SlotList(SampleImages));
+        GameBoot.Returning();
+        Environment.SetEnvironmentVariable("GAME_ADVERT_URL", Nowhere("ads.json"));
+        int before = LogCount("MIAS: No internet connectivity - retrying in 5");
+        UITexture tile = null;
+        Func<int> tries = () => LogCount("MIAS: No internet connectivity - retrying in 5") - before;
+
+        GameBoot.Restart(4);
+        tile = Tile(MenuPanel.PANEL_INTRO, "mias_tile");
+        Assert.Equal(1, tries());
+        Assert.Null(tile.mainTexture);
+        GameHost.Wait(4);
+        Assert.Equal(2, tries());
+        Assert.Null(tile.mainTexture);
+        GameHost.Wait(4);
+        Assert.Equal(3, tries());
+        Assert.NotNull(tile.mainTexture);
+        Assert.Equal(64, tile.mainTexture.width);
+    }
+
+    [Fact]
+    public void AFailedBundleDownloadIsReportedAsFailed()
+    {
+        Environment.SetEnvironmentVariable("GAME_BUNDLE_URL", Nowhere("bundles/"));
+        string[] labels = StartBundleTutorial();
+
+        Assert.Equal(new[] { "Downloading...", SceneLoader.Instance.GetErrorString(BundleState.FAILED_NO_CONNECTION, "world0") }, labels);
+        Assert.Equal(LoadState.BUNDLE_LOADING_FAILED, SceneLoader.Instance.currentState);
+        Assert.Null(LevelBlob.Instance);
+
+        AssetBundleLoadManager.instance.StartCoroutine(AssetBundleLoadManager.instance.CacheAssetBundle("world1"));
+        GameHost.Wait(0.5f);
+        Assert.Equal(BundleState.FAILED_NO_CONNECTION, AssetBundleLoadManager.instance.GetAssetBundleState("world1"));
+    }
+
+    /// <summary>
+    /// A new player's start with the world made a bundle world, consent given when asked; steps
+    /// frames until the tutorial's load ends and returns the loading screen's texts as they changed.
+    /// </summary>
+    static string[] StartBundleTutorial(bool newFolder = true)
+    {
+        if (newFolder) GameBoot.NewFolder();
+        GameHost.Start();
+        for (int i = 0; i < 100 && LevelDetails.Instance == null; i++) Engine.Step(GameHost.FrameTime);
+        World world = LevelDetails.Instance.worlds[0];
+        world.isAssetBundle = true;
+        world.bundleString = "world0";
+
+        LoadingPanel panel = MenuManager.Instance.panels[(int)MenuPanel.PANEL_LOADING].GetComponent<LoadingPanel>();
+        var seen = new System.Collections.Generic.List<string>();
+        // Frame by frame (the click without the command's frames), one frame more than the load.
+        for (int i = 0, end = 0; i < 600 && end < 2; i++)
+        {
+            if (MenuManager.Instance.gdprWindow.gameObject.activeInHierarchy) UICamera.Notify(Scenes.FindActive("accept"), "OnClick", null);
+            Engine.Step(GameHost.FrameTime);
+            string text = SceneLoader.Instance.currentState == LoadState.BUNDLE_LOADING_FAILED ? panel.errorLabel.text : panel.loadingLabel.text;
+            if (panel.gameObject.activeInHierarchy && text != "" && (seen.Count == 0 || seen[seen.Count - 1] != text)) seen.Add(text);
+            if (seen.Count > 0 && !SceneLoader.Instance.isLoading) end++;
+        }
+        return seen.ToArray();
+    }
+}

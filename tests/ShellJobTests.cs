@@ -1,0 +1,196 @@
+/*
+ * Jobs J01-J10, J37 and J38 through the start: boot, menu navigation, popups and the nag chain,
+ * toasts, pause and settings, the loading screen, the tutorial, sound, reminder badges, saves,
+ * sign-in and the debug console.
+ */
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ShellJobTests
+{
+    static void OnScreen(string expected)
+    {
+        string screen = GameHost.Screen();
+        Assert.True(screen.Contains(expected), "not on screen: " + expected + "\n" + screen);
+    }
+
+    [Fact]
+    public void J01_FirstStartAsksConsentOnceAndStartsTheTutorial_ReturningPlayerGetsTheMenu()
+    {
+        GameBoot.NewPlayer();
+        Assert.True(MenuManager.Instance.gdprWindow.gameObject.activeSelf);
+        Assert.False(Bootstrap.BootstrapFinished);
+
+        GameHost.Execute("click accept");
+        GameHost.Wait(2);
+        Assert.True(Bootstrap.BootstrapFinished);
+        Assert.Equal(LevelType.tutorial, LevelManager.Instance.currentLevelType);
+        Assert.Equal(1, SaveDataManager.Instance.playerAnalytics.numTimesLoaded);
+
+        SimpleSerial.SetInt("TutState", (int)TutState.doneFirstLevel, true);
+        GameBoot.Restart();
+        Assert.False(MenuManager.Instance.gdprWindow.gameObject.activeSelf);
+        Assert.Equal(MenuPanel.PANEL_INTRO, MenuManager.Instance.currentPanel);
+        Assert.Equal(2, SaveDataManager.Instance.playerAnalytics.numTimesLoaded);
+    }
+
+    [Fact]
+    public void J02_MenuButtonsChangePanels_EscapeOnTheMenuShowsTheBackScreen()
+    {
+        GameBoot.Returning();
+        GameHost.Execute("click mainmenu_options");
+        Assert.Equal(MenuPanel.PANEL_OPTIONS, MenuManager.Instance.currentPanel);
+        GameHost.Execute("click mainMenu_back");
+        Assert.Equal(MenuPanel.PANEL_INTRO, MenuManager.Instance.currentPanel);
+        Assert.False(MenuManager.Instance.backButton.gameObject.activeSelf);
+
+        GameHost.Execute("key Escape");
+        Assert.Equal(MenuPanel.PANEL_BACKSCREEN, MenuManager.Instance.currentPanel);
+        Assert.True(GameState.isBackscreen);
+        GameHost.Execute("click mainMenu_back");
+        Assert.Equal(MenuPanel.PANEL_INTRO, MenuManager.Instance.currentPanel);
+    }
+
+    [Fact]
+    public void J03_APopupShowsAndCloses_ASecondIsRefusedWhileOneIsUp()
+    {
+        GameBoot.Returning();
+        GameHost.Execute("click mainmenu_options");
+        GameHost.Execute("click xpButton");
+        GameHost.Wait(1);
+        PopupWindow xp = PopupManager.Instance.topmostWindow;
+        Assert.NotNull(xp);
+        Assert.True(PopupManager.Instance.commonBackground == null || PopupManager.Instance.isAnyWindowActiveOrActivating);
+
+        PopupManager.Instance.ShowPopup_Login(null);
+        Assert.Same(xp, PopupManager.Instance.topmostWindow);
+        Assert.False(PopupManager.Instance.popup_login.gameObject.activeSelf);
+
+        GameHost.Execute("click cached_ok");
+        GameHost.Wait(1);
+        Assert.Null(PopupManager.Instance.topmostWindow);
+        Assert.Empty(PopupManager.Instance.windowStack);
+    }
+
+    [Fact]
+    public void J03_ReturningToTheMenuRunsTheNagChainUntilDone()
+    {
+        GameBoot.Returning();
+        Assert.True(PopupChain.lastInstance.nagsThisSession > 0);
+        Assert.True(PopupChain.lastInstance.doneNagging);
+    }
+
+    [Fact]
+    public void J04_ToastsShowTwoAtATimeOneEveryPointSixSeconds()
+    {
+        GameBoot.Returning();
+        for (int i = 0; i < 3; i++) Toaster.Instance.MakeToast("Toast " + i, "body", "icon");
+        GameHost.Wait(0.1f);
+        Assert.Single(Toaster.Instance.toasties);
+        GameHost.Wait(0.6f);
+        Assert.Equal(2, Toaster.Instance.toasties.Count);
+        Assert.Contains("Toast 1", GameHost.Screen());
+        GameHost.Wait(8);
+        Assert.Empty(Toaster.Instance.toasties);
+        Assert.Empty(Toaster.Instance.queue);
+    }
+
+    [Fact]
+    public void J08_SoundChannelsFollowTheMultiPlayRules()
+    {
+        GameBoot.Returning();
+        SoundManager sound = SoundManager.Instance;
+        sound.StopAll();
+        int Playing(SoundID id) => sound.audioChannels.Count(c => c.isPlaying && c.currentlyPlayingID == id);
+
+        sound.PlaySound(SoundID.headshot);
+        sound.PlaySound(SoundID.headshot);
+        Assert.Equal(2, Playing(SoundID.headshot));
+        Assert.True(sound.PlaySound(SoundID.music_main));
+        Assert.False(sound.PlaySound(SoundID.music_main));
+        sound.PlaySound(SoundID.click);
+        sound.PlaySound(SoundID.click);
+        Assert.Equal(1, Playing(SoundID.click));
+
+        GameState.Pause(true);
+        GameHost.Wait(0.1f);
+        Assert.Equal(0f, sound.audioChannels.First(c => c.currentlyPlayingID == SoundID.music_main).mySource.pitch, 3);
+        GameState.Pause(false);
+
+        sound.StopAll(SoundID.headshot);
+        Assert.Equal(0, Playing(SoundID.headshot));
+        Assert.Equal(1, Playing(SoundID.music_main));
+        sound.StopAll();
+        Assert.DoesNotContain(sound.audioChannels, c => c.isPlaying);
+    }
+
+    [Fact]
+    public void J09_BadgesShowTheCountAndNinePlus()
+    {
+        GameBoot.Returning();
+        ReminderManager.ClearBlobs(BlobType.inventory);
+        ReminderManager.AddBlob(BlobType.inventory);
+        GameHost.Wait(0.5f);
+        OnScreen("mainmenu_inventory/badge/count: 1");
+        for (int i = 0; i < 10; i++) ReminderManager.AddBlob(BlobType.inventory);
+        GameHost.Wait(0.5f);
+        OnScreen("mainmenu_inventory/badge/count: 9+");
+        ReminderManager.ClearBlobs(BlobType.inventory);
+        GameHost.Wait(0.5f);
+        Assert.DoesNotContain("mainmenu_inventory/badge/count", GameHost.Screen());
+    }
+
+    [Fact]
+    public void J10_ProgressSurvivesARestart()
+    {
+        GameBoot.Returning();
+        Stats.AddGold(25, true);
+        SaveDataManager.Instance.playerSettings.leftHanded = true;
+        SaveDataManager.Instance.SaveSingle(SaveDataManager.SaveDataTypes.SavedData_Settings);
+        GameBoot.Restart();
+        Assert.Equal(25, Stats.PlayerGold);
+        Assert.True(SaveDataManager.Instance.playerSettings.leftHanded);
+        Assert.True(TutorialManager.AtLeast(TutState.doneFirstLevel));
+    }
+
+    [Fact]
+    public void J37_SignInGreetsTheNamedPlayer_WithoutANameItRefuses()
+    {
+        GameBoot.Returning();
+        GooglePlayManager.localPlayerName = "";
+        GameHost.Execute("click mainmenu_options");
+        GameHost.Execute("click loginbutton");
+        GameHost.Wait(1);
+        GameHost.Execute("click login");
+        GameHost.Wait(1);
+        OnScreen("Couldn't log in!");
+        GameHost.Execute("click cached_ok");
+        GameHost.Wait(1);
+
+        GooglePlayManager.localPlayerName = "Ana";
+        GameHost.Execute("click login");
+        GameHost.Wait(1);
+        OnScreen("Hi, Ana");
+        GameHost.Execute("click cached_ok");
+        GameHost.Wait(1);
+        OnScreen("ProfilePic/name: Ana");
+        GooglePlayManager.localPlayerName = "";
+    }
+
+    [Fact]
+    public void J38_TheSecretTapCodeOpensTheDebugConsoleWithTheLog()
+    {
+        GameBoot.Returning();
+        Assert.DoesNotContain("debug console", GameHost.Screen());
+        // Quarters of the top half: 1 = third quarter top row, 2 = last quarter top row, 3 and 4 the row below.
+        foreach (char c in "1234223432344234")
+        {
+            string at = c == '1' ? "800 600" : c == '2' ? "1100 600" : c == '3' ? "800 450" : "1100 450";
+            GameHost.Execute("tap " + at);
+        }
+        Debug.Log("marker line");
+        OnScreen("debug console, 30 fps");
+        OnScreen("marker line");
+    }
+}

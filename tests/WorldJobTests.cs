@@ -1,0 +1,470 @@
+// Levels and play through the start (J25-J34, and J01's tutorial level and menu backdrop): level
+// select, starting a mission, shooting, the soldiers, damage, the kill cam, the end of a mission,
+// the rating prompt, the daily special mission and the attract camera; then the rules they rest
+// on: difficulty and level choice for a progress, explosion falloff, pass and fail conditions.
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class WorldJobTests : IDisposable
+{
+    public void Dispose()
+    {
+        Time.timeScale = 1f;
+        Engine.Reset();
+    }
+
+    static IngameCamera Cam { get { return CameraManager.Instance.cam_ingame; } }
+
+    /// <summary>A returning player on the level select screen.</summary>
+    static void LevelSelectScreen()
+    {
+        GameBoot.Returning();
+        GameHost.Execute("click mainMenu_play");
+        GameHost.Execute("click armoury_play");
+        Assert.Equal(MenuPanel.PANEL_LEVELSELECT, MenuManager.Instance.currentPanel);
+    }
+
+    /// <summary>Plays a mission of the category from the level select, past the intro.</summary>
+    static void StartMission(string category)
+    {
+        LevelSelectScreen();
+        GameHost.Execute("click level_" + category);
+        GameHost.Execute("click play");
+        EnterLevel();
+    }
+
+    /// <summary>Starts the level of the debug picker's button for the type, past the intro.</summary>
+    static void StartDebugLevel(string type)
+    {
+        LevelSelectScreen();
+        GameHost.Execute("click debug_levels");
+        GameHost.Execute("click debug_" + type + "(Clone)");
+        EnterLevel();
+    }
+
+    static void EnterLevel()
+    {
+        GameHost.Wait(4);
+        GameHost.Execute("click intro_enterLevel");
+        GameHost.Wait(0.5f);
+    }
+
+    /// <summary>Runs frames until the condition holds or the seconds pass; whether it held.</summary>
+    static bool WaitFor(Func<bool> condition, float seconds)
+    {
+        for (float t = 0; t < seconds && !condition(); t += 0.1f) GameHost.Wait(0.1f);
+        return condition();
+    }
+
+    /// <summary>Where the crosshair's line crosses the given height.</summary>
+    static Vector3 InSights(float height)
+    {
+        Transform cam = CameraManager.Instance.myCamera.transform;
+        return cam.position + cam.forward * ((height - cam.position.y) / cam.forward.y);
+    }
+
+    static BipedBase[] Soldiers()
+    {
+        return UnityEngine.Object.FindObjectsOfType<BipedBase>().Where(b => b.myPreviewType == PreviewType.notPreview && !b.dead).ToArray();
+    }
+
+    /// <summary>Stands the soldier where the crosshair's line crosses the given height, moved sideways
+    /// by side metres, then fires.</summary>
+    static void ShootAt(BipedBase b, float height = 1.15f, float side = 0)
+    {
+        Vector3 p = InSights(height) + CameraManager.Instance.myCamera.transform.right * side;
+        b.transform.position = new Vector3(p.x, 0, p.z);
+        UnityEngine.Random.InitState(7);
+        GameHost.Execute("click fire");
+    }
+
+    [Fact]
+    public void J01_NewPlayerPlaysTheTutorialLevelBackToTheMenu()
+    {
+        GameBoot.NewPlayer();
+        GameHost.Execute("click accept");
+        GameHost.Wait(3);
+        Assert.Equal("w0_tutorial", LevelBlob.Instance.name);
+        Assert.Equal(TutState.howTodrag, TutorialManager.currentState);
+        Assert.Contains("Drag to aim", GameHost.Screen());
+
+        GameHost.Execute("drag 90 0");
+        GameHost.Wait(3);
+        Assert.Equal(TutState.howToZoom, TutorialManager.currentState);
+        GameHost.Execute("zoom 1");
+        GameHost.Wait(2.5f);
+        Assert.Equal(TutState.howToFire, TutorialManager.currentState);
+        GameHost.Execute("click fire");
+        Assert.Equal(CamMode.BULLET, CameraManager.Instance.currentMode);
+        GameHost.Wait(11);
+        Assert.Equal(TutState.howToSwitchWeapons, TutorialManager.currentState);
+        GameHost.Execute("click switchWeapon");
+        GameHost.Wait(2);
+        GameHost.Execute("click spotter");
+        Assert.Equal(TutState.finishThem, TutorialManager.currentState);
+        GameHost.Execute("click fire");
+        GameHost.Wait(12);
+        Assert.Equal(CamMode.WON, CameraManager.Instance.currentMode);
+        Assert.Equal((int)TutState.doneFirstLevel, SimpleSerial.GetInt("TutState", 0));
+
+        GameHost.Execute("click levelPassedContinue");
+        GameHost.Wait(1);
+        if (GameState.isPaused) GameHost.Execute("click skip");
+        GameHost.Wait(2);
+        Assert.Equal(MenuPanel.PANEL_INTRO, MenuManager.Instance.currentPanel);
+        Assert.True(LevelBlob.Instance.isDemo);
+        Assert.Equal(CamMode.RANDOM, CameraManager.Instance.currentMode);
+    }
+
+    [Fact]
+    public void J25_LevelSelectShowsProgressMissionInfoWarningsAndTheDebugPicker()
+    {
+        LevelManager.wonLastGame = false;
+        LevelSelectScreen();
+        string screen = GameHost.Screen();
+        Assert.Contains("level_main/progress: 0/20", screen);
+        Assert.Contains("level_sniper/progress: 0/ :infinity:", screen);
+        Assert.Contains("missionInfo/missionTitle: Sniper Training", screen);
+
+        GameHost.Execute("click level_boss");
+        screen = GameHost.Screen();
+        Assert.Contains("missionInfo/missionTitle: Boss Missions", screen);
+        Assert.Contains("damage is required!", screen);
+        Assert.Contains("missionInfo/play_disabled/label: LOCKED", screen);
+        Assert.DoesNotContain("missionInfo/play/label", screen);
+
+        GameHost.Execute("click level_main");
+        screen = GameHost.Screen();
+        Assert.Contains("missionInfo/progress: 0 of 20", screen);
+        Assert.Contains("missionInfo/play/label: PLAY", screen);
+
+        LevelManager.Instance.Increment(0, LevelType.main);
+        GameHost.Execute("click worldNext");
+        Assert.Contains("level_main/progress: 1/20", GameHost.Screen());
+        GameHost.Execute("click debug_levels");
+        screen = GameHost.Screen();
+        Assert.Contains("debugTitle: DEBUG SELECT: World 1 of 2", screen);
+        Assert.Contains("debugBoss: Boss: (2 )", screen);
+        GameHost.Execute("click debug_main(Clone)");
+        GameHost.Wait(3);
+        Assert.Equal("w1_main_1", LevelBlob.Instance.name);
+        Assert.Equal(LevelType.main, LevelManager.Instance.currentLevelType);
+    }
+
+    [Fact]
+    public void J26_StartingAMissionUsesEnergyLoadsItAndFliesInToThePlayer()
+    {
+        LevelSelectScreen();
+        GameHost.Execute("click level_main");
+        for (int i = 0; i < 5; i++) Stats.Instance.ConsumeEnergy();
+        GameHost.Execute("click play");
+        Assert.Equal("popup_refillScreen", PopupManager.Instance.topmostWindow.name);
+        Assert.True(GameState.isMenu);
+        GameBoot.ClosePopup();
+
+        Stats.Instance.AddEnergy(5);
+        GameHost.Execute("click play");
+        Assert.Equal(4, Stats.Instance.energy);
+        Assert.Equal(MenuPanel.PANEL_LOADING, MenuManager.Instance.currentPanel);
+        GameHost.Wait(4);
+        Assert.Equal(CamMode.INTRO, CameraManager.Instance.currentMode);
+        Assert.Equal("w0_main_0", LevelBlob.Instance.name);
+        Assert.Contains("panel_intro/missionDetail: Time: [FF6600]60[-]s", GameHost.Screen());
+        GameHost.Execute("click intro_enterLevel");
+        Assert.Equal(CamMode.INGAME, CameraManager.Instance.currentMode);
+        Assert.Equal(CameraManager.Instance.myCamera.transform.parent, Cam.rotationParent);
+        Assert.Contains("TimerUI/objective: [FF6600]3[-] targets.", GameHost.Screen());
+    }
+
+    [Fact]
+    public void J27_AimZoomFireHitMissBreachReloadSwitchAndBreath()
+    {
+        StartMission("main");
+        GameHost.Execute("drag 100 0");
+        Assert.True(Cam.xRotationTarg > 10);
+        GameHost.Execute("drag -100 0");
+        GameHost.Wait(1);
+        GameHost.Execute("zoom 0.5");
+        GameHost.Wait(1);
+        Assert.Contains("zoomSlider/zoom: 1.", GameHost.Screen());
+        Assert.Equal(2, IngameUI.Instance.healthLabels.Count);
+
+        BipedBase[] s = Soldiers();
+        ShootAt(s[0]);
+        string screen = GameHost.Screen();
+        Assert.Contains("IngameUI/ammo: x3", screen);
+        Assert.Contains("hitLabel(Clone): " + Mathf.CeilToInt(Cam.myWeapon.defactoDamage(StatType.ACTUAL)), screen);
+        Assert.True(s[0].health < s[0].startHealth);
+        Assert.True(WaitFor(() => Cam.myState == ShootyState.aimingAtThings, 1));
+
+        // A near miss into the sand; the second shot works the bolt.
+        s[0].transform.position += Vector3.right * 20;
+        ShootAt(s[1], 1.15f, 0.35f);
+        string sc = GameHost.Screen();
+        Assert.True(sc.Contains("hitLabel(Clone): MISS"), sc + "\n" + s[1].isTagged + " " + s[1].health + " " + s[1].transform.position + " cam " + CameraManager.Instance.myCamera.transform.position + CameraManager.Instance.myCamera.transform.forward + " tp " + Cam.cachedDamageTargetPoint + " taker " + Cam.cachedDamageTaker);
+        Assert.Equal(s[1].startHealth, s[1].health);
+        Assert.True(WaitFor(() => Cam.myState == ShootyState.breachOrBolt, 1));
+        Assert.True(WaitFor(() => Cam.myState == ShootyState.aimingAtThings, 2));
+
+        GameHost.Execute("click fire");
+        GameHost.Wait(1.5f);
+        GameHost.Execute("click fire");
+        Assert.Contains("IngameUI/ammo: x0", GameHost.Screen());
+        Assert.True(WaitFor(() => Cam.myState == ShootyState.reloading, 1));
+        Assert.True(WaitFor(() => Cam.myState == ShootyState.aimingAtThings, 3));
+        Assert.Contains("IngameUI/ammo: x" + (int)Cam.myWeapon.defactoChamberSize(StatType.ACTUAL), GameHost.Screen());
+
+        GameHost.Execute("click breath");
+        Assert.Equal(BreathState.active, Cam.breathState);
+        GameHost.Execute("click switchWeapon");
+        GameHost.Wait(1.5f);
+        Assert.Equal(1, WeaponDetails.Instance.activeWeaponSlot);
+        Assert.Equal(WeaponType.rifle, Cam.myWeapon.myWeaponType);
+    }
+
+    [Fact]
+    public void J28_SoldiersPatrolHearTakeCoverShootFleeEscapeRespawnAndDie()
+    {
+        StartMission("main");
+        BipedBase[] s = Soldiers();
+        Assert.Equal(2, s.Length);
+        Vector3 start = s[0].transform.position;
+        Assert.Equal(BipedBase.SubState.idle_patrolPoints, s[0].currentSubState);
+        Assert.True(WaitFor(() => s[0].transform.position != start, 7));
+
+        // A shot into the sand nearby: the closer one comes to look.
+        ShootAt(s[1], 1.15f, 0.35f);
+        Assert.Equal(BipedBase.MacroState.INVESTIGATE, s[1].currentMacroState);
+
+        Assert.True(0 == LevelBlob.Instance.enemyDeathCount, "a");
+        Assert.True(WaitFor(() => s[0].currentSubState == BipedBase.SubState.shooting_coverFire, 20));
+        Assert.True(s[0].lastCoverPoint.isClaimed);
+        Assert.True(WaitFor(() => IngameUI.Instance.hitIndicators.Any(h => h.isBusy), 4));
+
+        Assert.True(WaitFor(() => s[0].currentMacroState == BipedBase.MacroState.FLEE, 8));
+        Assert.True(WaitFor(() => LevelBlob.Instance.enemyEscapeeCount >= 1, 30));
+        Assert.True(WaitFor(() => LevelBlob.Instance.GetComponentsInChildren<SoldierSpawner>(true).Any(sp => sp.spawnedSoldiers.Count == 2), 3));
+        Assert.True(0 == LevelBlob.Instance.enemyDeathCount, "b" + string.Join("\n", UnityEngine.Object.FindObjectsOfType<BipedBase>().Select(b => b.name + " " + b.currentMacroState + " " + b.health + " " + b.transform.position)));
+
+        BipedBase target = Soldiers()[0];
+        ShootAt(target, 1.65f);
+        Assert.True(target.dead);
+        Assert.True(target.isRagdolled);
+        Assert.Equal(BipedBase.MacroState.CATDEAD, target.currentMacroState);
+        Assert.True(1 == LevelBlob.Instance.enemyDeathCount, string.Join("\n", UnityEngine.Object.FindObjectsOfType<BipedBase>().Select(b => b.name + " " + b.currentMacroState + " " + b.health + " " + b.transform.position)) + string.Join("\n", GameHost.LastLog(80)));
+    }
+
+    [Fact]
+    public void J29_BodyAndHeadDamageBarrelSplashGibsPropsAndLabels()
+    {
+        StartMission("main");
+        BipedBase[] s = Soldiers();
+        float weaponDamage = Cam.myWeapon.defactoDamage(StatType.ACTUAL);
+        ShootAt(s[0]);
+        Assert.Equal(s[0].startHealth - weaponDamage, s[0].health, 2);
+        Assert.Contains("Toaster/toast(Clone)/title: Body shot", GameHost.Screen());
+        GameHost.Wait(1.5f);
+
+        s[0].transform.position += Vector3.right * 20;
+        s[1].bulletResistanceMultiplier = 0.5f;
+        ShootAt(s[1]);
+        Assert.Equal(s[1].startHealth - weaponDamage * 0.5f, s[1].health, 2);
+        GameHost.Wait(1.5f);
+
+        // The barrel: it breaks, its pieces fly, and its blast kills a soldier beside it.
+        Fragmentable barrel = UnityEngine.Object.FindObjectsOfType<Fragmentable>()[0];
+        barrel.transform.position = InSights(0.6f);
+        s[1].transform.position = barrel.transform.position + new Vector3(2, -0.6f, 0);
+        GameHost.Execute("click fire");
+        Assert.True(barrel.dead);
+        Assert.All(barrel.gibs, g => Assert.Equal(GibPhase.active, g.myPhase));
+        GameHost.Wait(1);
+        Assert.All(barrel.gibs, g => Assert.Equal(GibPhase.phase2, g.myPhase));
+        Assert.True(s[1].dead);
+        Assert.Equal(1, LevelBlob.Instance.enemyDeathCount);
+
+        PhysicsObject crate = UnityEngine.Object.FindObjectsOfType<PhysicsObject>()[0];
+        GameHost.Wait(1.5f);
+        crate.transform.position = InSights(3);
+        GameHost.Execute("click fire");
+        Assert.Equal(PhysicsObject.PhysObjectState.unvirgin, crate.myState);
+        Assert.False(crate.myRigidBody.isKinematic);
+    }
+
+    [Fact]
+    public void J30_J31_KillingShotRunsTheKillCamThenTheWinScreenGrantsXPAndLoot()
+    {
+        StartDebugLevel("boss");
+        SaveDataManager.Instance.playerAnalytics.numGamesEnded = 5;
+        BipedBase boss = Soldiers()[0];
+        int xp = Stats.Instance.XP;
+
+        ShootAt(boss, 1.65f);
+        Assert.Equal(CamMode.BULLET, CameraManager.Instance.currentMode);
+        Assert.True(MotionManager.inSequence);
+        Assert.True(Time.timeScale < 0.01f);
+        Assert.True(WaitFor(() => boss.dead, 8));
+        Assert.True(Time.timeScale < 1f);
+        Assert.True(WaitFor(() => CameraManager.Instance.currentMode == CamMode.WON, 6));
+        Assert.Equal(1f, Time.timeScale);
+
+        string screen = GameHost.Screen();
+        Assert.Contains("panel_won/result: Mission Passed", screen);
+        int reward = Stats.Instance.XP - xp;
+        Assert.True(reward > 0);
+        Assert.Contains("panel_won/xp: XP: " + reward, screen);
+        Assert.Equal(1, LevelManager.Instance.GetCompletionProgress(0, LevelType.boss));
+
+        GameHost.Execute("click levelPassedContinue");
+        GameHost.Wait(2);
+        Assert.Equal(MenuPanel.PANEL_INTRO, MenuManager.Instance.currentPanel);
+        Assert.Contains(InventoryManager.Instance.items, a => a != null && a.myType != AugType.none);
+    }
+
+    [Fact]
+    public void J31_TimeRunningOutFailsWithItsReasonAndOKReturnsToTheMenu()
+    {
+        StartMission("main");
+        LevelBlob.Instance.DebugAdvanceTimer();
+        LevelBlob.Instance.DebugAdvanceTimer();
+        GameHost.Wait(0.5f);
+        Assert.Equal(CamMode.LOST, CameraManager.Instance.currentMode);
+        string screen = GameHost.Screen();
+        Assert.Contains("panel_lost/reason: Didn't kill enough targets!", screen);
+        Assert.Contains("panel_lost/result: Mission [FF6600]FAILED[-]", screen);
+        Assert.Contains("panel_lost/levelPassedRetry/label: RETRY", screen);
+        Assert.Equal(0, LevelManager.Instance.GetCompletionProgress(0, LevelType.main));
+        GameHost.Execute("click levelPassedContinue");
+        GameHost.Wait(2);
+        Assert.Equal(MenuPanel.PANEL_INTRO, MenuManager.Instance.currentPanel);
+        Assert.Equal(1, SaveDataManager.Instance.playerAnalytics.numGamesFailed);
+    }
+
+    [Fact]
+    public void J32_FirstWonGameAsksForARatingAndSavesIt()
+    {
+        StartDebugLevel("boss");
+        ShootAt(Soldiers()[0], 1.65f);
+        Assert.True(WaitFor(() => CameraManager.Instance.currentMode == CamMode.WON, 14));
+        GameHost.Execute("click levelPassedContinue");
+        GameHost.Wait(0.5f);
+        Assert.True(GameState.isPaused);
+        StarRating rating = UnityEngine.Object.FindObjectsOfType<StarRating>().Single();
+        GameHost.Execute("click star3");
+        rating.OkClicked();
+        GameHost.Wait(2);
+        Assert.Equal(3, SaveDataManager.Instance.playerAnalytics.firstRating);
+        Assert.Equal(MenuPanel.PANEL_INTRO, MenuManager.Instance.currentPanel);
+        GameBoot.Restart();
+        Assert.Equal(3, SaveDataManager.Instance.playerAnalytics.firstRating);
+    }
+
+    [Fact]
+    public void J33_DailySpecialMissionIsLockedWithItsCountdownThenPlayable()
+    {
+        GameBoot.Returning();
+        SaveDataManager.Instance.playerAnalytics.LastDailyMissionTimeStamp = TimeManager.Instance.CurrentTimeWrapper - 3000;
+        GameHost.Wait(3);
+        Assert.Contains("bonusMission/timer: 23h", GameHost.Screen());
+        GameHost.Execute("click bonusMission");
+        GameHost.Wait(1);
+        Assert.Equal("popup_generic", PopupManager.Instance.topmostWindow.name);
+        Assert.True(GameHost.Screen().Contains("Check back in [ff6600]23h"), GameHost.Screen());
+        GameBoot.ClosePopup();
+
+        SaveDataManager.Instance.playerAnalytics.LastDailyMissionTimeStamp -= 86400;
+        GameHost.Execute("click bonusMission");
+        EnterLevel();
+        Assert.Equal(LevelType.special, LevelManager.Instance.currentLevelType);
+        Assert.Equal("w0_special_0", LevelBlob.Instance.name);
+        Assert.Contains(":barrel:", GameHost.Screen());
+    }
+
+    [Fact]
+    public void J34_MenuShowsTheLastWorldsDemoLevelWithTheAttractCamera()
+    {
+        GameBoot.Returning();
+        Assert.Equal("w0_demo", LevelBlob.Instance.name);
+        Assert.Equal(CamMode.RANDOM, CameraManager.Instance.currentMode);
+        RandomFocusCamera attract = CameraManager.Instance.cam_random;
+        FocusPoint first = attract.currentFocusPoint;
+        Assert.NotNull(first);
+        GameHost.Wait(20);
+        Assert.NotEqual(first, attract.currentFocusPoint);
+
+        SaveDataManager.Instance.playerAnalytics.lastPlayedWorldID = 1;
+        GameBoot.Restart();
+        Assert.Equal("w1_demo", LevelBlob.Instance.name);
+    }
+
+    [Fact]
+    public void Rules_DifficultyAndLevelForAProgress()
+    {
+        GameBoot.Returning();
+        LevelManager lm = LevelManager.Instance;
+        Assert.Equal(1.3f, lm.DifficultyForProgress(0, LevelType.main, 10), 4);
+        Assert.Equal(1.2f, lm.DifficultyForProgress(0, LevelType.sniper, 10), 4);
+        Assert.Equal("w0_main_0", lm.GetLevelForProgress(0, LevelType.main, 0).name);
+        Assert.Equal("w1_main_1", lm.GetLevelForProgress(0, LevelType.main, 3).name);
+        Assert.Equal("w1_sniper_0", lm.GetLevelForProgress(0, LevelType.sniper, 0).name);
+        Assert.Equal("w1_boss_1", lm.GetLevelForProgress(0, LevelType.boss, 3).name);
+
+        // Soldiers' health follows the difficulty of the player's progress.
+        for (int i = 0; i < 10; i++) lm.Increment(0, LevelType.main);
+        GameHost.Execute("click mainMenu_play");
+        GameHost.Execute("click armoury_play");
+        GameHost.Execute("click level_main");
+        GameHost.Execute("click play");
+        EnterLevel();
+        Assert.Equal(95f * 1.3f, Soldiers()[0].startHealth, 2);
+    }
+
+    [Fact]
+    public void Rules_ExplosionDamageFallsOffWithDistanceAndResistance()
+    {
+        GameObject go = new GameObject("barrel");
+        DamageTaker barrel = go.AddComponent<DamageTaker>();
+        barrel.myDamageType = DamageTaker.DamageType.explosion;
+        barrel.damageStrength = 400;
+        barrel.damageRadius = 10;
+        DamageTaker target = new GameObject("target").AddComponent<DamageTaker>();
+        target.health = 1000;
+        Assert.Equal(400f, target.SimulateDamageFromSource(barrel, Vector3.zero, Vector3.zero, false), 2);
+        Assert.Equal(300f, target.SimulateDamageFromSource(barrel, Vector3.zero, new Vector3(5, 0, 0), false), 2);
+        Assert.Equal(0f, target.SimulateDamageFromSource(barrel, Vector3.zero, new Vector3(10, 0, 0), false), 2);
+        target.explosionResistanceMultiplier = 0.5f;
+        Assert.Equal(150f, target.SimulateDamageFromSource(barrel, Vector3.zero, new Vector3(5, 0, 0), false), 2);
+        Assert.Equal(1500f, target.SimulateDamageFromSource(barrel, Vector3.zero, new Vector3(5, 0, 0), true), 2);
+    }
+
+    [Fact]
+    public void Rules_KillsPassEscapesAndTimeFailAndExtraTimeCountsOnce()
+    {
+        StartMission("main");
+        LevelBlob blob = LevelBlob.Instance;
+        blob.DebugAdvanceTimer();
+        float left = blob.timeRemaining;
+        blob.addTime(10);
+        Assert.Equal(left + 10, blob.timeRemaining, 2);
+
+        blob.RegisterEnemyEscapee(null);
+        blob.RegisterEnemyEscapee(null);
+        Assert.True(GameState.isGameplay);
+        blob.RegisterEnemyEscapee(null);
+        Assert.True(GameState.isFailed);
+        Assert.Equal("Too many targets escaped!", LevelManager.Instance.lastFailReason);
+
+        GameHost.Wait(1);
+        GameHost.Execute("click levelPassedRetry");
+        EnterLevel();
+        blob = LevelBlob.Instance;
+        blob.RegisterEnemyDeath(null);
+        blob.RegisterEnemyDeath(null);
+        Assert.True(GameState.isGameplay);
+        blob.RegisterEnemyDeath(null);
+        Assert.True(GameState.isWon);
+        Assert.Equal(1, LevelManager.Instance.GetCompletionProgress(0, LevelType.main));
+    }
+}
