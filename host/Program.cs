@@ -156,6 +156,9 @@ public static class GameHost
     {
         GameObject go = Scenes.FindActive(name);
         if (go == null) return "no active object named " + name;
+        PopupWindow popup = PopupManager.Instance != null ? PopupManager.Instance.topmostWindow : null;
+        if (popup != null && PopupManager.Instance.commonBackground.activeInHierarchy && !go.transform.IsChildOf(popup.transform))
+            return name + " is behind the popup " + popup.name;
         UICamera.Notify(go, message, value);
         return "";
     }

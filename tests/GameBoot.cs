@@ -45,6 +45,25 @@ public static class GameBoot
         for (int i = 0; i < 6 && PopupManager.Instance.topmostWindow != null; i++) ClosePopup();
     }
 
+    /// <summary>From the main menu into a main mission, past its intro fly-by.</summary>
+    public static void StartMission()
+    {
+        GameHost.Execute("click mainMenu_play");
+        GameHost.Execute("click armoury_play");
+        GameHost.Execute("click level_main");
+        GameHost.Execute("click play");
+        GameHost.Wait(4);
+        GameHost.Execute("click intro_enterLevel");
+        GameHost.Wait(0.5f);
+    }
+
+    /// <summary>Fails with the whole screen unless the screen shows the text.</summary>
+    public static void OnScreen(string text)
+    {
+        string screen = GameHost.Screen();
+        Xunit.Assert.True(screen.Contains(text), "'" + text + "' not on the screen:\n" + screen);
+    }
+
     /// <summary>Answers the open popup with its close button, as a player would.</summary>
     public static void ClosePopup()
     {

@@ -110,6 +110,55 @@ public class ItemsJobTests : IDisposable
         Assert.Equal(5 - sold, Count(AugType.upgrade));
     }
 
+    /// <summary>From the menu into a main mission, past its intro.</summary>
+    static void StartMission()
+    {
+        Click("mainMenu_play");
+        Click("armoury_play");
+        Click("level_main");
+        Click("play", 4);
+        Click("intro_enterLevel");
+    }
+
+    [Fact]
+    public void J17_ABoostButtonActivatesItsBoost_AnEmptyOneOffersThePurchase()
+    {
+        Menu();
+        Give(AugType.eagle, 1);
+        Give(AugType.gojuice, 2);
+        Give(AugType.rampage, 1);
+        StartMission();
+        AugButton[] buttons = AugButtonSetup.lastInstance == null ? UnityEngine.Object.FindObjectOfType<AugButtonSetup>().childButtons : AugButtonSetup.lastInstance.childButtons;
+        Assert.Equal(new[] { AugType.eagle, AugType.rampage, AugType.gojuice }, buttons.Select(b => b.myType));
+        Shows("boost_2/icon_boost_2/stackLabel: 2");
+
+        float time = LevelBlob.Instance.timeRemaining;
+        Click("boost_2");
+        Assert.True(AugManager.Instance.IsAugmentActive(AugType.gojuice));
+        Assert.InRange(LevelBlob.Instance.timeRemaining, time + 9, time + 10);
+        Assert.Equal(1, Count(AugType.gojuice));
+        Assert.Equal(AugButtonState.countingDown, buttons[1].myState);
+        Click("boost_1");
+        Assert.False(AugManager.Instance.IsAugmentActive(AugType.rampage));
+
+        Weapon gun = CameraManager.Instance.cam_ingame.myWeapon;
+        float damage = gun.defactoDamage(StatType.ACTUAL);
+        GameHost.Wait(AugManager.Instance.cooldownTime1);
+        Assert.Equal(AugButtonState.available, buttons[1].myState);
+        Click("boost_1");
+        Assert.True(AugManager.Instance.IsAugmentActive(AugType.rampage));
+        Assert.Equal(damage * 2, gun.defactoDamage(StatType.ACTUAL), 3);
+
+        Assert.Equal(AugButtonState.empty, buttons[1].myState);
+        Click("boost_1");
+        Assert.True(PauseUI.Instance.IABWindow.gameObject.activeInHierarchy);
+        Shows("Buy [FF6600]5x[-] Rampage");
+        int gold = Stats.PlayerGold;
+        Pay(PauseUI.Instance.IABWindow.cachedUniquePayload);
+        Assert.Equal(5, Count(AugType.rampage));
+        Assert.Equal(gold + 50, Stats.PlayerGold);
+    }
+
     [Fact]
     public void J18_OnANewDayTheClaimPopupShowsTheItemAndStreakBonus_TheCalendarShowsTheStates()
     {
@@ -251,6 +300,25 @@ public class ItemsJobTests : IDisposable
         GameHost.Wait(1);
         Assert.Equal(gold + 600, Stats.PlayerGold);
         Assert.False(SaveDataManager.Instance.canShowAds);
+    }
+
+    [Fact]
+    public void J23_TheInLevelOfferIsNotCharged_APaidReceiptGrantsItsItems()
+    {
+        Menu();
+        Give(AugType.rampage, 1);
+        StartMission();
+        Click("boost_0");
+        Click("boost_0");
+        IngameIAB offer = PauseUI.Instance.IABWindow;
+        Assert.True(offer.gameObject.activeInHierarchy);
+        offer.YesClicked();
+        GameHost.Wait(0.5f);
+        Shows("genericBody: You have [ff6600]not[-] been charged!");
+        Assert.Equal(0, Count(AugType.rampage));
+        Click("cachedPauseOK");
+        Assert.Equal(0, Count(AugType.rampage));
+        Assert.True(GameState.isGameplay);
     }
 
     /// <summary>Makes the billing stand-in's store report a paid purchase (test code only).</summary>

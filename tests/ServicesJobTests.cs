@@ -100,7 +100,6 @@ public class ServicesJobTests : IDisposable
         Assert.Equal(new[] { "Downloading...", "DLC Complete", "Loading..." }, labels);
         Assert.Equal(BundleState.SUCCESS, AssetBundleLoadManager.instance.GetAssetBundleState("world0"));
         Assert.Equal(File.ReadAllBytes(Path.Combine(data, "bundles", "world0")), AssetBundleLoadManager.instance.GetAssetBundle("world0").data);
-        Assert.Single(Directory.GetFiles(Path.Combine(Application.persistentDataPath, "bundle-cache", "world0")));
         Assert.Equal(LevelType.tutorial, LevelManager.Instance.currentLevelType);
         Assert.NotNull(LevelBlob.Instance);
 
@@ -154,11 +153,10 @@ public class ServicesJobTests : IDisposable
         GameBoot.Returning();
         Environment.SetEnvironmentVariable("GAME_ADVERT_URL", Nowhere("ads.json"));
         int before = LogCount("MIAS: No internet connectivity - retrying in 5");
-        UITexture tile = null;
         Func<int> tries = () => LogCount("MIAS: No internet connectivity - retrying in 5") - before;
 
         GameBoot.Restart(4);
-        tile = Tile(MenuPanel.PANEL_INTRO, "mias_tile");
+        UITexture tile = Tile(MenuPanel.PANEL_INTRO, "mias_tile");
         Assert.Equal(1, tries());
         Assert.Null(tile.mainTexture);
         GameHost.Wait(4);

@@ -9,11 +9,7 @@ using Xunit;
 
 public class ShellJobTests
 {
-    static void OnScreen(string expected)
-    {
-        string screen = GameHost.Screen();
-        Assert.True(screen.Contains(expected), "not on screen: " + expected + "\n" + screen);
-    }
+    static void OnScreen(string text) { GameBoot.OnScreen(text); }
 
     [Fact]
     public void J01_FirstStartAsksConsentOnceAndStartsTheTutorial_ReturningPlayerGetsTheMenu()
@@ -61,8 +57,10 @@ public class ShellJobTests
         GameHost.Wait(1);
         PopupWindow xp = PopupManager.Instance.topmostWindow;
         Assert.NotNull(xp);
-        Assert.True(PopupManager.Instance.commonBackground == null || PopupManager.Instance.isAnyWindowActiveOrActivating);
+        Assert.True(PopupManager.Instance.commonBackground.activeSelf);
 
+        Assert.Contains("behind the popup", GameHost.Execute("click mainMenu_back"));
+        Assert.Equal(MenuPanel.PANEL_OPTIONS, MenuManager.Instance.currentPanel);
         PopupManager.Instance.ShowPopup_Login(null);
         Assert.Same(xp, PopupManager.Instance.topmostWindow);
         Assert.False(PopupManager.Instance.popup_login.gameObject.activeSelf);
@@ -70,7 +68,7 @@ public class ShellJobTests
         GameHost.Execute("click cached_ok");
         GameHost.Wait(1);
         Assert.Null(PopupManager.Instance.topmostWindow);
-        Assert.Empty(PopupManager.Instance.windowStack);
+        Assert.False(PopupManager.Instance.commonBackground.activeSelf);
     }
 
     [Fact]
@@ -94,6 +92,75 @@ public class ShellJobTests
         GameHost.Wait(8);
         Assert.Empty(Toaster.Instance.toasties);
         Assert.Empty(Toaster.Instance.queue);
+    }
+
+    [Fact]
+    public void J05_PauseContinueExitConfirmAndTheSavedSettings()
+    {
+        GameBoot.Returning();
+        GameBoot.StartMission();
+        GameHost.Execute("click pause");
+        Assert.True(GameState.isPaused);
+        Assert.Equal(0f, Time.timeScale);
+        GameHost.Execute("click leftHandToggle");
+        GameHost.Execute("slide sensitivitySlider 0.8");
+        GameHost.Execute("click pauseExit");
+        OnScreen("Really exit?");
+        GameHost.Execute("click reallyExitNo");
+        Assert.False(GameState.isPaused);
+
+        bool said = false;
+        CameraManager.Instance.Pause();
+        PauseUI.Instance.ShowYesNo("", "Sure?", "Really?", () => said = true, () => { });
+        OnScreen("genericTitle: Sure?");
+        GameHost.Execute("click cachedPauseYes");
+        Assert.True(said);
+        Assert.False(GameState.isPaused);
+
+        GameHost.Execute("click pause");
+        GameHost.Execute("click pauseExit");
+        GameHost.Execute("click reallyExitYes");
+        GameHost.Wait(2);
+        Assert.True(GameState.isMenu);
+        GameBoot.Restart();
+        Assert.True(SettingsManager.leftHanded);
+        Assert.Equal(0.8f, SaveDataManager.Instance.playerAnalytics.dragSensitivity, 3);
+    }
+
+    [Fact]
+    public void J06_TheLoadingScreenFollowsTheLoaderAndShowsAHint()
+    {
+        GameBoot.Returning();
+        GameHost.Execute("click mainMenu_play");
+        GameHost.Execute("click armoury_play");
+        GameHost.Execute("click play");
+        Assert.Equal(MenuPanel.PANEL_LOADING, MenuManager.Instance.currentPanel);
+        LoadingPanel loading = Object.FindObjectOfType<LoadingPanel>();
+        Assert.False(string.IsNullOrEmpty(loading.hintLabel.text));
+        Assert.Equal(SceneLoader.Instance.currentLoadedPercent / 100f, loading.loadingSlider.value, 2);
+        GameHost.Wait(4);
+        Assert.Equal(MenuPanel.PANEL_INGAME, MenuManager.Instance.currentPanel);
+    }
+
+    [Fact]
+    public void J07_TheTutorialStepsAreSavedAsTheyGo()
+    {
+        GameBoot.NewPlayer();
+        GameHost.Execute("click accept");
+        GameHost.Wait(3);
+        Assert.Equal(TutState.howTodrag, TutorialManager.currentState);
+        OnScreen("Drag to aim");
+        Assert.Equal((int)TutState.howTodrag, SimpleSerial.GetInt("TutState", 0));
+        GameHost.Execute("drag 100 0");
+        GameHost.Wait(1);
+        GameHost.Execute("drag 100 0");
+        GameHost.Wait(2);
+        Assert.Equal(TutState.howToZoom, TutorialManager.currentState);
+        OnScreen("Zoom in on the target");
+        GameHost.Execute("zoom 5");
+        GameHost.Wait(2);
+        Assert.Equal(TutState.howToFire, TutorialManager.currentState);
+        Assert.Equal((int)TutState.howToFire, SimpleSerial.GetInt("TutState", 0));
     }
 
     [Fact]

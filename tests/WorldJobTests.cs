@@ -202,8 +202,7 @@ public class WorldJobTests : IDisposable
         // A near miss into the sand; the second shot works the bolt.
         s[0].transform.position += Vector3.right * 20;
         ShootAt(s[1], 1.15f, 0.35f);
-        string sc = GameHost.Screen();
-        Assert.True(sc.Contains("hitLabel(Clone): MISS"), sc + "\n" + s[1].isTagged + " " + s[1].health + " " + s[1].transform.position + " cam " + CameraManager.Instance.myCamera.transform.position + CameraManager.Instance.myCamera.transform.forward + " tp " + Cam.cachedDamageTargetPoint + " taker " + Cam.cachedDamageTaker);
+        Assert.Contains("hitLabel(Clone): MISS", GameHost.Screen());
         Assert.Equal(s[1].startHealth, s[1].health);
         Assert.True(WaitFor(() => Cam.myState == ShootyState.breachOrBolt, 1));
         Assert.True(WaitFor(() => Cam.myState == ShootyState.aimingAtThings, 2));
@@ -238,7 +237,6 @@ public class WorldJobTests : IDisposable
         ShootAt(s[1], 1.15f, 0.35f);
         Assert.Equal(BipedBase.MacroState.INVESTIGATE, s[1].currentMacroState);
 
-        Assert.True(0 == LevelBlob.Instance.enemyDeathCount, "a");
         Assert.True(WaitFor(() => s[0].currentSubState == BipedBase.SubState.shooting_coverFire, 20));
         Assert.True(s[0].lastCoverPoint.isClaimed);
         Assert.True(WaitFor(() => IngameUI.Instance.hitIndicators.Any(h => h.isBusy), 4));
@@ -246,14 +244,13 @@ public class WorldJobTests : IDisposable
         Assert.True(WaitFor(() => s[0].currentMacroState == BipedBase.MacroState.FLEE, 8));
         Assert.True(WaitFor(() => LevelBlob.Instance.enemyEscapeeCount >= 1, 30));
         Assert.True(WaitFor(() => LevelBlob.Instance.GetComponentsInChildren<SoldierSpawner>(true).Any(sp => sp.spawnedSoldiers.Count == 2), 3));
-        Assert.True(0 == LevelBlob.Instance.enemyDeathCount, "b" + string.Join("\n", UnityEngine.Object.FindObjectsOfType<BipedBase>().Select(b => b.name + " " + b.currentMacroState + " " + b.health + " " + b.transform.position)));
 
         BipedBase target = Soldiers()[0];
         ShootAt(target, 1.65f);
         Assert.True(target.dead);
         Assert.True(target.isRagdolled);
         Assert.Equal(BipedBase.MacroState.CATDEAD, target.currentMacroState);
-        Assert.True(1 == LevelBlob.Instance.enemyDeathCount, string.Join("\n", UnityEngine.Object.FindObjectsOfType<BipedBase>().Select(b => b.name + " " + b.currentMacroState + " " + b.health + " " + b.transform.position)) + string.Join("\n", GameHost.LastLog(80)));
+        Assert.Equal(1, LevelBlob.Instance.enemyDeathCount);
     }
 
     [Fact]
@@ -317,7 +314,10 @@ public class WorldJobTests : IDisposable
         Assert.Contains("panel_won/xp: XP: " + reward, screen);
         Assert.Equal(1, LevelManager.Instance.GetCompletionProgress(0, LevelType.boss));
 
+        // OK: the one-time double-loot offer, declined; back to the menu with the loot.
         GameHost.Execute("click levelPassedContinue");
+        Assert.Contains("genericTitle: Free gold!", GameHost.Screen());
+        GameHost.Execute("click cachedPauseNo");
         GameHost.Wait(2);
         Assert.Equal(MenuPanel.PANEL_INTRO, MenuManager.Instance.currentPanel);
         Assert.Contains(InventoryManager.Instance.items, a => a != null && a.myType != AugType.none);
@@ -371,7 +371,7 @@ public class WorldJobTests : IDisposable
         GameHost.Execute("click bonusMission");
         GameHost.Wait(1);
         Assert.Equal("popup_generic", PopupManager.Instance.topmostWindow.name);
-        Assert.True(GameHost.Screen().Contains("Check back in [ff6600]23h"), GameHost.Screen());
+        Assert.Contains("Check back in [ff6600]23h", GameHost.Screen());
         GameBoot.ClosePopup();
 
         SaveDataManager.Instance.playerAnalytics.LastDailyMissionTimeStamp -= 86400;

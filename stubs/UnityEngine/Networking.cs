@@ -37,6 +37,15 @@ namespace UnityEngine
                 }
             });
         }
+
+        /// <summary>A local answer takes less than a frame: it counts from the frame after the send,
+        /// which waits for it if it is still on its way.</summary>
+        public static bool Done(Task<Result> task, int sentFrame)
+        {
+            if (Time.frameCount <= sentFrame) return false;
+            task.Wait();
+            return true;
+        }
     }
 
     /// <summary>A download of an address; yield it to wait for the end.</summary>
@@ -44,8 +53,9 @@ namespace UnityEngine
     {
         readonly Task<Fetcher.Result> task;
         public readonly string url;
+        readonly int sentFrame = Time.frameCount;
         public WWW(string url) { this.url = url; task = Fetcher.Get(url); }
-        public bool isDone { get { return task.IsCompleted; } }
+        public bool isDone { get { return Fetcher.Done(task, sentFrame); } }
         public float progress { get { return isDone ? 1f : 0f; } }
         public override bool keepWaiting { get { return !isDone; } }
         public string error { get { return isDone ? task.Result.error : null; } }
@@ -110,6 +120,7 @@ namespace UnityEngine
             return bundle;
         }
         public void Unload(bool unloadAllLoadedObjects) { loaded.Remove(this); destroyed = true; }
+        public static void UnloadAllAssetBundles(bool unloadAllObjects) { foreach (AssetBundle b in loaded.ToArray()) b.Unload(unloadAllObjects); }
     }
 }
 
@@ -155,6 +166,7 @@ namespace UnityEngine.Networking
         public int timeout;
         internal Hash128? version;
         Task<Fetcher.Result> task;
+        int sentFrame;
         bool finished;
 
         public static UnityWebRequest Get(string uri) { return new UnityWebRequest { url = uri }; }
@@ -164,6 +176,7 @@ namespace UnityEngine.Networking
             if (version.HasValue && Caching.IsVersionCached(url, version.Value))
                 task = Task.FromResult(new Fetcher.Result { data = File.ReadAllBytes(Caching.FileFor(url, version.Value)), code = 200 });
             else task = Fetcher.Get(url);
+            sentFrame = Time.frameCount;
             return new UnityWebRequestAsyncOperation { request = this };
         }
 
@@ -171,7 +184,7 @@ namespace UnityEngine.Networking
         {
             get
             {
-                if (task == null || !task.IsCompleted) return false;
+                if (task == null || !Fetcher.Done(task, sentFrame)) return false;
                 if (!finished)
                 {
                     finished = true;
@@ -193,7 +206,7 @@ namespace UnityEngine.Networking
         public bool isNetworkError { get { return isDone && task.Result.error != null && task.Result.code == 0; } }
         public bool isHttpError { get { return isDone && task.Result.code >= 400; } }
         public long responseCode { get { return isDone ? task.Result.code : 0; } }
-        public float downloadProgress { get { return isDone ? 1f : task == null ? -1f : 0f; } }
+        public float downloadProgress { get { return task == null ? -1f : isDone && task.Result.data != null ? 1f : 0f; } }
         public ulong downloadedBytes { get { return isDone && task.Result.data != null ? (ulong)task.Result.data.Length : 0; } }
         public ulong uploadedBytes { get { return 0; } }
         public void Abort() { }
