@@ -48,10 +48,12 @@ public static partial class Scenes
         Add<SelectableManager>(Obj("SelectableManager"));
         Add<ParticleManager>(Obj("ParticleManager"));
         Add<MotionManager>(Obj("MotionManager"));
-        Add<AssetBundleLoadManager>(Obj("AssetBundleLoadManager"), a => a.debugOverrideBaseURL = Setting("GAME_BUNDLE_URL", "http://127.0.0.1:8765/bundles/"));
+        Add<AssetBundleLoadManager>(Obj("AssetBundleLoadManager"), a => a.debugOverrideBaseURL = Setting("GAME_BUNDLE_URL", new System.Uri(Application.persistentDataPath + "/bundles/").AbsoluteUri));
         Add<SceneLoader>(Obj("SceneLoader"));
         LevelDetails details = Add<LevelDetails>(Obj("LevelDetails"));
         details.worlds = Worlds();
+        string bundle = Setting("GAME_WORLD_BUNDLE", "");
+        if (bundle != "") { details.worlds[0].isAssetBundle = true; details.worlds[0].bundleString = bundle; }
         Add<LevelManager>(Obj("LevelManager"));
         Add<TutorialManager>(Obj("TutorialManager"));
         Add<RewardManager>(Obj("RewardManager"));

@@ -30,7 +30,7 @@ public static class GameHost
         static IEnumerable<System.Reflection.FieldInfo> Fields()
         {
             IEnumerable<Type> types = typeof(MenuManager).Assembly.GetTypes().Concat(typeof(UICamera).Assembly.GetTypes()
-                .Where(t => t.Namespace == null || !t.Namespace.StartsWith("UnityEngine") || t.Namespace == "UnityEngine.Advertisements" || t == typeof(Social)));
+                .Where(t => t.Namespace == null || !t.Namespace.StartsWith("UnityEngine") || t.Namespace == "UnityEngine.Advertisements" || t.Namespace == "UnityEngine.SocialPlatforms"));
             return types.Where(t => !t.ContainsGenericParameters).SelectMany(t => t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
                 .Where(f => !f.IsLiteral && !f.IsInitOnly);
         }

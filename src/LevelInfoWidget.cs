@@ -110,6 +110,7 @@ public class LevelInfoWidget : MonoBehaviour {
 			upgradeButton.gameObject.SetActive(false);
 
 			warningLabel.gameObject.SetActive(false);
+			warningArea.gameObject.SetActive(false);
 			damageSprite.color = Color.black;
 			speedSprite.color = Color.black;
 			rangeSprite.color = Color.black;

@@ -185,6 +185,7 @@ public class ArmouryJobTests : System.IDisposable
         Assert.Equal(2, Part(UpgradeType.muzzle).actualTier);
 
         GameBoot.Restart();
+        GameBoot.CloseAllPopups();
         GameHost.Execute("click mainMenu_play");
         Assert.Equal(2, Part(UpgradeType.muzzle).actualTier);
         Assert.Equal(0, Part(UpgradeType.sights).actualTier);

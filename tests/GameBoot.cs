@@ -42,6 +42,12 @@ public static class GameBoot
         GameHost.Execute("click accept");
         SimpleSerial.SetInt("TutState", (int)TutState.doneFirstLevel, true);
         Restart();
+        CloseAllPopups();
+    }
+
+    /// <summary>Closes the popups of the nag chain one by one, as a player would.</summary>
+    public static void CloseAllPopups()
+    {
         for (int i = 0; i < 6 && PopupManager.Instance.topmostWindow != null; i++) ClosePopup();
     }
 

@@ -120,6 +120,18 @@ public class ItemsJobTests : IDisposable
         Click("intro_enterLevel");
     }
 
+    /// <summary>Lets the mission's clock run out (cut to a second): it fails and the end panel shows its loot.</summary>
+    static void FailMission()
+    {
+        LevelBlob.Instance.addTime(1 - LevelBlob.Instance.timeRemaining);
+        for (int i = 0; i < 90 && !GameState.isFailed; i++) GameHost.Wait(1);
+        Assert.True(GameState.isFailed);
+        GameHost.Wait(2);
+    }
+
+    /// <summary>A mission's load readies an interstitial; showing one uses it up.</summary>
+    static bool InterstitialShown { get { return !AdMob_Manager.Instance.IntIsReady; } }
+
     [Fact]
     public void J17_ABoostButtonActivatesItsBoost_AnEmptyOneOffersThePurchase()
     {
@@ -243,6 +255,37 @@ public class ItemsJobTests : IDisposable
         Assert.Null(Popup());
         Assert.True(Stats.PlayerGold > gold);
         Assert.Equal(1, SaveDataManager.Instance.playerAnalytics.numRewardAdsShown);
+
+        StartMission();
+        FailMission();
+        Augment[] loot = WinLosePanel.Instance.lootIcons.Select(i => i.readOnlyAugment).ToArray();
+        int[] sizes = loot.Select(a => a.actualStackSize).ToArray();
+        Click("doubleLoot", 2);
+        Assert.Equal(sizes.Select(n => n * 2), loot.Select(a => a.actualStackSize));
+        int silver = Stats.PlayerSilver;
+        gold = Stats.PlayerGold;
+        Click("levelPassedContinue", 3);
+        Assert.Equal(MenuPanel.PANEL_INTRO, MenuManager.Instance.currentPanel);
+        Assert.Equal(silver + loot.Where(a => a.myType == AugType.silver).Sum(a => a.actualStackSize), Stats.PlayerSilver);
+        Assert.Equal(gold + loot.Where(a => a.myType == AugType.gold).Sum(a => a.actualStackSize), Stats.PlayerGold);
+        Assert.Equal(2, SaveDataManager.Instance.playerAnalytics.numRewardAdsShown);
+        Assert.False(InterstitialShown);
+    }
+
+    [Fact]
+    public void J21_AnInterstitialShowsOnTheFirstReturnWithoutAVideo_NotOnTheNext()
+    {
+        Menu();
+        StartMission();
+        FailMission();
+        Click("levelPassedContinue", 3);
+        Assert.True(InterstitialShown);
+        Assert.False(PopupChain.lastInstance.interstitialPending);
+
+        StartMission();
+        FailMission();
+        Click("levelPassedContinue", 3);
+        Assert.False(InterstitialShown);
     }
 
     [Fact]
@@ -276,6 +319,19 @@ public class ItemsJobTests : IDisposable
         Click("refill_item", 1);
         Assert.Equal(5, Stats.Instance.energy);
         Assert.Equal(0, Count(AugType.refill));
+
+        // A player who has bought something sees no interstitial, so the level-up is the first popup back.
+        SaveDataManager.Instance.canShowAds = false;
+        Stats.Instance.XP = (int)Stats.XPRequiredForLevel(2) - 1;
+        Click("mainMenu_back");
+        StartMission();
+        FailMission();
+        Assert.Equal(4, Stats.Instance.energy);
+        Click("levelPassedContinue", 3);
+        Assert.Equal("popup_levelUp", Popup());
+        Assert.Equal(2, Stats.Instance.playerLevel);
+        Assert.Equal(5, Stats.Instance.energy);
+        Shows("popup_levelUp/title: Level up!");
     }
 
     [Fact]

@@ -105,7 +105,6 @@ public class ServicesJobTests : IDisposable
 
         // Kept: the next start loads it with the address pointing nowhere.
         GameHost.Execute("quit");
-        AssetBundle.UnloadAllAssetBundles(true); // as the process ends
         int failures = LogCount("Error: Failed to get bundle info!");
         Environment.SetEnvironmentVariable("GAME_BUNDLE_URL", Nowhere("bundles/"));
         Assert.Equal(new[] { "Downloading...", "DLC Complete", "Loading..." }, StartBundleTutorial(false));

@@ -227,6 +227,12 @@ public class ShellJobTests
         GameBoot.Returning();
         GooglePlayManager.localPlayerName = "";
         GameHost.Execute("click mainmenu_options");
+        GameHost.Execute("click showLeaderboards_mainMenu");
+        OnScreen("Not logged in!");
+        GameHost.Execute("click cached_ok");
+        GameHost.Wait(1);
+        GameHost.Execute("click cached_close");
+        GameHost.Wait(1);
         GameHost.Execute("click loginbutton");
         GameHost.Wait(1);
         GameHost.Execute("click login");
@@ -242,6 +248,11 @@ public class ShellJobTests
         GameHost.Execute("click cached_ok");
         GameHost.Wait(1);
         OnScreen("ProfilePic/name: Ana");
+        ProfilePic profile = Object.FindObjectOfType<ProfilePic>();
+        Assert.Same(Social.localUser.image, profile.playerAvatar.mainTexture);
+        Assert.NotNull(SimpleSerial.DecryptTexture2D(PlayerPrefs.GetString("cached_avatar")));
+        GameHost.Execute("click showLeaderboards_mainMenu");
+        Assert.Contains("Social.ShowLeaderboardUI()", GameHost.LastLog(3));
         GooglePlayManager.localPlayerName = "";
     }
 

@@ -26,13 +26,11 @@ public class WorldJobTests : IDisposable
         Assert.Equal(MenuPanel.PANEL_LEVELSELECT, MenuManager.Instance.currentPanel);
     }
 
-    /// <summary>Plays a mission of the category from the level select, past the intro.</summary>
-    static void StartMission(string category)
+    /// <summary>A returning player in a main mission, past the intro.</summary>
+    static void StartMission()
     {
-        LevelSelectScreen();
-        GameHost.Execute("click level_" + category);
-        GameHost.Execute("click play");
-        EnterLevel();
+        GameBoot.Returning();
+        GameBoot.StartMission();
     }
 
     /// <summary>Starts the level of the debug picker's button for the type, past the intro.</summary>
@@ -88,7 +86,7 @@ public class WorldJobTests : IDisposable
         GameHost.Wait(3);
         Assert.Equal("w0_tutorial", LevelBlob.Instance.name);
         Assert.Equal(TutState.howTodrag, TutorialManager.currentState);
-        Assert.Contains("Drag to aim", GameHost.Screen());
+        GameBoot.OnScreen("Drag to aim");
 
         GameHost.Execute("drag 90 0");
         GameHost.Wait(3);
@@ -123,9 +121,11 @@ public class WorldJobTests : IDisposable
     {
         LevelManager.wonLastGame = false;
         LevelSelectScreen();
+        LevelSelect select = LevelSelect.Instance;
         string screen = GameHost.Screen();
         Assert.Contains("level_main/progress: 0/20", screen);
         Assert.Contains("level_sniper/progress: 0/ :infinity:", screen);
+        Assert.False(float.IsNaN(select.levelButtons0[1].myProgressBar.value));
         Assert.Contains("missionInfo/missionTitle: Sniper Training", screen);
 
         GameHost.Execute("click level_boss");
@@ -139,10 +139,11 @@ public class WorldJobTests : IDisposable
         screen = GameHost.Screen();
         Assert.Contains("missionInfo/progress: 0 of 20", screen);
         Assert.Contains("missionInfo/play/label: PLAY", screen);
+        Assert.False(select.levelInfoWidget.warningArea.gameObject.activeSelf);
 
         LevelManager.Instance.Increment(0, LevelType.main);
         GameHost.Execute("click worldNext");
-        Assert.Contains("level_main/progress: 1/20", GameHost.Screen());
+        GameBoot.OnScreen("level_main/progress: 1/20");
         GameHost.Execute("click debug_levels");
         screen = GameHost.Screen();
         Assert.Contains("debugTitle: DEBUG SELECT: World 1 of 2", screen);
@@ -171,24 +172,24 @@ public class WorldJobTests : IDisposable
         GameHost.Wait(4);
         Assert.Equal(CamMode.INTRO, CameraManager.Instance.currentMode);
         Assert.Equal("w0_main_0", LevelBlob.Instance.name);
-        Assert.Contains("panel_intro/missionDetail: Time: [FF6600]60[-]s", GameHost.Screen());
+        GameBoot.OnScreen("panel_intro/missionDetail: Time: [FF6600]60[-]s");
         GameHost.Execute("click intro_enterLevel");
         Assert.Equal(CamMode.INGAME, CameraManager.Instance.currentMode);
         Assert.Equal(CameraManager.Instance.myCamera.transform.parent, Cam.rotationParent);
-        Assert.Contains("TimerUI/objective: [FF6600]3[-] targets.", GameHost.Screen());
+        GameBoot.OnScreen("TimerUI/objective: [FF6600]3[-] targets.");
     }
 
     [Fact]
     public void J27_AimZoomFireHitMissBreachReloadSwitchAndBreath()
     {
-        StartMission("main");
+        StartMission();
         GameHost.Execute("drag 100 0");
         Assert.True(Cam.xRotationTarg > 10);
         GameHost.Execute("drag -100 0");
         GameHost.Wait(1);
         GameHost.Execute("zoom 0.5");
         GameHost.Wait(1);
-        Assert.Contains("zoomSlider/zoom: 1.", GameHost.Screen());
+        GameBoot.OnScreen("zoomSlider/zoom: 1.");
         Assert.Equal(2, IngameUI.Instance.healthLabels.Count);
 
         BipedBase[] s = Soldiers();
@@ -202,7 +203,7 @@ public class WorldJobTests : IDisposable
         // A near miss into the sand; the second shot works the bolt.
         s[0].transform.position += Vector3.right * 20;
         ShootAt(s[1], 1.15f, 0.35f);
-        Assert.Contains("hitLabel(Clone): MISS", GameHost.Screen());
+        GameBoot.OnScreen("hitLabel(Clone): MISS");
         Assert.Equal(s[1].startHealth, s[1].health);
         Assert.True(WaitFor(() => Cam.myState == ShootyState.breachOrBolt, 1));
         Assert.True(WaitFor(() => Cam.myState == ShootyState.aimingAtThings, 2));
@@ -210,10 +211,10 @@ public class WorldJobTests : IDisposable
         GameHost.Execute("click fire");
         GameHost.Wait(1.5f);
         GameHost.Execute("click fire");
-        Assert.Contains("IngameUI/ammo: x0", GameHost.Screen());
+        GameBoot.OnScreen("IngameUI/ammo: x0");
         Assert.True(WaitFor(() => Cam.myState == ShootyState.reloading, 1));
         Assert.True(WaitFor(() => Cam.myState == ShootyState.aimingAtThings, 3));
-        Assert.Contains("IngameUI/ammo: x" + (int)Cam.myWeapon.defactoChamberSize(StatType.ACTUAL), GameHost.Screen());
+        GameBoot.OnScreen("IngameUI/ammo: x" + (int)Cam.myWeapon.defactoChamberSize(StatType.ACTUAL));
 
         GameHost.Execute("click breath");
         Assert.Equal(BreathState.active, Cam.breathState);
@@ -226,7 +227,7 @@ public class WorldJobTests : IDisposable
     [Fact]
     public void J28_SoldiersPatrolHearTakeCoverShootFleeEscapeRespawnAndDie()
     {
-        StartMission("main");
+        StartMission();
         BipedBase[] s = Soldiers();
         Assert.Equal(2, s.Length);
         Vector3 start = s[0].transform.position;
@@ -256,12 +257,12 @@ public class WorldJobTests : IDisposable
     [Fact]
     public void J29_BodyAndHeadDamageBarrelSplashGibsPropsAndLabels()
     {
-        StartMission("main");
+        StartMission();
         BipedBase[] s = Soldiers();
         float weaponDamage = Cam.myWeapon.defactoDamage(StatType.ACTUAL);
         ShootAt(s[0]);
         Assert.Equal(s[0].startHealth - weaponDamage, s[0].health, 2);
-        Assert.Contains("Toaster/toast(Clone)/title: Body shot", GameHost.Screen());
+        GameBoot.OnScreen("Toaster/toast(Clone)/title: Body shot");
         GameHost.Wait(1.5f);
 
         s[0].transform.position += Vector3.right * 20;
@@ -316,7 +317,7 @@ public class WorldJobTests : IDisposable
 
         // OK: the one-time double-loot offer, declined; back to the menu with the loot.
         GameHost.Execute("click levelPassedContinue");
-        Assert.Contains("genericTitle: Free gold!", GameHost.Screen());
+        GameBoot.OnScreen("genericTitle: Free gold!");
         GameHost.Execute("click cachedPauseNo");
         GameHost.Wait(2);
         Assert.Equal(MenuPanel.PANEL_INTRO, MenuManager.Instance.currentPanel);
@@ -326,7 +327,7 @@ public class WorldJobTests : IDisposable
     [Fact]
     public void J31_TimeRunningOutFailsWithItsReasonAndOKReturnsToTheMenu()
     {
-        StartMission("main");
+        StartMission();
         LevelBlob.Instance.DebugAdvanceTimer();
         LevelBlob.Instance.DebugAdvanceTimer();
         GameHost.Wait(0.5f);
@@ -367,19 +368,20 @@ public class WorldJobTests : IDisposable
         GameBoot.Returning();
         SaveDataManager.Instance.playerAnalytics.LastDailyMissionTimeStamp = TimeManager.Instance.CurrentTimeWrapper - 3000;
         GameHost.Wait(3);
-        Assert.Contains("bonusMission/timer: 23h", GameHost.Screen());
+        GameBoot.OnScreen("bonusMission/timer: 23h");
         GameHost.Execute("click bonusMission");
         GameHost.Wait(1);
         Assert.Equal("popup_generic", PopupManager.Instance.topmostWindow.name);
-        Assert.Contains("Check back in [ff6600]23h", GameHost.Screen());
-        GameBoot.ClosePopup();
+        GameBoot.OnScreen("Check back in [ff6600]23h");
+        GameHost.Execute("click cached_ok");
+        GameHost.Wait(1);
 
         SaveDataManager.Instance.playerAnalytics.LastDailyMissionTimeStamp -= 86400;
         GameHost.Execute("click bonusMission");
         EnterLevel();
         Assert.Equal(LevelType.special, LevelManager.Instance.currentLevelType);
         Assert.Equal("w0_special_0", LevelBlob.Instance.name);
-        Assert.Contains(":barrel:", GameHost.Screen());
+        GameBoot.OnScreen(":barrel:");
     }
 
     [Fact]
@@ -442,7 +444,7 @@ public class WorldJobTests : IDisposable
     [Fact]
     public void Rules_KillsPassEscapesAndTimeFailAndExtraTimeCountsOnce()
     {
-        StartMission("main");
+        StartMission();
         LevelBlob blob = LevelBlob.Instance;
         blob.DebugAdvanceTimer();
         float left = blob.timeRemaining;

@@ -55,19 +55,25 @@ namespace UnityEngine.SocialPlatforms
     /// </summary>
     internal class LocalUser : ILocalUser
     {
-        public string userName { get; private set; } = string.Empty;
-        public UserState state { get; private set; } = UserState.Offline;
-        public Texture2D image { get; private set; }
-        public bool authenticated { get; private set; }
+        // One player per device: kept in static fields, as a new start of the program has them.
+        static string name = string.Empty;
+        static Texture2D avatar;
+        static bool signedIn;
+
+        public string userName { get { return name; } }
+        public UserState state { get { return signedIn ? UserState.Online : UserState.Offline; } }
+        public Texture2D image { get { return avatar; } }
+        public bool authenticated { get { return signedIn; } }
 
         /// <summary>
-        /// Signs the player in under the given name, or out when the name is null.
+        /// Signs the player in under the given name, with a blank placeholder avatar, or out when
+        /// the name is null.
         /// </summary>
-        internal void SetSignedIn(string name)
+        internal void SetSignedIn(string newName)
         {
-            authenticated = name != null;
-            userName = name ?? string.Empty;
-            state = authenticated ? UserState.Online : UserState.Offline;
+            signedIn = newName != null;
+            name = newName ?? string.Empty;
+            avatar = signedIn ? new Texture2D(64, 64) { name = newName } : null;
         }
     }
 

@@ -32,6 +32,7 @@ namespace UnityEngine
             invokes.Clear();
             Time.Reset();
             SceneManagement.SceneManager.Reset();
+            AssetBundle.UnloadAllAssetBundles(false);
             Input.Reset();
         }
 
