@@ -191,6 +191,8 @@ public static partial class Scenes
             c.challengeLabel = Label(p, "title");
             c.timerLabel = Label(p, "timer");
             c.dailyChallengeWidget = Cell(p, "daily");
+            c.dailyChallengeWidget.gameObject.AddComponent<BoxCollider2D>();
+            EventDelegate.Add(c.dailyChallengeWidget.gameObject.AddComponent<UIButton>().onClick, () => c.BGClicked(true));
             Label(c.dailyChallengeWidget.transform, "title", "DAILY CHALLENGE");
             c.challengeIconHolder = Cell(c.dailyChallengeWidget.transform, "dailyChallenge");
             c.challengeIconHolder2 = Cell(c.dailyChallengeWidget.transform, "dailyReward");

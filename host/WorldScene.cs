@@ -16,6 +16,7 @@ public static partial class Scenes
 {
     const int SoldierLayer = 8;
     const float EyeHeight = 6f;
+    static readonly string[] worldNames = { "DESERT", "DESERT NIGHT" };
     static GameObject soldierPrefab;
 
     /// <summary>The worlds of LevelDetails. Main and sniper progress alternate between the first two
@@ -24,9 +25,9 @@ public static partial class Scenes
     {
         soldierPrefab = Soldier();
         List<World> worlds = new List<World>();
-        for (int w = 0; w < 2; w++)
+        for (int w = 0; w < worldNames.Length; w++)
         {
-            World world = new World { name = w == 0 ? "DESERT" : "DESERT NIGHT", sceneString = WorldScene, bundleString = "world" + w, isAssetBundle = false };
+            World world = new World { name = worldNames[w], sceneString = WorldScene, bundleString = "world" + w, isAssetBundle = false };
             string p = "w" + w + "_";
             world.demoLevels.Add(Level(p + "demo", LevelType.demo, 0));
             if (w == 0)
@@ -52,8 +53,10 @@ public static partial class Scenes
         GameObject go = PrefabObj(name);
         Transform t = go.transform;
         LevelBlob blob = go.AddComponent<LevelBlob>();
+        // How far ahead the soldiers stand: the player, on a rise, looks down at that distance.
+        float z = type == LevelType.tutorial ? 36 : type == LevelType.sniper ? 70 : type == LevelType.rifle ? 25 : 40;
         blob.startTransform = Point("start", t, new Vector3(0, EyeHeight, 0));
-        blob.startTransform.localEulerAngles = new Vector3(LookDown(type == LevelType.tutorial ? 36 : type == LevelType.sniper ? 70 : type == LevelType.rifle ? 25 : 40), 0, 0);
+        blob.startTransform.localEulerAngles = new Vector3(LookDown(z), 0, 0);
         blob.isDemo = type == LevelType.demo;
         blob.isSpecialLevel = type == LevelType.special;
         blob.usesTimer = type != LevelType.demo && type != LevelType.tutorial;
@@ -95,10 +98,6 @@ public static partial class Scenes
 
         // A mission: a patrol line across the view, cover along it, an exit off to the right,
         // a crate and the world scene's barrels; a soldier posing for the intro fly-by.
-        bool far = type == LevelType.sniper;
-        bool near = type == LevelType.rifle;
-        float z = far ? 70 : near ? 25 : 40;
-        blob.usesTimer = true;
         blob.allotedTime = type == LevelType.special ? 30 : type == LevelType.boss ? 90 : 60;
         blob.numEnemyKillsToComplete = type == LevelType.boss ? 1 : type == LevelType.sniper ? 2 : 3 + index;
         blob.numEnemyEscapeesToFail = type == LevelType.boss ? 1 : 3;
@@ -116,7 +115,7 @@ public static partial class Scenes
             mins.minRange = 60;
             mins.minSpeed = 1;
         }
-        mins.preferredWeaponType = near ? WeaponType.rifle : WeaponType.sniper;
+        mins.preferredWeaponType = type == LevelType.rifle ? WeaponType.rifle : WeaponType.sniper;
 
         Path(t, new Vector3(-8, 0, z), new Vector3(0, 0, z + 4), new Vector3(8, 0, z));
         foreach (float x in new[] { -10f, -3f, 4f, 11f })
@@ -130,7 +129,6 @@ public static partial class Scenes
         prop.myRigidBody = crate.AddComponent<Rigidbody>();
         prop.myRigidBody.isKinematic = true;
         prop.indestructable = true;
-        prop.showDamageLabels = true;
         prop.hitscanEntryParticle1 = ExplosionGraphics.SparkBullet;
 
         Spawner(t, new Vector3(3, 0, 25), s =>
@@ -269,7 +267,8 @@ public static partial class Scenes
         laser.lensFlare = Obj("lensFlare", laserObject.transform);
         npcWeapon.laser = laser;
         npcWeapon.muzzleFlashSpawnPoint = Point("muzzle", weapon.transform, new Vector3(0, 0, 0.6f));
-        npcWeapon.muzzleFlashPrefab = MuzzleFlashPrefab("npc_muzzleflash");
+        npcWeapon.muzzleFlashPrefab = PrefabObj("npc_muzzleflash");
+        Flash(npcWeapon.muzzleFlashPrefab);
 
         biped.isBadGuy = true;
         biped.myAnimator = animator;
@@ -294,12 +293,9 @@ public static partial class Scenes
         GameObject go = Obj(name, biped.transform);
         go.layer = SoldierLayer;
         go.transform.localPosition = at;
-        Collider c;
-        if (isHead) c = go.AddComponent<SphereCollider>();
-        else c = go.AddComponent<BoxCollider>();
-        if (!isHead) ((BoxCollider)c).size = new Vector3(0.55f, name == "legs" ? 0.9f : 0.6f, 0.35f);
-        else ((SphereCollider)c).radius = 0.2f;
-        c.enabled = false;
+        if (isHead) go.AddComponent<SphereCollider>().radius = 0.2f;
+        else go.AddComponent<BoxCollider>().size = new Vector3(0.55f, name == "legs" ? 0.9f : 0.6f, 0.35f);
+        go.GetComponent<Collider>().enabled = false;
         Rigidbody rb = go.AddComponent<Rigidbody>();
         rb.isKinematic = true;
         rb.useGravity = false;
@@ -323,13 +319,13 @@ public static partial class Scenes
         return r;
     }
 
-    static GameObject MuzzleFlashPrefab(string name)
+    /// <summary>A muzzle flash: its renderer and one short blip.</summary>
+    static MuzzleFlash Flash(GameObject go)
     {
-        GameObject go = PrefabObj(name);
         MuzzleFlash flash = go.AddComponent<MuzzleFlash>();
         flash.myRenderer = go.AddComponent<MeshRenderer>();
         flash.myShotData.Add(new MuzzleFlash.ShotData { name = "blip", totalTime = 0.1f, myCurve = Bump() });
-        return go;
+        return flash;
     }
 
     static AnimationCurve Linear() { return new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)); }
@@ -391,11 +387,11 @@ public static partial class Scenes
         view.AddComponent<UICenterOnChild>();
         select.availablePanels = new List<GameObject>();
         select.selectionBoxes = new List<UIWidget>();
-        for (int w = 0; w < 2; w++)
+        for (int w = 0; w < worldNames.Length; w++)
         {
             GameObject worldPanel = Obj("world_" + w, view.transform);
             worldPanel.AddComponent<UIWidget>().width = 600;
-            Label(worldPanel.transform, "name", w == 0 ? "DESERT" : "DESERT NIGHT");
+            Label(worldPanel.transform, "name", worldNames[w]);
             select.availablePanels.Add(worldPanel);
             select.selectionBoxes.Add(Obj("selection", worldPanel.transform).AddComponent<UISprite>());
         }
@@ -608,10 +604,7 @@ public static partial class Scenes
         Wobbler wobbler = Obj("wobbler", go.transform).AddComponent<Wobbler>();
         wobbler.shake1Magnitude = wobbler.shake2Magnitude = wobbler.shake3Magnitude = 0.25f;
         Transform rotation = Obj("rotationParent", go.transform).transform;
-        GameObject flash = Obj("muzzleFlash", go.transform);
-        MuzzleFlash muzzle = flash.AddComponent<MuzzleFlash>();
-        muzzle.myRenderer = flash.AddComponent<MeshRenderer>();
-        muzzle.myShotData.Add(new MuzzleFlash.ShotData { name = "blip", totalTime = 0.1f, myCurve = Bump() });
+        MuzzleFlash muzzle = Flash(Obj("muzzleFlash", go.transform));
         return Add<IngameCamera>(go, c =>
         {
             c.myDamageType = DamageTaker.DamageType.bullet;

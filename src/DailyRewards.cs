@@ -117,9 +117,9 @@ public class DailyRewards : IconContainer
         {
             ItemIcon icon = ItemIcon.CreateForItem(RewardManager.Instance.GetItemAt(i), dayCells[i].transform, false, false, false, false);
             icon.ExpandToGrid(dayCells[i].transform, dayCells[i].transform, 0);
-            icon.ColorForReward(i, false, i == today);
             icon.SetNotifyIconContainer(this);
             icon.gameObject.SetActive(true);
+            icon.ColorForReward(i, false, i == today);
             dayIcons.Add(icon);
         }
 

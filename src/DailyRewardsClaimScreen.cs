@@ -85,8 +85,8 @@ public class DailyRewardsClaimScreen : ChestBase
             int calendarIndex = cachedFirstCalendarIndexOfStreak + i;
             ItemIcon icon = ItemIcon.CreateForItem(RewardManager.Instance.GetItemAt(calendarIndex), streakCells[i].transform, true, false, false, false);
             icon.ExpandToGrid(streakCells[i].transform, streakCells[i].transform, 0);
-            icon.ColorForReward(calendarIndex, false, i == cachedWhichDayOfStreak);
             icon.gameObject.SetActive(true);
+            icon.ColorForReward(calendarIndex, false, i == cachedWhichDayOfStreak);
             streakIcons.Add(icon);
         }
     }

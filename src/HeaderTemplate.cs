@@ -27,10 +27,10 @@ public class HeaderTemplate : MonoBehaviour
     }
 
     /// <summary>
-    /// Empties the progress label.
+    /// Called when the linked icon is deselected. The progress stays: ChallengeScreen deselects
+    /// every icon before it copies the selected one's progress into the info panel.
     /// </summary>
     public void Clear()
     {
-        statLabel.text = string.Empty;
     }
 }

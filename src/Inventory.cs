@@ -320,8 +320,8 @@ public class Inventory : IconContainer
     }
 
     /// <summary>
-    /// Rolls three rewards for the chest, empties its slot and shows the chest claim popup, which
-    /// grants them.
+    /// Rolls three rewards for the chest, empties its slot, counts the unlock for the crate
+    /// challenges and shows the chest claim popup, which grants them.
     /// </summary>
     public void OpenChest(Chest inChest)
     {
@@ -329,7 +329,8 @@ public class Inventory : IconContainer
         Augment[] rewards = LootGenerator.GenerateLoot(inChest, 3);
 
         inChest.SetAugType(AugType.none);
-        SaveDataManager.SaveAnalytics();
+        ChallengeType.chest_unlocks.AddCounter();
+        Stats.Instance.CheckCompletion();
 
         PopupManager.Instance.ShowPopup_ClaimChest(inChest, chestAugment, rewards);
         InvalidateCache();

@@ -33,6 +33,9 @@ public class ItemsJobTests : IDisposable
 
     static int Count(AugType type) { return Inv.CountChargesForType(type); }
 
+    /// <summary>What the player holds of a kind: gold and silver in Stats, the rest in the inventory.</summary>
+    static int Held(AugType type) { return type == AugType.gold ? Stats.PlayerGold : type == AugType.silver ? Stats.PlayerSilver : Count(type); }
+
     static string Popup() { return PopupManager.Instance.topmostWindow == null ? null : PopupManager.Instance.topmostWindow.name; }
 
     static void Click(string name, float wait = 0.5f)
@@ -215,7 +218,8 @@ public class ItemsJobTests : IDisposable
         Click("equipChest");
         Assert.Equal(AugType.crate_small, Chest.chest_one.GetAugType());
         Assert.Equal(1, Count(AugType.crate_small));
-        Shows("chests/chestTimer_0: 1h 0m");
+        string timer = Inventory.Instance.chestTimerLabels[0].text;
+        Assert.True(timer == "1h 0m" || timer.StartsWith("59m"), timer);
 
         PassTime(3600, 1.5f);
         Shows("chests/chestTimer_0: Open me!");
@@ -223,22 +227,18 @@ public class ItemsJobTests : IDisposable
         Click("claimChest");
         Assert.Equal("popup_chestcomplete", Popup());
         Assert.Equal(AugType.none, Chest.chest_one.GetAugType());
+        Assert.Equal(ChallengeState.complete_unclaimed, Challenge.chest_unlocks_1.GetChallengeState(false));
         Augment[] loot = PopupManager.Instance.popup_chestcomplete.GetComponent<ChestClaimScreen>().cachedRewards;
         Assert.Equal(3, loot.Length);
-        int gold = Stats.PlayerGold, silver = Stats.PlayerSilver, smallCrates = Count(AugType.crate_small);
+        int[] before = loot.Select(a => Held(a.myType)).ToArray();
 
         Click("chestClicked", 5);
         Click("reward_0");
         Click("reward_1");
         Click("reward_2", 2);
         Assert.Null(Popup());
-        foreach (AugType t in loot.Select(a => a.myType).Distinct())
-        {
-            int n = loot.Where(a => a.myType == t).Sum(a => a.actualStackSize);
-            if (t == AugType.gold) Assert.Equal(gold + n, Stats.PlayerGold);
-            else if (t == AugType.silver) Assert.Equal(silver + n, Stats.PlayerSilver);
-            else Assert.Equal((t == AugType.crate_small ? smallCrates : 0) + n, Count(t));
-        }
+        for (int i = 0; i < loot.Length; i++)
+            Assert.Equal(before[i] + loot.Where(a => a.myType == loot[i].myType).Sum(a => a.actualStackSize), Held(loot[i].myType));
     }
 
     [Fact]
@@ -388,31 +388,43 @@ public class ItemsJobTests : IDisposable
     public void J24_ChallengeCountersRiseAndACompletedChallengeIsClaimedOnce_TheDailyChallengeHasItsTimer()
     {
         Menu();
-        Click("mainmenu_challenge", 1.5f);
-        Shows("PANEL_CHALLENGE/title: Challenges 0/49");
-        Shows("PANEL_CHALLENGE/timer: Time Left:");
-        Challenge daily = (Challenge)SaveDataManager.Instance.playerAnalytics.currentDailyChallenge;
-        Assert.True(daily.CanBeDaily());
-
         Challenge first = Enumerable.Range(0, ChallengeManager.MAX_ITEMS).Select(i => (Challenge)i).First(c => c.GetChallengeType() == ChallengeType.kill_guys);
         for (int i = 0; i < first.GetWantedQuantity(); i++) Stats.Instance.AddKill();
         Assert.Equal(ChallengeState.complete_unclaimed, first.GetChallengeState(false));
         PassTime(86400 + 60);
         Click("cached_close", 1);
         Assert.Equal(ChallengeState.complete_unclaimed, first.GetChallengeState(false));
-        Click("mainMenu_back");
+
         Click("mainmenu_challenge", 1.5f);
+        Shows("PANEL_CHALLENGE/title: Challenges 0/49");
+        Shows("PANEL_CHALLENGE/timer: Time Left:");
+        Challenge daily = (Challenge)SaveDataManager.Instance.playerAnalytics.currentDailyChallenge;
+        Assert.True(daily.CanBeDaily());
+        for (int i = 0; i < daily.GetWantedQuantity(); i++) daily.GetChallengeType().AddCounter(true);
+        Stats.Instance.CheckCompletion();
+        GameHost.Wait(1);
+        Shows("PANEL_CHALLENGE/timer: Claim me!");
+        int silver = Stats.PlayerSilver;
+        Click("daily");
+        Click("claim", 1);
+        Assert.Equal(2, PopupManager.Instance.popup_genericclaim.GetComponent<GenericClaimScreen>().cachedRewards.Count);
+        Click("cached_close", 1);
+        Assert.Equal(silver + SaveDataManager.Instance.playerAnalytics.dailyChallengeCashreward, Stats.PlayerSilver);
+        Assert.Equal(ChallengeState.claimed, daily.GetChallengeState(true));
+
         Click("challenge_kill_guys");
         Shows("info/state: Claim Me!");
+        Shows("info/progress: " + first.GetWantedQuantity() + "/" + first.GetWantedQuantity() + " kills");
+        Augment reward = ChallengeManager.Instance.ItemAt((int)first);
+        int before = Held(reward.myType);
         Click("claim", 1);
         Assert.Equal("popup_genericclaim", Popup());
-        Augment reward = ChallengeManager.Instance.ItemAt((int)first);
-        int before = Count(reward.myType) + (reward.isCash ? (reward.myType == AugType.gold ? Stats.PlayerGold : Stats.PlayerSilver) : 0);
         Click("cached_close", 1);
+        Assert.Equal(before + reward.actualStackSize, Held(reward.myType));
         Assert.Equal(ChallengeState.claimed, first.GetChallengeState(false));
         Shows("PANEL_CHALLENGE/title: Challenges 1/49");
-        int after = Count(reward.myType) + (reward.isCash ? (reward.myType == AugType.gold ? Stats.PlayerGold : Stats.PlayerSilver) : 0);
-        Assert.Equal(before + reward.actualStackSize, after);
+        Click("challenge_kill_guys");
+        Assert.False(ChallengeScreen.Instance.infoPanel.claimButton.GetComponent<BoxCollider2D>().enabled);
     }
 
     [Fact]

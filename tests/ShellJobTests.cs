@@ -271,4 +271,31 @@ public class ShellJobTests
         OnScreen("debug console, 30 fps");
         OnScreen("marker line");
     }
+
+    [Fact]
+    public void TheConsoleCutsRepeatsAndKeepsItsLastLines()
+    {
+        GameBoot.Returning();
+        DebugLogger logger = DebugLogger.Instance;
+        logger.LogData.Clear();
+        for (int i = 0; i < 8; i++) Debug.Log("same line");
+        Assert.Equal(logger.currentSettings.RepeatedMessageCutOff, logger.LogData.Count(l => l.VisibleString == "same line"));
+        for (int i = 0; i < 30; i++) Debug.Log("line " + i);
+        Assert.Equal(logger.currentSettings.MaxLinesVisible, logger.LogData.Count);
+        Assert.Equal("line 29", logger.LogData.Last().VisibleString);
+    }
+
+    [Fact]
+    public void DebugOnlyObjectsShowInADebugBuildUntilTurnedOff()
+    {
+        GameBoot.Returning();
+        Assert.Null(Scenes.FindActive("dbg_disable_debug"));
+        System.Environment.SetEnvironmentVariable("GAME_DEBUG", "1");
+        try { GameBoot.Restart(); } finally { System.Environment.SetEnvironmentVariable("GAME_DEBUG", null); }
+        GameBoot.CloseAllPopups();
+        GameHost.Execute("click dbg_disable_debug");
+        Assert.False(QuickStats.isDebugBuild);
+        Assert.Equal(MenuPanel.PANEL_INTRO, MenuManager.Instance.currentPanel);
+        Assert.Null(Scenes.FindActive("dbg_disable_debug"));
+    }
 }
