@@ -42,6 +42,8 @@ public static partial class Scenes
         Button(debug.transform, ButtonType.debugNo, "BACK");
 
         pause.IABWindow = Add<IngameIAB>(Message(pause, PausePanel.IngameIAB));
+        Delegate(pause.IABWindow.transform, "iab_yes", pause.IABWindow, "YesClicked");
+        Delegate(pause.IABWindow.transform, "iab_no", pause.IABWindow, "NoClicked");
         Add<StarRating>(Message(pause, PausePanel.StarRating), s =>
         {
             s.stars_on = new List<GameObject>();

@@ -156,6 +156,8 @@ public static class GameHost
     {
         GameObject go = Scenes.FindActive(name);
         if (go == null) return "no active object named " + name;
+        Collider2D collider = go.GetComponent<Collider2D>();
+        if (collider != null && !collider.enabled) return name + " is not clickable now";
         PopupWindow popup = PopupManager.Instance != null ? PopupManager.Instance.topmostWindow : null;
         if (popup != null && PopupManager.Instance.commonBackground.activeInHierarchy && !go.transform.IsChildOf(popup.transform))
             return name + " is behind the popup " + popup.name;

@@ -13,6 +13,7 @@ public static partial class Scenes
     /// <summary>Adds the item and reward screens to their panels and fills the claim popups.</summary>
     static void MenuScreens(MenuManager menu, PopupManager popups)
     {
+        // The popups grow and fade in along straight lines; the effects face the UI camera.
         Transform uiRoot = menu.menuRoot.transform;
         popups.popupScaleCurve = Straight();
         popups.popupAlphaCurve = Straight();
@@ -68,7 +69,7 @@ public static partial class Scenes
             foreach (FieldInfo f in typeof(ItemIcon).GetFields())
                 if (f.FieldType == typeof(AnimationCurve)) f.SetValue(i, Straight());
         });
-        go.AddComponent<IconName>();
+        go.AddComponent<IconName>().kind = Label(go.transform, "kind");
     }
 
     static AnimationCurve Straight()
@@ -77,14 +78,18 @@ public static partial class Scenes
     }
 
     /// <summary>Names an item icon so a player can type it: after the cell it fills, the challenge
-    /// type it stands for, or its place in a chest ("reward_0").</summary>
+    /// type it stands for, or its place in a chest ("reward_0"); its label says what the sprite shows.</summary>
     public class IconName : MonoBehaviour
     {
+        /// <summary>The label that names the item.</summary>
+        public UILabel kind;
+
         void Start()
         {
             ItemIcon icon = GetComponent<ItemIcon>();
+            if (name.StartsWith("_BACK_")) return;
+            if (icon.readOnlyAugment.myType != AugType.none) kind.text = icon.readOnlyAugment.myName;
             if (name.StartsWith("_FORE_")) name = "reward_" + name.Substring(6, name.IndexOf(' ') - 6);
-            else if (name.StartsWith("_BACK_")) return;
             else if (icon.linkedheader != null && transform.parent.GetComponent<UIPanel>() != null) name = "challenge_" + icon.linkedChallenge.GetChallengeType();
             else name = "icon_" + transform.parent.name;
         }

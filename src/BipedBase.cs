@@ -876,7 +876,6 @@ public class BipedBase : DamageTaker {
 			}
 			if (currentSubState == SubState.shooting_coverFire) {
 				bool doCrouchWhileShooting = lastCoverPoint != null && lastCoverPoint.crouchWhileShooting;
-				doCrouchWhileShooting = true;
 				clearAIScripts();
 				GetAIScript<AI_HeadLookController>()
 					.SetCurrentTarget(AI_HeadLookController.HeadLookMode.player)

@@ -143,7 +143,7 @@ public class ItemsJobTests : IDisposable
         Give(AugType.gojuice, 2);
         Give(AugType.rampage, 1);
         StartMission();
-        AugButton[] buttons = AugButtonSetup.lastInstance == null ? UnityEngine.Object.FindObjectOfType<AugButtonSetup>().childButtons : AugButtonSetup.lastInstance.childButtons;
+        AugButton[] buttons = UnityEngine.Object.FindObjectOfType<AugButtonSetup>().childButtons;
         Assert.Equal(new[] { AugType.eagle, AugType.rampage, AugType.gojuice }, buttons.Select(b => b.myType));
         Shows("boost_2/icon_boost_2/stackLabel: 2");
 
@@ -242,7 +242,7 @@ public class ItemsJobTests : IDisposable
     }
 
     [Fact]
-    public void J20_TheFreeRewardVideoGivesItsLoot()
+    public void J20_TheFreeRewardAndTheDoubleLootVideosGiveTheirLoot()
     {
         Menu();
         int gold = Stats.PlayerGold;
@@ -289,7 +289,7 @@ public class ItemsJobTests : IDisposable
     }
 
     [Fact]
-    public void J22_TheUnlockChoicesOpenALockedChest_EnergyRefillsByAdvertItemOrGold()
+    public void J22_TheUnlockChoicesOpenALockedChest_EnergyRefillsByAdvertOrItem_ALevelUpFillsIt()
     {
         Menu();
         Give(AugType.crate_med, 1);
@@ -366,10 +366,8 @@ public class ItemsJobTests : IDisposable
         StartMission();
         Click("boost_0");
         Click("boost_0");
-        IngameIAB offer = PauseUI.Instance.IABWindow;
-        Assert.True(offer.gameObject.activeInHierarchy);
-        offer.YesClicked();
-        GameHost.Wait(0.5f);
+        Assert.True(PauseUI.Instance.IABWindow.gameObject.activeInHierarchy);
+        Click("iab_yes");
         Shows("genericBody: You have [ff6600]not[-] been charged!");
         Assert.Equal(0, Count(AugType.rampage));
         Click("cachedPauseOK");

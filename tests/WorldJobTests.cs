@@ -107,9 +107,10 @@ public class WorldJobTests : IDisposable
         Assert.Equal(CamMode.WON, CameraManager.Instance.currentMode);
         Assert.Equal((int)TutState.doneFirstLevel, SimpleSerial.GetInt("TutState", 0));
 
+        // The first won game asks for a rating; skipped, the menu shows with its backdrop.
         GameHost.Execute("click levelPassedContinue");
-        GameHost.Wait(1);
-        if (GameState.isPaused) GameHost.Execute("click skip");
+        Assert.True(GameState.isPaused);
+        GameHost.Execute("click skip");
         GameHost.Wait(2);
         Assert.Equal(MenuPanel.PANEL_INTRO, MenuManager.Instance.currentPanel);
         Assert.True(LevelBlob.Instance.isDemo);
@@ -119,7 +120,6 @@ public class WorldJobTests : IDisposable
     [Fact]
     public void J25_LevelSelectShowsProgressMissionInfoWarningsAndTheDebugPicker()
     {
-        LevelManager.wonLastGame = false;
         LevelSelectScreen();
         LevelSelect select = LevelSelect.Instance;
         string screen = GameHost.Screen();
@@ -192,7 +192,13 @@ public class WorldJobTests : IDisposable
         GameBoot.OnScreen("zoomSlider/zoom: 1.");
         Assert.Equal(2, IngameUI.Instance.healthLabels.Count);
 
+        // A soldier under the crosshair: tagged, the crosshair closes in; then hit.
         BipedBase[] s = Soldiers();
+        Vector3 p = InSights(1.15f);
+        s[0].transform.position = new Vector3(p.x, 0, p.z);
+        GameHost.Wait(0.2f);
+        Assert.Equal(s[0], Cam.currentTaggingTarget);
+        Assert.True(UnityEngine.Object.FindObjectsOfType<CrossHair>().Single().actualPercent > 0);
         ShootAt(s[0]);
         string screen = GameHost.Screen();
         Assert.Contains("IngameUI/ammo: x3", screen);
@@ -240,6 +246,7 @@ public class WorldJobTests : IDisposable
 
         Assert.True(WaitFor(() => s[0].currentSubState == BipedBase.SubState.shooting_coverFire, 20));
         Assert.True(s[0].lastCoverPoint.isClaimed);
+        Assert.Equal(s[0].lastCoverPoint.crouchWhileShooting, s[0].GetAIScript<AI_Targeting>().isCrouching);
         Assert.True(WaitFor(() => IngameUI.Instance.hitIndicators.Any(h => h.isBusy), 4));
 
         Assert.True(WaitFor(() => s[0].currentMacroState == BipedBase.MacroState.FLEE, 8));
@@ -265,7 +272,9 @@ public class WorldJobTests : IDisposable
         GameBoot.OnScreen("Toaster/toast(Clone)/title: Body shot");
         GameHost.Wait(1.5f);
 
-        s[0].transform.position += Vector3.right * 20;
+        // The rest along another line, away from the first soldier.
+        GameHost.Execute("drag 200 0");
+        GameHost.Wait(1);
         s[1].bulletResistanceMultiplier = 0.5f;
         ShootAt(s[1]);
         Assert.Equal(s[1].startHealth - weaponDamage * 0.5f, s[1].health, 2);
