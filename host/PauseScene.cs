@@ -47,11 +47,12 @@ public static partial class Scenes
         Add<StarRating>(Message(pause, PausePanel.StarRating), s =>
         {
             s.stars_on = new List<GameObject>();
-            for (int i = 1; i <= 3; i++)
+            for (int i = 1; i <= 5; i++)
             {
                 s.stars_on.Add(Obj("star_on_" + i, s.transform));
                 Delegate(s.transform, "star" + i, s, "SetRating" + i);
             }
+            s.okButton = Delegate(s.transform, "rating_ok", s, "OkClicked").gameObject;
             Delegate(s.transform, "skip", s, "SetRatingSkipped");
         });
         pause.icons = new List<UISprite> { pause.genericIcon };

@@ -44,13 +44,6 @@ public class ItemsJobTests : IDisposable
         GameHost.Wait(wait);
     }
 
-    /// <summary>The screen shows that text (the screen is in the failure message).</summary>
-    static void Shows(string text)
-    {
-        string screen = GameHost.Screen();
-        Assert.True(screen.Contains(text), "'" + text + "' not on the screen:\n" + screen);
-    }
-
     /// <summary>Moves the game's clock on and lets the daily check (every five seconds) see it.</summary>
     static void PassTime(long seconds, float wait = 6)
     {
@@ -86,20 +79,20 @@ public class ItemsJobTests : IDisposable
         Give(AugType.upgrade, 3);
         Click("mainmenu_inventory");
         Assert.Equal(MenuPanel.PANEL_INVENTORY, MenuManager.Instance.currentPanel);
-        Shows("slot_0/icon_slot_0/stackLabel: 5");
-        Shows("slot_1/icon_slot_1/stackLabel: 3");
+        GameBoot.OnScreen("slot_0/icon_slot_0/stackLabel: 5");
+        GameBoot.OnScreen("slot_1/icon_slot_1/stackLabel: 3");
 
         Click("tidy");
         Assert.Equal(AugType.key, Inv.items[0].myType);
         Assert.Equal(AugType.upgrade, Inv.items[1].myType);
 
         Click("icon_slot_1");
-        Shows("info/title: Upgrade");
+        GameBoot.OnScreen("info/title: Upgrade");
         int silver = Stats.PlayerSilver;
         Click("sell");
         Assert.Equal("popup_minisell", Popup());
         Click("sell_minus");
-        Shows("valueLabel: x[FFAA00]160");
+        GameBoot.OnScreen("valueLabel: x[FFAA00]160");
         GameHost.Execute("click cached_ok");
         GameHost.Execute("click cached_ok");
         GameHost.Wait(1);
@@ -111,16 +104,6 @@ public class ItemsJobTests : IDisposable
         Assert.Equal(AugType.key, Inv.items[0].myType);
         Assert.Equal(3, Inv.items[0].actualStackSize);
         Assert.Equal(5 - sold, Count(AugType.upgrade));
-    }
-
-    /// <summary>From the menu into a main mission, past its intro.</summary>
-    static void StartMission()
-    {
-        Click("mainMenu_play");
-        Click("armoury_play");
-        Click("level_main");
-        Click("play", 4);
-        Click("intro_enterLevel");
     }
 
     /// <summary>Lets the mission's clock run out (cut to a second): it fails and the end panel shows its loot.</summary>
@@ -142,10 +125,10 @@ public class ItemsJobTests : IDisposable
         Give(AugType.eagle, 1);
         Give(AugType.gojuice, 2);
         Give(AugType.rampage, 1);
-        StartMission();
+        GameBoot.StartMission();
         AugButton[] buttons = UnityEngine.Object.FindObjectOfType<AugButtonSetup>().childButtons;
         Assert.Equal(new[] { AugType.eagle, AugType.rampage, AugType.gojuice }, buttons.Select(b => b.myType));
-        Shows("boost_2/icon_boost_2/stackLabel: 2");
+        GameBoot.OnScreen("boost_2/icon_boost_2/stackLabel: 2");
 
         float time = LevelBlob.Instance.timeRemaining;
         Click("boost_2");
@@ -167,7 +150,7 @@ public class ItemsJobTests : IDisposable
         Assert.Equal(AugButtonState.empty, buttons[1].myState);
         Click("boost_1");
         Assert.True(PauseUI.Instance.IABWindow.gameObject.activeInHierarchy);
-        Shows("Buy [FF6600]5x[-] Rampage");
+        GameBoot.OnScreen("Buy [FF6600]5x[-] Rampage");
         int gold = Stats.PlayerGold;
         Pay(PauseUI.Instance.IABWindow.cachedUniquePayload);
         Assert.Equal(5, Count(AugType.rampage));
@@ -187,10 +170,10 @@ public class ItemsJobTests : IDisposable
         PassTime(86400 + 60);
         Assert.Equal("popup_dailyreward", Popup());
         GameHost.Wait(1);
-        Shows("titleLabel: Day 4 reward!");
-        Shows("bodyLabel: Rampage / + streak bonus: Large Crate");
-        Shows("streak_0/icon_streak_0/dayLabel: [FF2200]:tick:");
-        Shows("streak_3/icon_streak_3/dayLabel: [b][FF6600]4");
+        GameBoot.OnScreen("titleLabel: Day 4 reward!");
+        GameBoot.OnScreen("bodyLabel: Rampage / + streak bonus: Large Crate");
+        GameBoot.OnScreen("streak_0/icon_streak_0/dayLabel: [FF2200]:tick:");
+        GameBoot.OnScreen("streak_3/icon_streak_3/dayLabel: [b][FF6600]4");
         Assert.Equal(0, Count(AugType.rampage));
 
         Click("cached_close", 1);
@@ -199,13 +182,13 @@ public class ItemsJobTests : IDisposable
         Assert.Equal(1, Count(AugType.crate_large));
 
         Click("mainmenu_dailyrewards", 1.5f);
-        Shows("PANEL_REWARDS/title: Daily Rewards 4/28");
-        Shows("day_0/icon_day_0/dayLabel: [FF2200]:tick:");
-        Shows("day_3/icon_day_3/dayLabel: [b][FF6600]4");
-        Shows("day_4/icon_day_4/dayLabel: [b]5");
-        Shows("PANEL_REWARDS/timer: Next reward:");
+        GameBoot.OnScreen("PANEL_REWARDS/title: Daily Rewards 4/28");
+        GameBoot.OnScreen("day_0/icon_day_0/dayLabel: [FF2200]:tick:");
+        GameBoot.OnScreen("day_3/icon_day_3/dayLabel: [b][FF6600]4");
+        GameBoot.OnScreen("day_4/icon_day_4/dayLabel: [b]5");
+        GameBoot.OnScreen("PANEL_REWARDS/timer: Next reward:");
         Click("icon_day_4");
-        Shows("info/state: Come back in [DDDDFF]1 day[-] to unlock");
+        GameBoot.OnScreen("info/state: Come back in [DDDDFF]1 day[-] to unlock");
     }
 
     [Fact]
@@ -222,7 +205,7 @@ public class ItemsJobTests : IDisposable
         Assert.True(timer == "1h 0m" || timer.StartsWith("59m"), timer);
 
         PassTime(3600, 1.5f);
-        Shows("chests/chestTimer_0: Open me!");
+        GameBoot.OnScreen("chests/chestTimer_0: Open me!");
         Click("icon_chest_0");
         Click("claimChest");
         Assert.Equal("popup_chestcomplete", Popup());
@@ -247,16 +230,16 @@ public class ItemsJobTests : IDisposable
         Menu();
         int gold = Stats.PlayerGold;
         Click("freeReward");
-        Shows("title: Freebies!");
+        GameBoot.OnScreen("title: Freebies!");
         Click("cached_ok", 1);
         Assert.Equal("popup_genericclaim", Popup());
-        Shows("titleLabel: Ka-Ching!");
+        GameBoot.OnScreen("titleLabel: Ka-Ching!");
         Click("cached_close", 1);
         Assert.Null(Popup());
         Assert.True(Stats.PlayerGold > gold);
         Assert.Equal(1, SaveDataManager.Instance.playerAnalytics.numRewardAdsShown);
 
-        StartMission();
+        GameBoot.StartMission();
         FailMission();
         Augment[] loot = WinLosePanel.Instance.lootIcons.Select(i => i.readOnlyAugment).ToArray();
         int[] sizes = loot.Select(a => a.actualStackSize).ToArray();
@@ -276,13 +259,13 @@ public class ItemsJobTests : IDisposable
     public void J21_AnInterstitialShowsOnTheFirstReturnWithoutAVideo_NotOnTheNext()
     {
         Menu();
-        StartMission();
+        GameBoot.StartMission();
         FailMission();
         Click("levelPassedContinue", 3);
         Assert.True(InterstitialShown);
         Assert.False(PopupChain.lastInstance.interstitialPending);
 
-        StartMission();
+        GameBoot.StartMission();
         FailMission();
         Click("levelPassedContinue", 3);
         Assert.False(InterstitialShown);
@@ -308,7 +291,7 @@ public class ItemsJobTests : IDisposable
         for (int i = 0; i < 5; i++) Stats.Instance.ConsumeEnergy();
         Click("energyButton");
         Assert.Equal("popup_refillScreen", Popup());
-        Shows("titleLabel: Out of energy!");
+        GameBoot.OnScreen("titleLabel: Out of energy!");
         Assert.Equal(0.2f, PopupManager.Instance.popup_refillScreen.GetComponent<EnergyScreen>().refillWidget.alpha);
         Click("refill_advert", 1);
         Assert.Equal(5, Stats.Instance.energy);
@@ -324,14 +307,14 @@ public class ItemsJobTests : IDisposable
         SaveDataManager.Instance.canShowAds = false;
         Stats.Instance.XP = (int)Stats.XPRequiredForLevel(2) - 1;
         Click("mainMenu_back");
-        StartMission();
+        GameBoot.StartMission();
         FailMission();
         Assert.Equal(4, Stats.Instance.energy);
         Click("levelPassedContinue", 3);
         Assert.Equal("popup_levelUp", Popup());
         Assert.Equal(2, Stats.Instance.playerLevel);
         Assert.Equal(5, Stats.Instance.energy);
-        Shows("popup_levelUp/title: Level up!");
+        GameBoot.OnScreen("popup_levelUp/title: Level up!");
     }
 
     [Fact]
@@ -343,10 +326,10 @@ public class ItemsJobTests : IDisposable
         Click("next");
         ShopScreen shop = MenuManager.Instance.shopWindow;
         Assert.Equal(DefaultItems.gold_pile_2, shop.offers[shop.currentOffer]);
-        Shows("titleLabel: Better pile of Gold!");
+        GameBoot.OnScreen("titleLabel: Better pile of Gold!");
         int gold = Stats.PlayerGold;
         Click("buy", 1);
-        Shows("body: You have [ff6600]not[-] been charged!");
+        GameBoot.OnScreen("body: You have [ff6600]not[-] been charged!");
         Assert.Equal(gold, Stats.PlayerGold);
         Click("cached_ok", 1);
 
@@ -363,12 +346,12 @@ public class ItemsJobTests : IDisposable
     {
         Menu();
         Give(AugType.rampage, 1);
-        StartMission();
+        GameBoot.StartMission();
         Click("boost_0");
         Click("boost_0");
         Assert.True(PauseUI.Instance.IABWindow.gameObject.activeInHierarchy);
         Click("iab_yes");
-        Shows("genericBody: You have [ff6600]not[-] been charged!");
+        GameBoot.OnScreen("genericBody: You have [ff6600]not[-] been charged!");
         Assert.Equal(0, Count(AugType.rampage));
         Click("cachedPauseOK");
         Assert.Equal(0, Count(AugType.rampage));
@@ -394,14 +377,14 @@ public class ItemsJobTests : IDisposable
         Assert.Equal(ChallengeState.complete_unclaimed, first.GetChallengeState(false));
 
         Click("mainmenu_challenge", 1.5f);
-        Shows("PANEL_CHALLENGE/title: Challenges 0/49");
-        Shows("PANEL_CHALLENGE/timer: Time Left:");
+        GameBoot.OnScreen("PANEL_CHALLENGE/title: Challenges 0/49");
+        GameBoot.OnScreen("PANEL_CHALLENGE/timer: Time Left:");
         Challenge daily = (Challenge)SaveDataManager.Instance.playerAnalytics.currentDailyChallenge;
         Assert.True(daily.CanBeDaily());
         for (int i = 0; i < daily.GetWantedQuantity(); i++) daily.GetChallengeType().AddCounter(true);
         Stats.Instance.CheckCompletion();
         GameHost.Wait(1);
-        Shows("PANEL_CHALLENGE/timer: Claim me!");
+        GameBoot.OnScreen("PANEL_CHALLENGE/timer: Claim me!");
         int silver = Stats.PlayerSilver;
         Click("daily");
         Click("claim", 1);
@@ -411,8 +394,8 @@ public class ItemsJobTests : IDisposable
         Assert.Equal(ChallengeState.claimed, daily.GetChallengeState(true));
 
         Click("challenge_kill_guys");
-        Shows("info/state: Claim Me!");
-        Shows("info/progress: " + first.GetWantedQuantity() + "/" + first.GetWantedQuantity() + " kills");
+        GameBoot.OnScreen("info/state: Claim Me!");
+        GameBoot.OnScreen("info/progress: " + first.GetWantedQuantity() + "/" + first.GetWantedQuantity() + " kills");
         Augment reward = ChallengeManager.Instance.ItemAt((int)first);
         int before = Held(reward.myType);
         Click("claim", 1);
@@ -420,7 +403,7 @@ public class ItemsJobTests : IDisposable
         Click("cached_close", 1);
         Assert.Equal(before + reward.actualStackSize, Held(reward.myType));
         Assert.Equal(ChallengeState.claimed, first.GetChallengeState(false));
-        Shows("PANEL_CHALLENGE/title: Challenges 1/49");
+        GameBoot.OnScreen("PANEL_CHALLENGE/title: Challenges 1/49");
         Click("challenge_kill_guys");
         Assert.False(ChallengeScreen.Instance.infoPanel.claimButton.GetComponent<BoxCollider2D>().enabled);
     }
@@ -447,7 +430,7 @@ public class ItemsJobTests : IDisposable
         Augment item = PopupManager.Instance.popup_dailyreward.GetComponent<DailyRewardsClaimScreen>().cachedItem;
         Click("cached_close", 1);
         Assert.Equal("popup_generic", Popup());
-        Shows("title: Inventory full!");
+        GameBoot.OnScreen("title: Inventory full!");
         Assert.Equal(silver + item.defactoValue, Stats.PlayerSilver);
         Assert.All(Inv.items, a => Assert.Equal(999, a.actualStackSize));
     }

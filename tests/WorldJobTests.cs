@@ -361,9 +361,8 @@ public class WorldJobTests : IDisposable
         GameHost.Execute("click levelPassedContinue");
         GameHost.Wait(0.5f);
         Assert.True(GameState.isPaused);
-        StarRating rating = UnityEngine.Object.FindObjectsOfType<StarRating>().Single();
         GameHost.Execute("click star3");
-        rating.OkClicked();
+        GameHost.Execute("click rating_ok");
         GameHost.Wait(2);
         Assert.Equal(3, SaveDataManager.Instance.playerAnalytics.firstRating);
         Assert.Equal(MenuPanel.PANEL_INTRO, MenuManager.Instance.currentPanel);

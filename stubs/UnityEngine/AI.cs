@@ -48,7 +48,8 @@ namespace UnityEngine.AI
         public bool hasPath { get { return hasTarget; } }
         public bool pathPending { get { return false; } }
         public NavMeshPathStatus pathStatus { get { return currentPath.status; } }
-        public NavMeshPath path { get { return currentPath; } set { currentPath = value; } }
+        /// <summary>The path from where the agent stands now to its destination.</summary>
+        public NavMeshPath path { get { if (hasTarget) currentPath.points[0] = transform.position; return currentPath; } set { currentPath = value; } }
         public Vector3 nextPosition { get { return transform.position; } set { } }
         public Vector3 velocity { get; private set; }
         public Vector3 destination { get { return hasTarget ? target : transform.position; } set { SetDestination(value); } }
