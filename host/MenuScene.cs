@@ -41,12 +41,12 @@ public static partial class Scenes
                 });
             }
         });
-        Add<AugManager>(Obj("AugManager"), a => a.iconSourcePrefab = PrefabObj("icon"));
+        Add<AugManager>(Obj("AugManager"), a => a.iconSourcePrefab = IconPrefab());
         Add<AugParser>(Obj("AugParser"));
         Add<InventoryManager>(Obj("InventoryManager"));
         Add<ChallengeManager>(Obj("ChallengeManager"));
         Add<SelectableManager>(Obj("SelectableManager"));
-        Add<ParticleManager>(Obj("ParticleManager"));
+        Add<ParticleManager>(Obj("ParticleManager"), p => p.sourcePrefabs = ParticlePrefabs());
         Add<MotionManager>(Obj("MotionManager"));
         Add<AssetBundleLoadManager>(Obj("AssetBundleLoadManager"), a => a.debugOverrideBaseURL = Setting("GAME_BUNDLE_URL", new System.Uri(Application.persistentDataPath + "/bundles/").AbsoluteUri));
         Add<SceneLoader>(Obj("SceneLoader"));
@@ -67,6 +67,8 @@ public static partial class Scenes
         GameObject popups = Obj("Popups", uiRoot.transform);
         PopupManager pm = Add<PopupManager>(popups, p =>
         {
+            p.popupScaleCurve = Linear();
+            p.popupAlphaCurve = Linear();
             p.popup_generic = Popup(popups.transform, "popup_generic");
             p.popup_genericNag = Popup(popups.transform, "popup_genericNag");
             p.popup_login = Popup(popups.transform, "popup_login", typeof(LoginModule));

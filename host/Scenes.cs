@@ -114,6 +114,12 @@ public static partial class Scenes
         return comp;
     }
 
+    /// <summary>A straight line from 0 at the start to 1 at the end, for curves the scripts evaluate.</summary>
+    public static AnimationCurve Linear()
+    {
+        return new AnimationCurve(new Keyframe(0, 0, 1, 1), new Keyframe(1, 1, 1, 1));
+    }
+
     /// <summary>A widget child with the given text (a label) or blank.</summary>
     public static UILabel Label(Transform parent, string name, string text = "")
     {

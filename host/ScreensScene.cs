@@ -13,14 +13,11 @@ public static partial class Scenes
     /// <summary>Adds the item and reward screens to their panels and fills the claim popups.</summary>
     static void MenuScreens(MenuManager menu, PopupManager popups)
     {
-        // The popups grow and fade in along straight lines; the effects face the UI camera.
+        // The effects face the UI camera.
         Transform uiRoot = menu.menuRoot.transform;
-        popups.popupScaleCurve = Straight();
-        popups.popupAlphaCurve = Straight();
         GameObject uiCamera = Obj("uiCamera", uiRoot);
         uiCamera.AddComponent<Camera>();
         uiCamera.AddComponent<LastUICam>();
-        IconPrefab(roots.Find(r => r.name == "AugManager").GetComponent<AugManager>().iconSourcePrefab);
 
         // The main menu's inventory button pulses when an item lands; the free reward sits beside it.
         Transform intro = menu.panels[(int)MenuPanel.PANEL_INTRO].transform;
@@ -53,8 +50,9 @@ public static partial class Scenes
 
     /// <summary>The item icon prefab: its widgets, the tweens the day label and flashing use, the
     /// collider that takes its clicks and straight tween curves.</summary>
-    static void IconPrefab(GameObject go)
+    static GameObject IconPrefab()
     {
+        GameObject go = PrefabObj("icon");
         UIWidget main = go.AddComponent<UIWidget>();
         BoxCollider2D box = go.AddComponent<BoxCollider2D>();
         go.AddComponent<UIDragDropItem>();
@@ -67,14 +65,10 @@ public static partial class Scenes
             i.daySelection = Obj("daySelection", go.transform).AddComponent<UISprite>();
             i.daySelection.gameObject.AddComponent<TweenFill>();
             foreach (FieldInfo f in typeof(ItemIcon).GetFields())
-                if (f.FieldType == typeof(AnimationCurve)) f.SetValue(i, Straight());
+                if (f.FieldType == typeof(AnimationCurve)) f.SetValue(i, Linear());
         });
         go.AddComponent<IconName>().kind = Label(go.transform, "kind");
-    }
-
-    static AnimationCurve Straight()
-    {
-        return new AnimationCurve(new Keyframe(0, 0, 1, 1), new Keyframe(1, 1, 1, 1));
+        return go;
     }
 
     /// <summary>Names an item icon so a player can type it: after the cell it fills, the challenge
@@ -266,7 +260,7 @@ public static partial class Scenes
                 if (f.FieldType == typeof(TweenLocalEulers))
                 {
                     TweenLocalEulers t = Obj(f.Name, c.transform).AddComponent<TweenLocalEulers>();
-                    t.curve = Straight();
+                    t.curve = Linear();
                     t.finishLocals = new Vector3(0, 0, 30);
                     t.duration = 0.3f;
                     f.SetValue(c, t);

@@ -328,8 +328,6 @@ public static partial class Scenes
         return flash;
     }
 
-    static AnimationCurve Linear() { return new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)); }
-
     /// <summary>Up to 1 early, back to 0 at the end.</summary>
     static AnimationCurve Bump() { return new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.2f, 1), new Keyframe(1, 0)); }
 
@@ -351,13 +349,9 @@ public static partial class Scenes
     }
 
     /// <summary>Adds the level select screen (worlds, category buttons, mission info, the debug level
-    /// picker) and the daily special mission button on the main menu; gives the menu scene's
-    /// ParticleManager the effect prefabs when it has none.</summary>
+    /// picker) and the daily special mission button on the main menu.</summary>
     static void LevelMenus(MenuManager menu)
     {
-        ParticleManager particles = roots.Find(r => r.name == "ParticleManager")?.GetComponent<ParticleManager>();
-        if (particles != null && particles.sourcePrefabs.Count == 0) particles.sourcePrefabs = ParticlePrefabs();
-
         Transform panel = menu.panels[(int)MenuPanel.PANEL_LEVELSELECT].transform;
         Label(panel, "title", "SELECT MISSION");
 

@@ -58,6 +58,12 @@ public static class GameBoot
         GameHost.Execute("click armoury_play");
         GameHost.Execute("click level_main");
         GameHost.Execute("click play");
+        EnterLevel();
+    }
+
+    /// <summary>Waits out a loading level's intro fly-by and taps through to the player's camera.</summary>
+    public static void EnterLevel()
+    {
         GameHost.Wait(4);
         GameHost.Execute("click intro_enterLevel");
         GameHost.Wait(0.5f);

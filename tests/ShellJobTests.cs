@@ -9,7 +9,6 @@ using Xunit;
 
 public class ShellJobTests
 {
-    static void OnScreen(string text) { GameBoot.OnScreen(text); }
 
     [Fact]
     public void J01_FirstStartAsksConsentOnceAndStartsTheTutorial_ReturningPlayerGetsTheMenu()
@@ -105,14 +104,14 @@ public class ShellJobTests
         GameHost.Execute("click leftHandToggle");
         GameHost.Execute("slide sensitivitySlider 0.8");
         GameHost.Execute("click pauseExit");
-        OnScreen("Really exit?");
+        GameBoot.OnScreen("Really exit?");
         GameHost.Execute("click reallyExitNo");
         Assert.False(GameState.isPaused);
 
         bool said = false;
         CameraManager.Instance.Pause();
         PauseUI.Instance.ShowYesNo("", "Sure?", "Really?", () => said = true, () => { });
-        OnScreen("genericTitle: Sure?");
+        GameBoot.OnScreen("genericTitle: Sure?");
         GameHost.Execute("click cachedPauseYes");
         Assert.True(said);
         Assert.False(GameState.isPaused);
@@ -149,14 +148,14 @@ public class ShellJobTests
         GameHost.Execute("click accept");
         GameHost.Wait(3);
         Assert.Equal(TutState.howTodrag, TutorialManager.currentState);
-        OnScreen("Drag to aim");
+        GameBoot.OnScreen("Drag to aim");
         Assert.Equal((int)TutState.howTodrag, SimpleSerial.GetInt("TutState", 0));
         GameHost.Execute("drag 100 0");
         GameHost.Wait(1);
         GameHost.Execute("drag 100 0");
         GameHost.Wait(2);
         Assert.Equal(TutState.howToZoom, TutorialManager.currentState);
-        OnScreen("Zoom in on the target");
+        GameBoot.OnScreen("Zoom in on the target");
         GameHost.Execute("zoom 5");
         GameHost.Wait(2);
         Assert.Equal(TutState.howToFire, TutorialManager.currentState);
@@ -199,10 +198,10 @@ public class ShellJobTests
         ReminderManager.ClearBlobs(BlobType.inventory);
         ReminderManager.AddBlob(BlobType.inventory);
         GameHost.Wait(0.5f);
-        OnScreen("mainmenu_inventory/badge/count: 1");
+        GameBoot.OnScreen("mainmenu_inventory/badge/count: 1");
         for (int i = 0; i < 10; i++) ReminderManager.AddBlob(BlobType.inventory);
         GameHost.Wait(0.5f);
-        OnScreen("mainmenu_inventory/badge/count: 9+");
+        GameBoot.OnScreen("mainmenu_inventory/badge/count: 9+");
         ReminderManager.ClearBlobs(BlobType.inventory);
         GameHost.Wait(0.5f);
         Assert.DoesNotContain("mainmenu_inventory/badge/count", GameHost.Screen());
@@ -228,7 +227,7 @@ public class ShellJobTests
         GooglePlayManager.localPlayerName = "";
         GameHost.Execute("click mainmenu_options");
         GameHost.Execute("click showLeaderboards_mainMenu");
-        OnScreen("Not logged in!");
+        GameBoot.OnScreen("Not logged in!");
         GameHost.Execute("click cached_ok");
         GameHost.Wait(1);
         GameHost.Execute("click cached_close");
@@ -237,17 +236,17 @@ public class ShellJobTests
         GameHost.Wait(1);
         GameHost.Execute("click login");
         GameHost.Wait(1);
-        OnScreen("Couldn't log in!");
+        GameBoot.OnScreen("Couldn't log in!");
         GameHost.Execute("click cached_ok");
         GameHost.Wait(1);
 
         GooglePlayManager.localPlayerName = "Ana";
         GameHost.Execute("click login");
         GameHost.Wait(1);
-        OnScreen("Hi, Ana");
+        GameBoot.OnScreen("Hi, Ana");
         GameHost.Execute("click cached_ok");
         GameHost.Wait(1);
-        OnScreen("ProfilePic/name: Ana");
+        GameBoot.OnScreen("ProfilePic/name: Ana");
         ProfilePic profile = Object.FindObjectOfType<ProfilePic>();
         Assert.Same(Social.localUser.image, profile.playerAvatar.mainTexture);
         Assert.NotNull(SimpleSerial.DecryptTexture2D(PlayerPrefs.GetString("cached_avatar")));
@@ -268,8 +267,8 @@ public class ShellJobTests
             GameHost.Execute("tap " + at);
         }
         Debug.Log("marker line");
-        OnScreen("debug console, 30 fps");
-        OnScreen("marker line");
+        GameBoot.OnScreen("debug console, 30 fps");
+        GameBoot.OnScreen("marker line");
     }
 
     [Fact]

@@ -39,14 +39,7 @@ public class WorldJobTests : IDisposable
         LevelSelectScreen();
         GameHost.Execute("click debug_levels");
         GameHost.Execute("click debug_" + type + "(Clone)");
-        EnterLevel();
-    }
-
-    static void EnterLevel()
-    {
-        GameHost.Wait(4);
-        GameHost.Execute("click intro_enterLevel");
-        GameHost.Wait(0.5f);
+        GameBoot.EnterLevel();
     }
 
     /// <summary>Runs frames until the condition holds or the seconds pass; whether it held.</summary>
@@ -386,7 +379,7 @@ public class WorldJobTests : IDisposable
 
         SaveDataManager.Instance.playerAnalytics.LastDailyMissionTimeStamp -= 86400;
         GameHost.Execute("click bonusMission");
-        EnterLevel();
+        GameBoot.EnterLevel();
         Assert.Equal(LevelType.special, LevelManager.Instance.currentLevelType);
         Assert.Equal("w0_special_0", LevelBlob.Instance.name);
         GameBoot.OnScreen(":barrel:");
@@ -427,7 +420,7 @@ public class WorldJobTests : IDisposable
         GameHost.Execute("click armoury_play");
         GameHost.Execute("click level_main");
         GameHost.Execute("click play");
-        EnterLevel();
+        GameBoot.EnterLevel();
         Assert.Equal(95f * 1.3f, Soldiers()[0].startHealth, 2);
     }
 
@@ -468,7 +461,7 @@ public class WorldJobTests : IDisposable
 
         GameHost.Wait(1);
         GameHost.Execute("click levelPassedRetry");
-        EnterLevel();
+        GameBoot.EnterLevel();
         blob = LevelBlob.Instance;
         blob.RegisterEnemyDeath(null);
         blob.RegisterEnemyDeath(null);
