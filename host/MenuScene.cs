@@ -113,9 +113,10 @@ public static partial class Scenes
             BackScreen(m.panels[(int)MenuPanel.PANEL_BACKSCREEN].transform);
             Add<LoadingPanel>(m.panels[(int)MenuPanel.PANEL_LOADING]);
         });
-        Delegate(menu.transform.Find("GDPRScreen"), "accept", menu.transform.Find("GDPRScreen").GetComponent<GDPRScreen>(), "AcceptClicked");
-        Delegate(menu.transform.Find("GDPRScreen"), "decline", menu.transform.Find("GDPRScreen").GetComponent<GDPRScreen>(), "DeclineClicked");
-        Label(menu.transform.Find("GDPRScreen"), "title", "Personalised ads?");
+        GDPRScreen gdpr = menu.GetComponent<MenuManager>().gdprWindow;
+        Label(gdpr.transform, "title", "Personalised ads?");
+        Label(Delegate(gdpr.transform, "accept", gdpr, "AcceptClicked").transform, "label", "ACCEPT");
+        Label(Delegate(gdpr.transform, "decline", gdpr, "DeclineClicked").transform, "label", "DECLINE");
         Armoury(menu.GetComponent<MenuManager>());
         MenuScreens(menu.GetComponent<MenuManager>(), pm);
         LevelMenus(menu.GetComponent<MenuManager>());

@@ -510,8 +510,10 @@ public static partial class Scenes
         cm.panel_intro = Obj("panel_intro", ui).AddComponent<UIPanel>();
         cm.panel_ingame = Obj("panel_ingame", ui).AddComponent<UIPanel>();
         cm.panel_bullet = Obj("panel_bullet", ui).AddComponent<UIPanel>();
-        cm.panel_won = Obj("panel_won", ui).AddComponent<UIPanel>();
-        cm.panel_lost = Obj("panel_lost", ui).AddComponent<UIPanel>();
+        // The end panels sit beside the pause panel, not under the not-paused one: their Yes/No
+        // questions pause the game, which must not hide them and run their setup again.
+        cm.panel_won = Obj("panel_won", cm.myUIRoot.transform).AddComponent<UIPanel>();
+        cm.panel_lost = Obj("panel_lost", cm.myUIRoot.transform).AddComponent<UIPanel>();
         Label(cm.panel_bullet.transform, "killcam", "KILL CAM");
 
         cm.cam_random = RandomCamera(rig.transform);
