@@ -726,7 +726,9 @@ public static partial class Scenes
     {
         Transform hand = Obj(name, hud).transform;
         GameObject zoom = Obj("zoomSlider", hand);
-        slider = zoom.AddComponent<WarpedProgressBar>();
+        WarpedProgressBar bar = zoom.AddComponent<WarpedProgressBar>();
+        EventDelegate.Add(bar.onChange, () => cam.OnSliderZoom(bar));
+        slider = bar;
         zoomLabels.Add(Label(zoom.transform, "zoom"));
         GameObject breath = Obj("breath", hand);
         breath.AddComponent<BoxCollider2D>();
