@@ -104,6 +104,8 @@ public static partial class Scenes
             m.gdprWindow = Add<GDPRScreen>(Obj("GDPRScreen", menu.transform));
             m.shopWindow = Add<ShopScreen>(m.panels[(int)MenuPanel.PANEL_SHOP]);
             m.tempLoadingPanel = Obj("tempLoadingPanel", menu.transform, false);
+            m.interstitialWaitScreen = Obj("interstitialWaitScreen", menu.transform, false);
+            m.interstitialWaitScreen.AddComponent<ContinueNagging>();
             m.topBar = Obj("topBar", menu.transform);
             m.backButton = Button(m.topBar.transform, ButtonType.mainMenu_back, "BACK").GetComponent<UIWidget>();
             Button(m.topBar.transform, ButtonType.energyButton, "ENERGY");

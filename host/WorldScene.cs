@@ -779,8 +779,14 @@ public static partial class Scenes
             w.targetSlots = new List<UIWidget>();
             for (int i = 0; i < WinLosePanel.MAX_LOOT; i++) w.targetSlots.Add(Obj("slot_" + i, t).AddComponent<UIWidget>());
             w.particles = new List<ParticleSystem>();
-            w.doubleButton = Delegate(t, "doubleLoot", w, "Callback_Do_Watch_Adverts").gameObject;
-            Label(w.doubleButton.transform, "label", "DOUBLE LOOT");
+            w.doubleButton = Obj("doubleLoot", t);
+            w.doubleButton.AddComponent<BoxCollider2D>();
+            Add<RewardAdButton>(w.doubleButton, r =>
+            {
+                r.myplacement = AdPlacements.doubleloot;
+                r.mainWidget = r.gameObject.AddComponent<UISprite>();
+                r.subPanels.Add(Label(r.transform, "label", "DOUBLE LOOT"));
+            });
             GameObject ok = Button(t, ButtonType.levelPassedContinue, "OK").gameObject;
             w.completedButtons = new List<GameObject>();
             w.failedButtons = new List<GameObject>();

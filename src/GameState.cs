@@ -37,11 +37,14 @@ public static class GameState
     }
 
     /// <summary>
-    /// 10 menu, 20 loading, 30 in game, 50 won, 60 lost, 70 returning to the menu.
+    /// 10 menu, 20 loading, 30 in game, 50 won, 60 lost, 70 returning to the menu. Leaving a
+    /// level (menu, returning to the menu, loading) ends its pause.
     /// </summary>
     public static void SetState(int inState)
     {
         currentState = inState;
+        if (inState == (int)GameMode.MENU || inState == (int)GameMode.LEVEL_RESET || inState == (int)GameMode.LOADING)
+            isPaused = false;
     }
 
     public static void Pause(bool inPause)

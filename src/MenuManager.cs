@@ -194,6 +194,7 @@ public class MenuManager : MonoBehaviour {
 		if (InterstitialReady) 
 		{
 			AdMob_Manager.Instance.ShowInterstitial(true);
+			interstitialWaitScreen.gameObject.SetActive(true);
 		}
 		else
 		{

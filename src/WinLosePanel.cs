@@ -218,8 +218,8 @@ public class WinLosePanel : MonoBehaviour {
 
     public void OkClicked(bool userInitiated = true)
     {
-        // waitingOnOK is reset only in OnEnable, so each showing of the panel acts on OK at most
-        // once.
+        // waitingOnOK is reset in OnEnable and when the doubled loot is shown, so each showing of
+        // the panel, and of its doubled loot, acts on OK at most once.
         if (waitingOnOK)
             return; // Sometimes it tries to call me twice.
         waitingOnOK = true;
@@ -362,6 +362,7 @@ public class WinLosePanel : MonoBehaviour {
 			}
 		}
 		doubleButton.gameObject.SetActive (false);
+		waitingOnOK = false;
 		// Stops the running loot and kill-count coroutines so the loot replays at once, without
 		// the initial delay.
 		StopAllCoroutines();

@@ -239,31 +239,50 @@ public class ItemsJobTests : IDisposable
         Assert.True(Stats.PlayerGold > gold);
         Assert.Equal(1, SaveDataManager.Instance.playerAnalytics.numRewardAdsShown);
 
+        // The end panel's offer; then, from the third ended game on, the offer of the first OK.
+        DoubleTheLootByVideo("doubleLoot");
+        Assert.Equal(2, SaveDataManager.Instance.playerAnalytics.numRewardAdsShown);
+        Assert.False(InterstitialShown);
+        GameBoot.Restart();
+        GameBoot.CloseAllPopups();
+        SaveDataManager.Instance.playerAnalytics.numGamesEnded = 2;
+        DoubleTheLootByVideo("levelPassedContinue");
+    }
+
+    /// <summary>A failed mission whose loot a video doubles, offered by that click; OK then grants it in the menu.</summary>
+    static void DoubleTheLootByVideo(string offer)
+    {
         GameBoot.StartMission();
         FailMission();
         Augment[] loot = WinLosePanel.Instance.lootIcons.Select(i => i.readOnlyAugment).ToArray();
         int[] sizes = loot.Select(a => a.actualStackSize).ToArray();
-        Click("doubleLoot", 2);
+        Click(offer);
+        GameBoot.OnScreen("genericTitle: Free gold!");
+        Click("cachedPauseYes", 2);
         Assert.Equal(sizes.Select(n => n * 2), loot.Select(a => a.actualStackSize));
         int silver = Stats.PlayerSilver;
-        gold = Stats.PlayerGold;
+        int gold = Stats.PlayerGold;
         Click("levelPassedContinue", 3);
         Assert.Equal(MenuPanel.PANEL_INTRO, MenuManager.Instance.currentPanel);
         Assert.Equal(silver + loot.Where(a => a.myType == AugType.silver).Sum(a => a.actualStackSize), Stats.PlayerSilver);
         Assert.Equal(gold + loot.Where(a => a.myType == AugType.gold).Sum(a => a.actualStackSize), Stats.PlayerGold);
-        Assert.Equal(2, SaveDataManager.Instance.playerAnalytics.numRewardAdsShown);
-        Assert.False(InterstitialShown);
     }
 
     [Fact]
     public void J21_AnInterstitialShowsOnTheFirstReturnWithoutAVideo_NotOnTheNext()
     {
         Menu();
+        Stats.Instance.XP = (int)Stats.XPRequiredForLevel(2) - 1;
         GameBoot.StartMission();
         FailMission();
         Click("levelPassedContinue", 3);
         Assert.True(InterstitialShown);
         Assert.False(PopupChain.lastInstance.interstitialPending);
+        // The nag chain goes on once the interstitial's wait is over.
+        Assert.Null(Popup());
+        GameHost.Wait(6);
+        Assert.Equal("popup_levelUp", Popup());
+        GameBoot.CloseAllPopups();
 
         GameBoot.StartMission();
         FailMission();

@@ -121,6 +121,8 @@ public class ShellJobTests
         GameHost.Execute("click reallyExitYes");
         GameHost.Wait(2);
         Assert.True(GameState.isMenu);
+        Assert.False(GameState.isPaused);
+        Assert.Equal(1f, Time.timeScale);
         GameBoot.Restart();
         Assert.True(SettingsManager.leftHanded);
         Assert.Equal(0.8f, SaveDataManager.Instance.playerAnalytics.dragSensitivity, 3);
