@@ -13,10 +13,10 @@ public static partial class Scenes
     {
         Add<WeaponDetails>(Obj("WeaponDetails"), d =>
         {
-            d.available_snipers.Add(Gun("sniper_bolt", "BOLT 700", WeaponType.sniper, true, 0));
-            d.available_snipers.Add(Gun("sniper_heavy", "HEAVY .50", WeaponType.sniper, false, 300));
-            d.available_rifles.Add(Gun("rifle_carbine", "CARBINE M4", WeaponType.rifle, true, 0));
-            d.available_rifles.Add(Gun("rifle_battle", "BATTLE 14", WeaponType.rifle, false, 250));
+            d.available_snipers.Add(Gun("sniper_bolt", "BOLT 700", WeaponType.sniper, true, 0, "m40"));
+            d.available_snipers.Add(Gun("sniper_heavy", "HEAVY .50", WeaponType.sniper, false, 300, "ba50"));
+            d.available_rifles.Add(Gun("rifle_carbine", "CARBINE M4", WeaponType.rifle, true, 0, "hb"));
+            d.available_rifles.Add(Gun("rifle_battle", "BATTLE 14", WeaponType.rifle, false, 250, "m14"));
         });
 
         // The stage the gun stands on, with the camera that orbits it.
@@ -242,9 +242,9 @@ public static partial class Scenes
 
     static readonly string[] tierNames = { "Standard", "Improved", "Advanced", "Elite" };
 
-    /// <summary>A weapon prefab: its parts with their tiers, the points the cameras read, and an
-    /// animator whose states send the events their clips hold.</summary>
-    static Weapon Gun(string payload, string title, WeaponType type, bool isDefault, int goldCost)
+    /// <summary>A weapon prefab: its parts with their tiers (the muzzle's sold as the gun's silencer
+    /// products), the points the cameras read, and an animator whose states send the events their clips hold.</summary>
+    static Weapon Gun(string payload, string title, WeaponType type, bool isDefault, int goldCost, string silencer)
     {
         GameObject go = PrefabObj("weapon_" + payload);
         Animator animator = go.AddComponent<Animator>();
@@ -253,7 +253,7 @@ public static partial class Scenes
         {
             ("Show", 0.5f, "OnShowComplete"), ("Hide", 0.4f, "OnHideComplete"),
             ("Reload", 1.5f, "ReloadComplete"), ("Reload Double", 1.8f, "ReloadComplete"),
-            ("FireSingle", 0.3f, "OnFireComplete"), ("FireHigh", 0.2f, "OnFireComplete"),
+            ("FireSingle", 0.3f, "OnFireComplete"), ("FireHigh", 0.3f, "OnFireComplete"),
             ("Zoom", 0.25f, "OnZoomComplete"), ("UnZoom", 0.25f, "OnUnZoomComplete"),
             ("Slide", 0.6f, "OnBreechComplete"),
         })
@@ -282,13 +282,19 @@ public static partial class Scenes
                 Part(go.transform, UpgradeType.grip, "Grip", new Vector3(0, -0.1f, -0.35f), 4),
                 Part(go.transform, UpgradeType.receiver, "Receiver", Vector3.zero, 4),
                 Part(go.transform, UpgradeType.barrel, "Barrel", new Vector3(0, 0.05f, 0.6f), 4),
-                Part(go.transform, UpgradeType.muzzle, "Muzzle", new Vector3(0, 0.05f, 1.05f), 3),
+                Part(go.transform, UpgradeType.muzzle, "Muzzle", new Vector3(0, 0.05f, 1.05f), 4),
                 // The whole gun: the body shown in every view, one tier.
                 Part(go.transform, UpgradeType.COUNT, title, Vector3.zero, 1),
             };
-            // The muzzle's first tier is the bare muzzle; its top tier is sold for gold only.
-            parts[5].subs[2].goldOnly = true;
+            // The muzzle's first tier is the bare muzzle, the others the gun's silencers, sold as shop
+            // products; the barrel's top two tiers are sold for gold only.
+            for (int t = 1; t < 4; t++) parts[5].subs[t].shopItem = (DefaultItems)System.Enum.Parse(typeof(DefaultItems), silencer + "_silencer_" + t);
+            parts[4].subs[2].goldOnly = parts[4].subs[3].goldOnly = true;
             typeof(Weapon).GetField("myUpgrades", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(g, parts);
+            // A rifle fires fast: its shots come sooner than a fire animation's end.
+            if (type == WeaponType.rifle)
+                foreach ((string stat, float value) in new[] { ("baseSpeed", 10f), ("maxSpeed", 15f) })
+                    typeof(Weapon).GetField(stat, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(g, value);
         });
         return w;
     }

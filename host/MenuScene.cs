@@ -53,7 +53,7 @@ public static partial class Scenes
         LevelDetails details = Add<LevelDetails>(Obj("LevelDetails"));
         details.worlds = Worlds();
         string bundle = Setting("GAME_WORLD_BUNDLE", "");
-        if (bundle != "") { details.worlds[0].isAssetBundle = true; details.worlds[0].bundleString = bundle; }
+        if (bundle != "") { details.worlds[1].isAssetBundle = true; details.worlds[1].bundleString = bundle; }
         Add<LevelManager>(Obj("LevelManager"));
         Add<TutorialManager>(Obj("TutorialManager"));
         Add<RewardManager>(Obj("RewardManager"));
@@ -113,7 +113,17 @@ public static partial class Scenes
             MainMenu(m.panels[(int)MenuPanel.PANEL_INTRO].transform);
             Options(m.panels[(int)MenuPanel.PANEL_OPTIONS].transform);
             BackScreen(m.panels[(int)MenuPanel.PANEL_BACKSCREEN].transform);
-            Add<LoadingPanel>(m.panels[(int)MenuPanel.PANEL_LOADING]);
+            Add<LoadingPanel>(m.panels[(int)MenuPanel.PANEL_LOADING], l =>
+            {
+                l.panel_Loading = Obj("panel_Loading", l.transform);
+                l.loadingSlider = Obj("loadingSlider", l.panel_Loading.transform).AddComponent<UISlider>();
+                l.loadingLabel = Label(l.panel_Loading.transform, "loadingLabel");
+                l.percentLabel = Label(l.panel_Loading.transform, "percentLabel");
+                l.hintLabel = Label(l.panel_Loading.transform, "hintLabel");
+                l.panel_Error = Obj("panel_Error", l.transform, false);
+                l.errorLabel = Label(l.panel_Error.transform, "errorLabel");
+                Button(l.panel_Error.transform, ButtonType.dlc_error_return, "BACK");
+            });
         });
         GDPRScreen gdpr = menu.GetComponent<MenuManager>().gdprWindow;
         Label(gdpr.transform, "title", "Personalised ads?");

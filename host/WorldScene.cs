@@ -237,6 +237,7 @@ public static partial class Scenes
         go.AddComponent<AI_PatrolPoints>();
         go.AddComponent<AI_WalkToPoint>();
         go.AddComponent<AI_Targeting>().soldier = animator;
+        go.AddComponent<AI_LookingAbout>().soldier = animator;
         DamagePoint(biped, "body", new Vector3(0, 1.15f, 0), false, "Body shot");
         DamagePoint(biped, "legs", new Vector3(0, 0.45f, 0), false, "Leg shot");
         foreach (BipedDamagePoint p in go.GetComponentsInChildren<BipedDamagePoint>(true))
@@ -390,7 +391,7 @@ public static partial class Scenes
             select.selectionBoxes.Add(Obj("selection", worldPanel.transform).AddComponent<UISprite>());
         }
         select.debugPanel = debugPanel.GetComponent<UIPanel>();
-        Delegate(panel, "debug_levels", select, "LevelDebug");
+        Delegate(panel, "debug_levels", select, "LevelDebug").gameObject.AddComponent<DebugDisable>();
         select.levelButtons0 = new List<LevelButton>
         {
             CategoryButton(panel, LevelType.main, 20, Icon.silver),
@@ -739,8 +740,12 @@ public static partial class Scenes
             b.colorTweener = breath.AddComponent<TweenColor>();
         });
         Label(breath.transform, "label", "HOLD BREATH");
+        // Held: fires on press, stops on release; a click fires once.
         UIButton fire = Delegate(hand, "fire", cam, "sel_Fire");
         fire.onClick.Add(new EventDelegate(cam, "sel_UnFire"));
+        UIEventTrigger hold = fire.gameObject.AddComponent<UIEventTrigger>();
+        hold.onPress.Add(new EventDelegate(cam, "sel_Fire"));
+        hold.onRelease.Add(new EventDelegate(cam, "sel_UnFire"));
         Label(fire.transform, "label", "FIRE");
         return new UIWidget[]
         {

@@ -103,6 +103,20 @@ public class ArmouryJobTests : System.IDisposable
     }
 
     [Fact]
+    public void ASilencerTierIsAShopProduct_BillingAnswersUnpaidAndTheMuzzleStaysBare()
+    {
+        ReturningPlayerInArmoury(gold: 400, silver: 400);
+        GameHost.Execute("click part_muzzle");
+        GameHost.Execute("click upgrade_shop");
+        Assert.Equal(MenuPanel.PANEL_SHOP, MenuManager.Instance.currentPanel);
+        Assert.Equal(DefaultItems.m40_silencer_1, MenuManager.Instance.shopWindow.offers[0]);
+        GameHost.Execute("click buy");
+        GameHost.Wait(1);
+        GameBoot.OnScreen("body: You have [ff6600]not[-] been charged!");
+        Assert.Equal(0, WeaponDetails.Instance.activeWeaponPrefab(0).UpgradeForType(UpgradeType.muzzle).actualTier);
+    }
+
+    [Fact]
     public void J13_ChoosesTheSlotWeaponFromTheListAndSwapsIt()
     {
         ReturningPlayerInArmoury();
@@ -161,11 +175,11 @@ public class ArmouryJobTests : System.IDisposable
         sights.ShowPreviewTier(0);
         Assert.Equal(0, sights.GetSilverPrice(true));
 
-        WeaponUpgrade muzzle = Part(UpgradeType.muzzle);
-        muzzle.ShowPreviewTier(2);
-        Assert.True(muzzle.goldOnly);
-        Assert.Equal(66666666, muzzle.GetSilverPrice(true));
-        Assert.Equal(2, muzzle.GetGoldPrice(true));
+        WeaponUpgrade barrel = Part(UpgradeType.barrel);
+        barrel.ShowPreviewTier(2);
+        Assert.True(barrel.goldOnly);
+        Assert.Equal(66666666, barrel.GetSilverPrice(true));
+        Assert.Equal(2, barrel.GetGoldPrice(true));
     }
 
     [Fact]
@@ -176,20 +190,19 @@ public class ArmouryJobTests : System.IDisposable
         charge.actualStackSize = 1;
         InventoryManager.Instance.AddItem(charge);
 
-        GameHost.Execute("click part_muzzle");
+        GameHost.Execute("click part_barrel");
         GameHost.Execute("click upgrade_charge");
         Assert.Equal(0, InventoryManager.Instance.CountChargesForType(AugType.upgrade));
-        GameHost.Execute("click part_muzzle");
+        GameHost.Execute("click part_barrel");
         GameHost.Execute("click upgrade_gold");
         Assert.Equal(8, Stats.PlayerGold);
-        Assert.Equal(2, Part(UpgradeType.muzzle).actualTier);
+        Assert.Equal(2, Part(UpgradeType.barrel).actualTier);
 
         GameBoot.Restart();
         GameBoot.CloseAllPopups();
         GameHost.Execute("click mainMenu_play");
-        Assert.Equal(2, Part(UpgradeType.muzzle).actualTier);
+        Assert.Equal(2, Part(UpgradeType.barrel).actualTier);
         Assert.Equal(0, Part(UpgradeType.sights).actualTier);
-        Assert.True(WeapSelect.Instance.currentWeapon.isSilenced);
     }
 
     [Fact]

@@ -28,6 +28,7 @@ public class ServicesJobTests : IDisposable
     {
         Environment.SetEnvironmentVariable("GAME_ADVERT_URL", null);
         Environment.SetEnvironmentVariable("GAME_BUNDLE_URL", null);
+        Environment.SetEnvironmentVariable("GAME_WORLD_BUNDLE", null);
     }
 
     /// <summary>An address on this machine where nothing answers.</summary>
@@ -111,6 +112,27 @@ public class ServicesJobTests : IDisposable
         Assert.Equal(BundleState.SUCCESS, AssetBundleLoadManager.instance.GetAssetBundleState("world0"));
         Assert.Equal(BundleVersionState.SUCCESSFUL, AssetBundleLoadManager.instance.GetBundleVersionStatus());
         Assert.Equal(failures + 1, LogCount("Error: Failed to get bundle info!"));
+    }
+
+    [Fact]
+    public void J36_TheSecondWorldsBundleFailing_TheErrorLeadsBackToTheMenu_AndTheMenuStillStarts()
+    {
+        Environment.SetEnvironmentVariable("GAME_WORLD_BUNDLE", "world1");
+        Environment.SetEnvironmentVariable("GAME_BUNDLE_URL", Nowhere("bundles/"));
+        GameBoot.Returning();
+        foreach (string button in new[] { "mainMenu_play", "armoury_play", "worldNext", "level_sniper", "play" }) GameHost.Execute("click " + button);
+        GameHost.Wait(3);
+        GameBoot.OnScreen("panel_Error/errorLabel: No internet connection!");
+        Assert.DoesNotContain("panel_Loading", GameHost.Screen());
+
+        GameHost.Execute("click dlc_error_return");
+        GameHost.Wait(3);
+        Assert.True(GameState.isMenu);
+        Assert.Equal(MenuPanel.PANEL_INTRO, MenuManager.Instance.currentPanel);
+        // The second world's backdrop fails too; the first world's stands in.
+        GameBoot.Restart();
+        Assert.Equal(MenuPanel.PANEL_INTRO, MenuManager.Instance.currentPanel);
+        Assert.Equal("w0_demo", LevelBlob.Instance.name);
     }
 
     // ---- the rules the jobs rest on ----

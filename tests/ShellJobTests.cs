@@ -291,6 +291,10 @@ public class ShellJobTests
     {
         GameBoot.Returning();
         Assert.Null(Scenes.FindActive("dbg_disable_debug"));
+        GameHost.Execute("click mainMenu_play");
+        GameHost.Execute("click armoury_play");
+        Assert.Equal(MenuPanel.PANEL_LEVELSELECT, MenuManager.Instance.currentPanel);
+        Assert.Null(Scenes.FindActive("debug_levels"));
         System.Environment.SetEnvironmentVariable("GAME_DEBUG", "1");
         try { GameBoot.Restart(); } finally { System.Environment.SetEnvironmentVariable("GAME_DEBUG", null); }
         GameBoot.CloseAllPopups();

@@ -17,10 +17,11 @@ public class WorldJobTests : IDisposable
 
     static IngameCamera Cam { get { return CameraManager.Instance.cam_ingame; } }
 
-    /// <summary>A returning player on the level select screen.</summary>
-    static void LevelSelectScreen()
+    /// <summary>A returning player on the level select screen, in a debug build (its level picker shows) or not.</summary>
+    static void LevelSelectScreen(bool debugBuild = false)
     {
-        GameBoot.Returning();
+        Environment.SetEnvironmentVariable("GAME_DEBUG", debugBuild ? "1" : null);
+        try { GameBoot.Returning(); } finally { Environment.SetEnvironmentVariable("GAME_DEBUG", null); }
         GameHost.Execute("click mainMenu_play");
         GameHost.Execute("click armoury_play");
         Assert.Equal(MenuPanel.PANEL_LEVELSELECT, MenuManager.Instance.currentPanel);
@@ -36,7 +37,7 @@ public class WorldJobTests : IDisposable
     /// <summary>Starts the level of the debug picker's button for the type, past the intro.</summary>
     static void StartDebugLevel(string type)
     {
-        LevelSelectScreen();
+        LevelSelectScreen(true);
         GameHost.Execute("click debug_levels");
         GameHost.Execute("click debug_" + type + "(Clone)");
         GameBoot.EnterLevel();
@@ -113,7 +114,7 @@ public class WorldJobTests : IDisposable
     [Fact]
     public void J25_LevelSelectShowsProgressMissionInfoWarningsAndTheDebugPicker()
     {
-        LevelSelectScreen();
+        LevelSelectScreen(true);
         LevelSelect select = LevelSelect.Instance;
         string screen = GameHost.Screen();
         Assert.Contains("level_main/progress: 0/20", screen);
@@ -221,6 +222,18 @@ public class WorldJobTests : IDisposable
         GameHost.Wait(1.5f);
         Assert.Equal(1, WeaponDetails.Instance.activeWeaponSlot);
         Assert.Equal(WeaponType.rifle, Cam.myWeapon.myWeaponType);
+
+        // The rifle: a click fires one shot, holding FIRE a burst; each shot completes.
+        int refires = GameHost.LastLog(5000).Count(l => l.Contains("OnFireComplete while doing refire!"));
+        GameHost.Execute("click fire");
+        GameHost.Wait(0.5f);
+        Assert.Equal(3, Cam.myWeapon.bulletsLeftInClip);
+        GameHost.Execute("press fire");
+        GameHost.Wait(0.3f);
+        GameHost.Execute("release fire");
+        GameHost.Wait(0.5f);
+        Assert.True(Cam.myWeapon.bulletsLeftInClip < 2);
+        Assert.Equal(refires, GameHost.LastLog(5000).Count(l => l.Contains("OnFireComplete while doing refire!")));
     }
 
     [Fact]
@@ -233,9 +246,11 @@ public class WorldJobTests : IDisposable
         Assert.Equal(BipedBase.SubState.idle_patrolPoints, s[0].currentSubState);
         Assert.True(WaitFor(() => s[0].transform.position != start, 7));
 
-        // A shot into the sand nearby: the closer one comes to look.
-        ShootAt(s[1], 1.15f, 0.35f);
+        // A shot into the sand nearby: the closer one comes to look, and looks about.
+        ShootAt(s[1], 0.3f, 0.35f);
         Assert.Equal(BipedBase.MacroState.INVESTIGATE, s[1].currentMacroState);
+        Assert.True(WaitFor(() => s[1].currentSubState == BipedBase.SubState.investigate_look, 10));
+        Assert.True(s[1].GetAIScript<AI_LookingAbout>().isRunning);
 
         Assert.True(WaitFor(() => s[0].currentSubState == BipedBase.SubState.shooting_coverFire, 20));
         Assert.True(s[0].lastCoverPoint.isClaimed);

@@ -1,4 +1,4 @@
-// Stand-in for the NGUI UI library's event plumbing: EventDelegate callbacks, UIButton's click list,
+// Stand-in for the NGUI UI library's event plumbing: EventDelegate callbacks, UIButton's click list, UIEventTrigger's press lists,
 // and UICamera, through which the host delivers input messages (OnClick, OnPress, OnDrag...) to objects.
 using System.Collections.Generic;
 using System.Reflection;
@@ -122,6 +122,20 @@ public class UIButton : MonoBehaviour
         {
             EventDelegate.Execute (onClick);
         }
+    }
+}
+
+/// <summary>
+/// Runs its onPress delegates when pressed and its onRelease delegates when released.
+/// </summary>
+public class UIEventTrigger : MonoBehaviour
+{
+    public List<EventDelegate> onPress = new List<EventDelegate> ();
+    public List<EventDelegate> onRelease = new List<EventDelegate> ();
+
+    void OnPress (bool pressed)
+    {
+        EventDelegate.Execute (pressed ? onPress : onRelease);
     }
 }
 

@@ -46,15 +46,15 @@ namespace UnityEngine
         public static void DebugBreak() { }
     }
 
-    /// <summary>The running application; folders come from the settings GAME_SAVE_DIR and GAME_STREAMING_DIR.</summary>
+    /// <summary>The running application; folders come from the settings GAME_SAVE_DIR and GAME_STREAMING_DIR (full paths, a relative one from the working folder).</summary>
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
         internal static void RaiseLog(string text, string stack, LogType type) { logMessageReceived?.Invoke(text, stack, type); }
 
-        static string saveDir = Setting("GAME_SAVE_DIR", Path.Combine(Path.GetTempPath(), "game-save"));
-        static string streamingDir = Setting("GAME_STREAMING_DIR", Path.Combine(Path.GetTempPath(), "game-streaming"));
+        static string saveDir = Path.GetFullPath(Setting("GAME_SAVE_DIR", Path.Combine(Path.GetTempPath(), "game-save")));
+        static string streamingDir = Path.GetFullPath(Setting("GAME_STREAMING_DIR", Path.Combine(Path.GetTempPath(), "game-streaming")));
         static string Setting(string name, string fallback)
         {
             string v = Environment.GetEnvironmentVariable(name);
