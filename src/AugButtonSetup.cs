@@ -33,6 +33,7 @@ public class AugButtonSetup : MonoBehaviour
             }
 
             childButtons[setupCounter].myType = augTypeLet;
+            childButtons[setupCounter].myShopItem = (DefaultItems)System.Enum.Parse(typeof(DefaultItems), augTypeLet + "_ingame");
             childButtons[setupCounter].ManualStart();
             setupCounter++;
         }

@@ -219,6 +219,7 @@ public class AugManager : MonoBehaviour {
          if (DefaultAugForType(inType).broadcastSpotter)
          {
             spotterActive = true;
+            SelectableManager.Instance.BroadcastSoundOrAlert(BroadcastAction.SpotterActive, -1);
          }
 
          if (DefaultAugForType(inType).extraTimeSeconds > 1)

@@ -295,6 +295,9 @@ public class BipedBase : DamageTaker {
 			if (inAction == BroadcastAction.OutlineActive) {
 				sel_Outline();
 			}
+			if (inAction == BroadcastAction.SpotterActive && isBadGuy) {
+				sel_Tag();
+			}
 			if (inAction == BroadcastAction.SpookyActive) {
 				// Only trigger skeletons if outline hasn't auto-activated
 				if (!autoActivatedOutline) {

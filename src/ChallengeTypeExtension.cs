@@ -30,14 +30,25 @@ public static class ChallengeTypeExtension
     }
 
     /// <summary>
-    /// Saves the counter; a value above the record becomes the new record.
+    /// Saves the counter; a value above the record becomes the new record, and each challenge of
+    /// the type it first reaches (of the daily list, only today's) adds a challenge badge.
     /// </summary>
     public static void SetCounter(this ChallengeType inType, int inValue, bool isDaily = false)
     {
         SaveDataManager.SetInt(Key(inType, "counter", isDaily), inValue);
-        if (inValue > inType.GetRecord(isDaily))
+        int record = inType.GetRecord(isDaily);
+        if (inValue > record)
         {
             inType.SetRecord(inValue, isDaily);
+            for (int i = 0; i < ChallengeManager.MAX_ITEMS; i++)
+            {
+                Challenge challenge = (Challenge)i;
+                if (challenge.GetChallengeType() == inType && record < challenge.GetWantedQuantity() && inValue >= challenge.GetWantedQuantity()
+                    && (!isDaily || i == SaveDataManager.Instance.playerAnalytics.currentDailyChallenge))
+                {
+                    ReminderManager.AddBlob(BlobType.challengeBlob);
+                }
+            }
         }
     }
 

@@ -371,7 +371,7 @@ public class Stats : MonoBehaviour
         SaveDataManager.SaveAnalytics();
     }
 
-    private static void Bump(ChallengeType inType)
+    public static void Bump(ChallengeType inType)
     {
         inType.AddCounter();
         inType.AddCounter(true);

@@ -473,10 +473,12 @@ public class WeapSelect : MonoBehaviour
     /// <summary>
     /// Returns true and focuses the next part the pending stats still need while any remain.
     /// Otherwise it marks the screen dirty and returns false, so the caller can go on with its
-    /// normal flow.
+    /// normal flow. First it counts the bought tier for the upgrade challenges, as a kill counts.
     /// </summary>
     public bool UserApppliedUpgrade()
     {
+        Stats.Bump(ChallengeType.upgrade_weapons);
+        Stats.Instance.CheckCompletion();
         UpgradeType interestType = GetFirstRequiredUpgradeType();
         if (interestType != UpgradeType.COUNT)
         {

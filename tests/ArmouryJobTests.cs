@@ -69,6 +69,7 @@ public class ArmouryJobTests : System.IDisposable
         Assert.Equal(50, Stats.PlayerSilver);
         Assert.Equal(1, Part(UpgradeType.sights).actualTier);
         Assert.True(SimpleSerial.GetBool("sniper_bolt_1_1", false));
+        Assert.Equal(ChallengeState.complete_unclaimed, Challenge.upgrade_weapons_1.GetChallengeState(false));
         Assert.True(ws.currentWeapon.ValueForStat(WeaponStat.maxZoom, StatType.ACTUAL) > zoom);
 
         // The next tier costs 225 silver: the shop opens on the upgrade stash.
@@ -183,6 +184,7 @@ public class ArmouryJobTests : System.IDisposable
         GameHost.Execute("click upgrade_gold");
         Assert.Equal(8, Stats.PlayerGold);
         Assert.Equal(2, Part(UpgradeType.muzzle).actualTier);
+        Assert.Equal(2, ChallengeType.upgrade_weapons.GetRecord());
 
         GameBoot.Restart();
         GameBoot.CloseAllPopups();

@@ -64,7 +64,9 @@ public class ItemsJobTests : IDisposable
         Assert.Equal(10, AugManager.Instance.DefaultAugForType(AugType.gojuice).extraTimeSeconds);
         Assert.True(AugManager.Instance.DefaultAugForType(AugType.eagle).broadcastSpotter);
         Assert.True(AugManager.Instance.DefaultAugForType(AugType.superscope).broadcastXray);
-        Assert.Equal(2f, AugManager.Instance.DefaultAugForType(AugType.rampage).damageMultiplier);
+        Assert.Equal(4f, AugManager.Instance.DefaultAugForType(AugType.rampage).damageMultiplier);
+        Augment scope = AugManager.Instance.DefaultAugForType(AugType.superscope);
+        Assert.Equal(0, scope.ingameLootProbability + scope.smallChestLootProbability + scope.medChestLootProbability + scope.largeChestLootProbability + scope.unk1ChestLootProbability + scope.unk2ChestLootProbability);
         Assert.Equal(3600L, AugManager.Instance.DefaultAugForType(AugType.crate_small).defaultUnlockTime);
         Assert.Equal(1f, AugManager.Instance.DefaultAugForType(AugType.key).reloadSpeedMultiplier);
         Assert.Equal(999, AugManager.Instance.DefaultAugForType(AugType.key).maxStackSize);
@@ -145,16 +147,24 @@ public class ItemsJobTests : IDisposable
         Assert.Equal(AugButtonState.available, buttons[1].myState);
         Click("boost_1");
         Assert.True(AugManager.Instance.IsAugmentActive(AugType.rampage));
-        Assert.Equal(damage * 2, gun.defactoDamage(StatType.ACTUAL), 3);
+        Assert.Equal(damage * 4, gun.defactoDamage(StatType.ACTUAL), 3);
+
+        // Eagle Eye tags every living bad guy.
+        BipedBase[] guys = UnityEngine.Object.FindObjectsOfType<BipedBase>().Where(b => b.isBadGuy && !b.dead).ToArray();
+        Assert.Contains(guys, b => !b.isTagged);
+        GameHost.Wait(AugManager.Instance.cooldownTime1);
+        Click("boost_0");
+        Assert.All(guys, b => Assert.True(b.isTagged));
 
         Assert.Equal(AugButtonState.empty, buttons[1].myState);
         Click("boost_1");
         Assert.True(PauseUI.Instance.IABWindow.gameObject.activeInHierarchy);
         GameBoot.OnScreen("Buy [FF6600]5x[-] Rampage");
+        Assert.StartsWith("rampage_ingame", PauseUI.Instance.IABWindow.cachedUniquePayload);
         int gold = Stats.PlayerGold;
         Pay(PauseUI.Instance.IABWindow.cachedUniquePayload);
         Assert.Equal(5, Count(AugType.rampage));
-        Assert.Equal(gold + 50, Stats.PlayerGold);
+        Assert.Equal(gold, Stats.PlayerGold);
     }
 
     [Fact]
@@ -370,8 +380,11 @@ public class ItemsJobTests : IDisposable
     {
         Menu();
         Challenge first = Enumerable.Range(0, ChallengeManager.MAX_ITEMS).Select(i => (Challenge)i).First(c => c.GetChallengeType() == ChallengeType.kill_guys);
-        for (int i = 0; i < first.GetWantedQuantity(); i++) Stats.Instance.AddKill();
+        for (int i = 0; i <= first.GetWantedQuantity(); i++) Stats.Instance.AddKill();
         Assert.Equal(ChallengeState.complete_unclaimed, first.GetChallengeState(false));
+        // One badge per completed challenge, however many kills follow.
+        GameHost.Wait(0.5f);
+        GameBoot.OnScreen("mainmenu_challenge/badge/count: " + ChallengeManager.Instance.NumUnclaimed());
         PassTime(86400 + 60);
         Click("cached_close", 1);
         Assert.Equal(ChallengeState.complete_unclaimed, first.GetChallengeState(false));
@@ -395,7 +408,7 @@ public class ItemsJobTests : IDisposable
 
         Click("challenge_kill_guys");
         GameBoot.OnScreen("info/state: Claim Me!");
-        GameBoot.OnScreen("info/progress: " + first.GetWantedQuantity() + "/" + first.GetWantedQuantity() + " kills");
+        GameBoot.OnScreen("info/progress: " + (first.GetWantedQuantity() + 1) + "/" + first.GetWantedQuantity() + " kills");
         Augment reward = ChallengeManager.Instance.ItemAt((int)first);
         int before = Held(reward.myType);
         Click("claim", 1);
@@ -450,8 +463,9 @@ public class ItemsJobTests : IDisposable
             }
         Assert.Equal(0, counts[(int)AugType.none]);
         Assert.Equal(0, counts[(int)AugType.crate_large]);
-        Assert.InRange(counts[(int)AugType.silver], 3000 * 40 / 130 - 150, 3000 * 40 / 130 + 150);
-        Assert.InRange(counts[(int)AugType.crate_med], 3000 * 5 / 130 - 50, 3000 * 5 / 130 + 50);
+        Assert.Equal(0, counts[(int)AugType.superscope]);
+        Assert.InRange(counts[(int)AugType.silver], 3000 * 40 / 120 - 150, 3000 * 40 / 120 + 150);
+        Assert.InRange(counts[(int)AugType.crate_med], 3000 * 5 / 120 - 50, 3000 * 5 / 120 + 50);
     }
 
     [Fact]
