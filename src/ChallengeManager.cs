@@ -2,10 +2,11 @@
  * Runs the challenge list and the daily challenge. The 49 challenges (13 types) are judged by
  * ChallengeExtension from saved counters; this manager counts claimed and unclaimed ones, hands
  * out reward items, restarts the per-game counters at each level load, and rolls the daily
- * challenge. A challenge day is a whole day of Unix time (TimeManager.CurrentTimeWrapper / 86400);
- * when it changes, a new [CanBeDaily(true)] challenge and a silver reward are picked, and the
- * daily counters, records and states start again. Like RewardManager, one instance serves and
- * progress lives in SaveDataManager's playerAnalytics.
+ * challenge. A challenge day is the daily reward calendar's, from one RewardManager roll to the
+ * next (keyed by the whole day of Unix time of LastDailyRewardTimestamp); when it changes, a new
+ * [CanBeDaily(true)] challenge and a silver reward are picked, and the daily counters, records and
+ * states start again. Like RewardManager, one instance serves and progress lives in
+ * SaveDataManager's playerAnalytics.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -49,7 +50,7 @@ public class ChallengeManager : MonoBehaviour
     /// </summary>
     public void CheckDailyChallengeDay()
     {
-        long today = TimeManager.Instance.CurrentTimeWrapper / DAY_LENGTH;
+        long today = SaveDataManager.Instance.playerAnalytics.LastDailyRewardTimestamp / DAY_LENGTH;
         if (SaveDataManager.Instance.playerAnalytics.currentDailyChallengeDay == today)
         {
             return;

@@ -64,11 +64,11 @@ public class TimeManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Seconds until the next challenge day, which starts at each whole day of CurrentTimeWrapper.
+    /// Seconds until the next challenge day, which starts when RewardManager rolls the calendar.
     /// </summary>
     public long dailyChallengeTimeLeft
     {
-        get { return DAY_SECONDS - CurrentTimeWrapper % DAY_SECONDS; }
+        get { return RewardManager.Instance.timeTillNextDay; }
     }
 
     public void Awake()

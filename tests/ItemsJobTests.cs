@@ -372,19 +372,25 @@ public class ItemsJobTests : IDisposable
         Challenge first = Enumerable.Range(0, ChallengeManager.MAX_ITEMS).Select(i => (Challenge)i).First(c => c.GetChallengeType() == ChallengeType.kill_guys);
         for (int i = 0; i < first.GetWantedQuantity(); i++) Stats.Instance.AddKill();
         Assert.Equal(ChallengeState.complete_unclaimed, first.GetChallengeState(false));
+        // The reward calendar rolls at about noon UTC; the challenge day runs from that roll to the next.
+        TimeManager.clockShiftSeconds += (86400 + 43200 - TimeManager.Instance.CurrentTimeWrapper % 86400) % 86400;
         PassTime(86400 + 60);
         Click("cached_close", 1);
         Assert.Equal(ChallengeState.complete_unclaimed, first.GetChallengeState(false));
 
         Click("mainmenu_challenge", 1.5f);
         GameBoot.OnScreen("PANEL_CHALLENGE/title: Challenges 0/49");
-        GameBoot.OnScreen("PANEL_CHALLENGE/timer: Time Left:");
+        PassTime(900, 1);
+        GameBoot.OnScreen("PANEL_CHALLENGE/timer: Time Left: / 23h 4");
         Challenge daily = (Challenge)SaveDataManager.Instance.playerAnalytics.currentDailyChallenge;
         Assert.True(daily.CanBeDaily());
         for (int i = 0; i < daily.GetWantedQuantity(); i++) daily.GetChallengeType().AddCounter(true);
         Stats.Instance.CheckCompletion();
         GameHost.Wait(1);
         GameBoot.OnScreen("PANEL_CHALLENGE/timer: Claim me!");
+        PassTime(43200);
+        GameBoot.OnScreen("PANEL_CHALLENGE/timer: Claim me!");
+        Assert.Equal(daily, (Challenge)SaveDataManager.Instance.playerAnalytics.currentDailyChallenge);
         int silver = Stats.PlayerSilver;
         Click("daily");
         Click("claim", 1);
@@ -406,6 +412,12 @@ public class ItemsJobTests : IDisposable
         GameBoot.OnScreen("PANEL_CHALLENGE/title: Challenges 1/49");
         Click("challenge_kill_guys");
         Assert.False(ChallengeScreen.Instance.infoPanel.claimButton.GetComponent<BoxCollider2D>().enabled);
+
+        // The next calendar roll starts the next challenge day.
+        long day = SaveDataManager.Instance.playerAnalytics.currentDailyChallengeDay;
+        PassTime(43200 + 60);
+        Assert.Equal("popup_dailyreward", Popup());
+        Assert.Equal(day + 1, SaveDataManager.Instance.playerAnalytics.currentDailyChallengeDay);
     }
 
     [Fact]

@@ -185,11 +185,12 @@ public class ShopChallengeTests : IDisposable
     {
         StartManagers();
         SavedData_Analytics a = SaveDataManager.Instance.playerAnalytics;
+        a.LastDailyRewardTimestamp = TimeManager.Instance.CurrentTimeWrapper;
         ChallengeManager.Instance.CheckDailyChallengeDay();
         Challenge daily = (Challenge)a.currentDailyChallenge;
         long day = a.currentDailyChallengeDay;
         Assert.True(daily.CanBeDaily());
-        Assert.Equal(TimeManager.Instance.CurrentTimeWrapper / 86400, day);
+        Assert.Equal(a.LastDailyRewardTimestamp / 86400, day);
         Assert.True(a.dailyChallengeCashreward > 0);
 
         ChallengeType type = daily.GetChallengeType();
@@ -202,8 +203,8 @@ public class ShopChallengeTests : IDisposable
         Assert.Equal(daily, (Challenge)a.currentDailyChallenge);
         Assert.Equal(ChallengeState.claimed, daily.GetChallengeState(true));
 
-        // The next day starts over; the normal counters are untouched.
-        TimeManager.clockShiftSeconds = 86400;
+        // The reward calendar's next day starts over; the normal counters are untouched.
+        a.LastDailyRewardTimestamp += 86400;
         ChallengeManager.Instance.CheckDailyChallengeDay();
         Assert.Equal(day + 1, a.currentDailyChallengeDay);
         Assert.True(((Challenge)a.currentDailyChallenge).CanBeDaily());
