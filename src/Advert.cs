@@ -1,7 +1,7 @@
 /*
  * Holds one advert slot: its URLs, its image state and its on-disk copy. CheckForUpdate merges new
- * server data and calls Invalidate when the image URL changes or a ready advert's file has gone;
- * Invalidate deletes the old file and sets a new prefix, so the next file gets a new name.
+ * server data and calls Invalidate when the image or app URL changes or a ready advert's file has
+ * gone; Invalidate deletes the old file and sets a new prefix, so the next file gets a new name.
  * MIAS.DownloadAdvert calls DownloadComplete or DownloadFailed, which load a texture from the
  * downloaded bytes or from the file and add the advert to the controller's ready list.
  */
@@ -112,21 +112,20 @@ public class Advert
     }
 
     /// <summary>
-    /// Query strings are stripped before comparing, so a.png?v=1 and a.png?v=2 count as the same
-    /// image and do not trigger a new download. A ready advert whose file is missing or empty is
-    /// also invalidated.
+    /// Query strings are stripped before comparing image URLs, so a.png?v=1 and a.png?v=2 count as
+    /// the same image and do not trigger a new download; app URLs (details?id=...) are compared
+    /// whole. A ready advert whose file is missing or empty is also invalidated.
     /// </summary>
     public void CheckForUpdate(JSON_SlotData inData)
     {
         slotid = inData.slotid;
         isActive = inData.active;
-        adURL = inData.adurl;
 
         lastUpdateTime = MIAS.timestamp;
         
         string adPackage = MIASCache.PackageFromURL(inData.adurl);
 
-        bool needsUpdate = (noQuery(imgURL) != noQuery(inData.imgurl) || noQuery(adURL) != noQuery(inData.adurl) || (textureReady && myFileAccessable == false));
+        bool needsUpdate = (noQuery(imgURL) != noQuery(inData.imgurl) || adURL != inData.adurl || (textureReady && myFileAccessable == false));
 
         if (needsUpdate)
         {

@@ -23,6 +23,10 @@ public class LoginModule : MonoBehaviour{
 	}
 
 	public void OnManagerLoggedIn(){
+		if (!SaveDataManager.Instance.playerAnalytics.hasEverSignedIntoGooglePlay){
+			SaveDataManager.Instance.playerAnalytics.hasEverSignedIntoGooglePlay = true;
+			Stats.AddGold (10, true);
+		}
 		PopupManager.Instance.CloseAllPopups (null);
 		PopupManager.ShowGenericPopup ("Logged In - " + UnityEngine.Social.localUser.state,
 		                              "Hi, "+UnityEngine.Social.localUser.userName,

@@ -51,6 +51,7 @@ public class ProfilePic : MonoBehaviour
 			
 			string secretFormat = SimpleSerial.EncryptTexture2D(playerAvatar.mainTexture as Texture2D);
 			PlayerPrefs.SetString ("cached_avatar", secretFormat);
+			PlayerPrefs.SetString ("cached_name", Social.Active.localUser.userName);
 			PlayerPrefs.Save();
 
 			if( nameLabel != null )

@@ -106,8 +106,6 @@ public class StarRating : MonoBehaviour
 
 	public void OkClicked()
 	{	
-		IncrementRatingCount();
-
 		if( needsFirstRating )
 		{
 			SaveDataManager.Instance.playerAnalytics.firstRating = lastRating;
@@ -125,6 +123,7 @@ public class StarRating : MonoBehaviour
 			    GoogleAnalytics.Instance.LogEvent("Rating Popup", "Second Time", "Score Improvement", lastRating - SaveDataManager.Instance.playerAnalytics.firstRating);
             }
         }
+		IncrementRatingCount();
 		
 		if( lastRating >= 4 )
 		{

@@ -89,6 +89,18 @@ public class ServicesJobTests : IDisposable
         Assert.NotNull(Tile(MenuPanel.PANEL_BACKSCREEN, "mias_back_0").mainTexture);
         Assert.NotNull(Tile(MenuPanel.PANEL_BACKSCREEN, "mias_back_1").mainTexture);
         Assert.NotSame(Tile(MenuPanel.PANEL_BACKSCREEN, "mias_back_0").mainTexture, Tile(MenuPanel.PANEL_BACKSCREEN, "mias_back_1").mainTexture);
+
+        // Only the tanks advert's app changes: after a restart its click names and opens the new app.
+        string list = new Uri(Environment.GetEnvironmentVariable("GAME_ADVERT_URL")).LocalPath;
+        File.WriteAllText(list, File.ReadAllText(list).Replace("com.example.tanks\"", "com.example.tanks2\""));
+        GameBoot.Restart();
+        GameBoot.CloseAllPopups();
+        GameHost.Execute("key Escape");
+        GameHost.Wait(1);
+        GameHost.Execute("click mias_back_0");
+        GameHost.Execute("click mias_back_1");
+        Assert.Equal(1, LogCount("IASLogEvent(IAS Clicks (mias), com.example.sniper (backscreen), com.example.tanks2,"));
+        Assert.Contains("Application.OpenURL: market://details?id=com.example.tanks2", GameHost.LastLog(10));
     }
 
     [Fact]

@@ -241,9 +241,12 @@ public class ShellJobTests
         GameHost.Wait(1);
 
         GooglePlayManager.localPlayerName = "Ana";
+        int gold = Stats.PlayerGold;
         GameHost.Execute("click login");
         GameHost.Wait(1);
         GameBoot.OnScreen("Hi, Ana");
+        Assert.Equal(gold + 10, Stats.PlayerGold);
+        Assert.True(SaveDataManager.Instance.playerAnalytics.hasEverSignedIntoGooglePlay);
         GameHost.Execute("click cached_ok");
         GameHost.Wait(1);
         GameBoot.OnScreen("ProfilePic/name: Ana");
@@ -252,6 +255,19 @@ public class ShellJobTests
         Assert.NotNull(SimpleSerial.DecryptTexture2D(PlayerPrefs.GetString("cached_avatar")));
         GameHost.Execute("click showLeaderboards_mainMenu");
         Assert.Contains("Social.ShowLeaderboardUI()", GameHost.LastLog(3));
+
+        // After a restart, signed out: the cached name shows; signing in again gives no more gold.
+        GameBoot.Restart();
+        GameBoot.CloseAllPopups();
+        GameHost.Execute("click mainmenu_options");
+        GameBoot.OnScreen("ProfilePic/name: Ana");
+        GooglePlayManager.localPlayerName = "Ana";
+        GameHost.Execute("click loginbutton");
+        GameHost.Wait(1);
+        GameHost.Execute("click login");
+        GameHost.Wait(1);
+        GameBoot.OnScreen("Hi, Ana");
+        Assert.Equal(gold + 10, Stats.PlayerGold);
         GooglePlayManager.localPlayerName = "";
     }
 

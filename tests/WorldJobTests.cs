@@ -348,19 +348,36 @@ public class WorldJobTests : IDisposable
     [Fact]
     public void J32_FirstWonGameAsksForARatingAndSavesIt()
     {
+        void WinAndRate3()
+        {
+            ShootAt(Soldiers()[0], 1.65f);
+            Assert.True(WaitFor(() => CameraManager.Instance.currentMode == CamMode.WON, 14));
+            GameHost.Execute("click levelPassedContinue");
+            GameHost.Wait(0.5f);
+            Assert.True(GameState.isPaused);
+            GameHost.Execute("click star3");
+            GameHost.Execute("click rating_ok");
+            GameHost.Wait(2);
+        }
         StartDebugLevel("boss");
-        ShootAt(Soldiers()[0], 1.65f);
-        Assert.True(WaitFor(() => CameraManager.Instance.currentMode == CamMode.WON, 14));
-        GameHost.Execute("click levelPassedContinue");
-        GameHost.Wait(0.5f);
-        Assert.True(GameState.isPaused);
-        GameHost.Execute("click star3");
-        GameHost.Execute("click rating_ok");
-        GameHost.Wait(2);
+        WinAndRate3();
         Assert.Equal(3, SaveDataManager.Instance.playerAnalytics.firstRating);
         Assert.Equal(MenuPanel.PANEL_INTRO, MenuManager.Instance.currentPanel);
         GameBoot.Restart();
         Assert.Equal(3, SaveDataManager.Instance.playerAnalytics.firstRating);
+
+        // The tenth game's prompt skipped, the twentieth's answer is kept too.
+        GameBoot.CloseAllPopups();
+        SaveDataManager.Instance.playerAnalytics.numGamesEnded = 19;
+        SaveDataManager.Instance.playerAnalytics.numRatings = 2;
+        GameHost.Execute("click mainMenu_play");
+        GameHost.Execute("click armoury_play");
+        GameHost.Execute("click debug_levels");
+        GameHost.Execute("click debug_boss(Clone)");
+        GameBoot.EnterLevel();
+        WinAndRate3();
+        Assert.Equal(3, SaveDataManager.Instance.playerAnalytics.secondRating);
+        Assert.Equal(3, SaveDataManager.Instance.playerAnalytics.numRatings);
     }
 
     [Fact]
