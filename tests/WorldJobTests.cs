@@ -378,7 +378,8 @@ public class WorldJobTests : IDisposable
         WinAndRate3();
         Assert.Equal(3, SaveDataManager.Instance.playerAnalytics.firstRating);
         Assert.Equal(MenuPanel.PANEL_INTRO, MenuManager.Instance.currentPanel);
-        GameBoot.Restart();
+        Environment.SetEnvironmentVariable("GAME_DEBUG", "1");
+        try { GameBoot.Restart(); } finally { Environment.SetEnvironmentVariable("GAME_DEBUG", null); }
         Assert.Equal(3, SaveDataManager.Instance.playerAnalytics.firstRating);
 
         // The tenth game's prompt skipped, the twentieth's answer is kept too.
