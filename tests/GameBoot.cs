@@ -3,6 +3,7 @@
  * folder, a returning player whose tutorial is done, and a restart with the same folder.
  */
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>Boots the game as the start does, in a save folder of the test's own.</summary>
@@ -68,6 +69,16 @@ public static class GameBoot
         GameHost.Execute("click intro_enterLevel");
         GameHost.Wait(0.5f);
     }
+
+    /// <summary>Runs a start or restart as a debug build: GAME_DEBUG is set while the menu scene is built.</summary>
+    public static void AsDebugBuild(System.Action start)
+    {
+        System.Environment.SetEnvironmentVariable("GAME_DEBUG", "1");
+        try { start(); } finally { System.Environment.SetEnvironmentVariable("GAME_DEBUG", null); }
+    }
+
+    /// <summary>How many of the recent log lines hold the text.</summary>
+    public static int LogCount(string text) { return GameHost.LastLog(5000).Count(l => l.Contains(text)); }
 
     /// <summary>Fails with the whole screen unless the screen shows the text.</summary>
     public static void OnScreen(string text)

@@ -57,8 +57,6 @@ public class ServicesJobTests : IDisposable
         return MenuManager.Instance.panels[(int)panel].transform.Find(name).GetComponent<UITexture>();
     }
 
-    static int LogCount(string text) { return GameHost.LastLog(5000).Count(l => l.Contains(text)); }
-
     static string SavedCache()
     {
         return Encoding.UTF8.GetString(Convert.FromBase64String(PlayerPrefs.GetString("MIASCache", "")));
@@ -68,14 +66,14 @@ public class ServicesJobTests : IDisposable
     public void J35_AdvertsDownloadSaveAndShowOnTheMenu_AClickOpensTheShownAdvertsAddress()
     {
         Environment.SetEnvironmentVariable("GAME_ADVERT_URL", SlotList(SampleImages));
-        int views = LogCount("IASLogEvent(IAS Views (mias), com.example.sniper (main), com.example.");
+        int views = GameBoot.LogCount("IASLogEvent(IAS Views (mias), com.example.sniper (main), com.example.");
         GameBoot.Returning();
         GameHost.Wait(1);
 
         Texture shown = Tile(MenuPanel.PANEL_INTRO, "mias_tile").mainTexture;
         Assert.NotNull(shown);
         Assert.Equal(64, shown.width);
-        Assert.True(LogCount("IASLogEvent(IAS Views (mias), com.example.sniper (main), com.example.") > views);
+        Assert.True(GameBoot.LogCount("IASLogEvent(IAS Views (mias), com.example.sniper (main), com.example.") > views);
         Assert.Equal(2, Directory.GetFiles(Application.persistentDataPath, "IAS_*.png").Length);
         Assert.Contains("\"slotid\":\"1tanks\"", SavedCache());
 
@@ -83,7 +81,7 @@ public class ServicesJobTests : IDisposable
         string address = shown.name.Substring(shown.name.IndexOf('_') + 1);
         Assert.StartsWith("market://details?id=com.example.", address);
         Assert.Contains("Application.OpenURL: " + address, GameHost.LastLog(5));
-        Assert.Equal(1, LogCount("IASLogEvent(IAS Clicks (mias), com.example.sniper (main), " + MIASCache.PackageFromURL(address)));
+        Assert.Equal(1, GameBoot.LogCount("IASLogEvent(IAS Clicks (mias), com.example.sniper (main), " + MIASCache.PackageFromURL(address)));
 
         GameHost.Execute("key Escape");
         GameHost.Wait(1);
@@ -100,7 +98,7 @@ public class ServicesJobTests : IDisposable
         GameHost.Wait(1);
         GameHost.Execute("click mias_back_0");
         GameHost.Execute("click mias_back_1");
-        Assert.Equal(1, LogCount("IASLogEvent(IAS Clicks (mias), com.example.sniper (backscreen), com.example.tanks2,"));
+        Assert.Equal(1, GameBoot.LogCount("IASLogEvent(IAS Clicks (mias), com.example.sniper (backscreen), com.example.tanks2,"));
         Assert.Contains("Application.OpenURL: market://details?id=com.example.tanks2", GameHost.LastLog(10));
     }
 
@@ -118,12 +116,12 @@ public class ServicesJobTests : IDisposable
 
         // Kept: the next start loads it with the address pointing nowhere.
         GameHost.Execute("quit");
-        int failures = LogCount("Error: Failed to get bundle info!");
+        int failures = GameBoot.LogCount("Error: Failed to get bundle info!");
         Environment.SetEnvironmentVariable("GAME_BUNDLE_URL", Nowhere("bundles/"));
         Assert.Equal(new[] { "Downloading...", "DLC Complete", "Loading..." }, StartBundleTutorial(false));
         Assert.Equal(BundleState.SUCCESS, AssetBundleLoadManager.instance.GetAssetBundleState("world0"));
         Assert.Equal(BundleVersionState.SUCCESSFUL, AssetBundleLoadManager.instance.GetBundleVersionStatus());
-        Assert.Equal(failures + 1, LogCount("Error: Failed to get bundle info!"));
+        Assert.Equal(failures + 1, GameBoot.LogCount("Error: Failed to get bundle info!"));
     }
 
     [Fact]
@@ -153,13 +151,13 @@ public class ServicesJobTests : IDisposable
     public void ABadSavedAdvertCacheFallsBackToEmptyAndIsReplaced()
     {
         Environment.SetEnvironmentVariable("GAME_ADVERT_URL", SlotList(SampleImages));
-        int before = LogCount("Error: MIAS: Format Exception (Loading)");
+        int before = GameBoot.LogCount("Error: MIAS: Format Exception (Loading)");
         GameBoot.NewFolder();
         PlayerPrefs.SetString("MIASCache", "not a saved cache");
         GameHost.Start();
         GameHost.Wait(3);
 
-        Assert.Equal(before + 1, LogCount("Error: MIAS: Format Exception (Loading)"));
+        Assert.Equal(before + 1, GameBoot.LogCount("Error: MIAS: Format Exception (Loading)"));
         Assert.Contains("\"slotid\":\"1tanks\"", SavedCache());
         Assert.Contains("\"slotid\":\"1racing\"", SavedCache());
     }
@@ -185,8 +183,8 @@ public class ServicesJobTests : IDisposable
         Environment.SetEnvironmentVariable("GAME_ADVERT_URL", SlotList(SampleImages));
         GameBoot.Returning();
         Environment.SetEnvironmentVariable("GAME_ADVERT_URL", Nowhere("ads.json"));
-        int before = LogCount("MIAS: No internet connectivity - retrying in 5");
-        Func<int> tries = () => LogCount("MIAS: No internet connectivity - retrying in 5") - before;
+        int before = GameBoot.LogCount("MIAS: No internet connectivity - retrying in 5");
+        Func<int> tries = () => GameBoot.LogCount("MIAS: No internet connectivity - retrying in 5") - before;
 
         GameBoot.Restart(4);
         UITexture tile = Tile(MenuPanel.PANEL_INTRO, "mias_tile");

@@ -311,8 +311,7 @@ public class ShellJobTests
         GameHost.Execute("click armoury_play");
         Assert.Equal(MenuPanel.PANEL_LEVELSELECT, MenuManager.Instance.currentPanel);
         Assert.Null(Scenes.FindActive("debug_levels"));
-        System.Environment.SetEnvironmentVariable("GAME_DEBUG", "1");
-        try { GameBoot.Restart(); } finally { System.Environment.SetEnvironmentVariable("GAME_DEBUG", null); }
+        GameBoot.AsDebugBuild(() => GameBoot.Restart());
         GameBoot.CloseAllPopups();
         GameHost.Execute("click dbg_disable_debug");
         Assert.False(QuickStats.isDebugBuild);

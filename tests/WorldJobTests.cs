@@ -20,8 +20,8 @@ public class WorldJobTests : IDisposable
     /// <summary>A returning player on the level select screen, in a debug build (its level picker shows) or not.</summary>
     static void LevelSelectScreen(bool debugBuild = false)
     {
-        Environment.SetEnvironmentVariable("GAME_DEBUG", debugBuild ? "1" : null);
-        try { GameBoot.Returning(); } finally { Environment.SetEnvironmentVariable("GAME_DEBUG", null); }
+        if (debugBuild) GameBoot.AsDebugBuild(GameBoot.Returning);
+        else GameBoot.Returning();
         GameHost.Execute("click mainMenu_play");
         GameHost.Execute("click armoury_play");
         Assert.Equal(MenuPanel.PANEL_LEVELSELECT, MenuManager.Instance.currentPanel);
@@ -224,7 +224,7 @@ public class WorldJobTests : IDisposable
         Assert.Equal(WeaponType.rifle, Cam.myWeapon.myWeaponType);
 
         // The rifle: a click fires one shot, holding FIRE a burst; each shot completes.
-        int refires = GameHost.LastLog(5000).Count(l => l.Contains("OnFireComplete while doing refire!"));
+        int refires = GameBoot.LogCount("OnFireComplete while doing refire!");
         GameHost.Execute("click fire");
         GameHost.Wait(0.5f);
         Assert.Equal(3, Cam.myWeapon.bulletsLeftInClip);
@@ -233,7 +233,7 @@ public class WorldJobTests : IDisposable
         GameHost.Execute("release fire");
         GameHost.Wait(0.5f);
         Assert.True(Cam.myWeapon.bulletsLeftInClip < 2);
-        Assert.Equal(refires, GameHost.LastLog(5000).Count(l => l.Contains("OnFireComplete while doing refire!")));
+        Assert.Equal(refires, GameBoot.LogCount("OnFireComplete while doing refire!"));
     }
 
     [Fact]
@@ -378,8 +378,7 @@ public class WorldJobTests : IDisposable
         WinAndRate3();
         Assert.Equal(3, SaveDataManager.Instance.playerAnalytics.firstRating);
         Assert.Equal(MenuPanel.PANEL_INTRO, MenuManager.Instance.currentPanel);
-        Environment.SetEnvironmentVariable("GAME_DEBUG", "1");
-        try { GameBoot.Restart(); } finally { Environment.SetEnvironmentVariable("GAME_DEBUG", null); }
+        GameBoot.AsDebugBuild(() => GameBoot.Restart());
         Assert.Equal(3, SaveDataManager.Instance.playerAnalytics.firstRating);
 
         // The tenth game's prompt skipped, the twentieth's answer is kept too.
