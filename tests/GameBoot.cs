@@ -9,11 +9,17 @@ using UnityEngine;
 /// <summary>Boots the game as the start does, in a save folder of the test's own.</summary>
 public static class GameBoot
 {
+    /// <summary>Every log line since the test's save folder was made; the start's own log drops its oldest lines.</summary>
+    static readonly System.Collections.Generic.List<string> logged = new System.Collections.Generic.List<string>();
+
+    static GameBoot() { Application.logMessageReceived += (text, stack, type) => logged.Add(type + ": " + text); }
+
     /// <summary>A fresh save folder: the next start is a new player.</summary>
     public static string NewFolder()
     {
         string dir = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
         Directory.CreateDirectory(dir);
+        logged.Clear();
         Application.persistentDataPath = dir;
         Application.streamingAssetsPath = Path.Combine(dir, "streaming");
         Debug.toConsole = false;
@@ -77,8 +83,8 @@ public static class GameBoot
         try { start(); } finally { System.Environment.SetEnvironmentVariable("GAME_DEBUG", null); }
     }
 
-    /// <summary>How many of the recent log lines hold the text.</summary>
-    public static int LogCount(string text) { return GameHost.LastLog(5000).Count(l => l.Contains(text)); }
+    /// <summary>How many of the lines logged in this test hold the text.</summary>
+    public static int LogCount(string text) { return logged.Count(l => l.Contains(text)); }
 
     /// <summary>Fails with the whole screen unless the screen shows the text.</summary>
     public static void OnScreen(string text)
