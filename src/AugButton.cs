@@ -262,6 +262,7 @@ public class AugButton : MonoBehaviour
 
     public void Activate()
     {
+        runTime = 0;
 
         if (myType == AugType.eagle)
         {

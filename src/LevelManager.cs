@@ -353,7 +353,7 @@ public class LevelManager : MonoBehaviour
 		if (MenuManager.Instance != null) {
 			MenuManager.Instance.PreloadInterstitial ();
 		}
-		if (GameState.isFailed) {
+		if (GameState.isWonOrFailed) {
 			Debug.LogError ("Attempt to call LevelPassed after LevelFailed or already Passed");
 		} else {
 			if (!TutorialManager.AtLeast (TutState.doneFirstLevel)) {

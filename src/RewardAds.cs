@@ -150,6 +150,8 @@ public class RewardAds : MonoBehaviour
 			SaveDataManager.Instance.playerAnalytics.numRewardAdsFailed++;
 			GoogleAnalytics.Instance.LogEvent("Rewards", lastAdPlacement.ToString()+"Ad Failed", SaveDataManager.Instance.playerAnalytics.numRewardAdsFailed.ToString()   ,0);
 
+			if( cachedNegativeCallback != null )
+				cachedNegativeCallback();
 			break;
 		case ShowResult.Skipped:
 			isShowing=false;

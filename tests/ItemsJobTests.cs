@@ -259,6 +259,45 @@ public class ItemsJobTests : IDisposable
         DoubleTheLootByVideo("levelPassedContinue");
     }
 
+    /// <summary>A boost that ran its full time can be used again: the second use runs, it does not end at once.</summary>
+    [Fact]
+    public void J17_ABoostUsedAgainAfterItRanOutRunsAgain()
+    {
+        Menu();
+        Give(AugType.rampage, 3);
+        GameBoot.StartMission();
+        LevelBlob.Instance.addTime(100);
+        Click("boost_0");
+        Assert.True(AugManager.Instance.IsAugmentActive(AugType.rampage));
+        GameHost.Wait(UnityEngine.Object.FindObjectOfType<AugButtonSetup>().childButtons[0].maxDuration + 1);
+        Assert.False(AugManager.Instance.IsAugmentActive(AugType.rampage));
+        Click("boost_0");
+        Assert.True(AugManager.Instance.IsAugmentActive(AugType.rampage));
+        Assert.Equal(1, Count(AugType.rampage));
+    }
+
+    /// <summary>The double-loot video offered on OK fails to play: the panel goes on to the menu and grants the loot undoubled.</summary>
+    [Fact]
+    public void J20_AFailedDoubleLootVideoStillReturnsWithTheLoot()
+    {
+        Menu();
+        SaveDataManager.Instance.playerAnalytics.numGamesEnded = 2;
+        GameBoot.StartMission();
+        FailMission();
+        Augment[] loot = WinLosePanel.Instance.lootIcons.Select(i => i.readOnlyAugment).ToArray();
+        int[] sizes = loot.Select(a => a.actualStackSize).ToArray();
+        int silver = Stats.PlayerSilver;
+        int gold = Stats.PlayerGold;
+        Click("levelPassedContinue");
+        GameBoot.OnScreen("genericTitle: Free gold!");
+        UnityEngine.Advertisements.Advertisement.nextResult = UnityEngine.Advertisements.ShowResult.Failed;
+        Click("cachedPauseYes", 3);
+        Assert.Equal(MenuPanel.PANEL_INTRO, MenuManager.Instance.currentPanel);
+        Assert.Equal(sizes, loot.Select(a => a.actualStackSize));
+        Assert.Equal(silver + loot.Where(a => a.myType == AugType.silver).Sum(a => a.actualStackSize), Stats.PlayerSilver);
+        Assert.Equal(gold + loot.Where(a => a.myType == AugType.gold).Sum(a => a.actualStackSize), Stats.PlayerGold);
+    }
+
     /// <summary>A failed mission whose loot a video doubles, offered by that click; OK then grants it in the menu.</summary>
     static void DoubleTheLootByVideo(string offer)
     {

@@ -1,5 +1,5 @@
 // Stand-in for the Unity Ads plugin (UnityEngine.Advertisements): no ad network; every placement is
-// ready once initialised and every shown ad reports Finished.
+// ready once initialised and every shown ad reports Finished (a test may set the next result).
 using System;
 using System.Collections.Generic;
 
@@ -79,6 +79,11 @@ namespace UnityEngine.Advertisements
         public static bool isInitialized { get; private set; }
 
         /// <summary>
+        /// When set (by a test), the result the next shown advert reports instead; cleared by that show.
+        /// </summary>
+        public static ShowResult? nextResult;
+
+        /// <summary>
         /// Starts the service for a game ID; every placement is ready from then on.
         /// </summary>
         public static void Initialize(string gameId, bool testMode)
@@ -97,11 +102,12 @@ namespace UnityEngine.Advertisements
 
         /// <summary>
         /// Shows an advert for the placement and reports the result through the options'
-        /// callback: Finished when initialised, Failed otherwise.
+        /// callback: Finished when initialised, Failed otherwise, unless <see cref="nextResult"/> is set.
         /// </summary>
         public static void Show(string placementId, ShowOptions options)
         {
-            ShowResult result = isInitialized ? ShowResult.Finished : ShowResult.Failed;
+            ShowResult result = nextResult ?? (isInitialized ? ShowResult.Finished : ShowResult.Failed);
+            nextResult = null;
             Debug.Log("Advertisement.Show(" + placementId + ") -> " + result);
             options.resultCallback(result);
         }
