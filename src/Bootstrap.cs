@@ -68,7 +68,7 @@ public class Bootstrap : MonoBehaviour
     {
         if (!QuickStats.quickBoot)
         {
-            while (LevelManager.Instance == null && TutorialManager.Instance == null)
+            while (LevelManager.Instance == null || TutorialManager.Instance == null)
             {
                 yield return new WaitForEndOfFrame();
             }

@@ -33,6 +33,7 @@ public class DebugLevelSelect : MonoBehaviour {
                 }
             }
         }
+        spawnedButtons.Clear();
     }
 
     public void Refresh() {

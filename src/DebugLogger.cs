@@ -460,7 +460,7 @@ public class DebugLogger : MonoBehaviour
                 FunFunction();
             }
 
-            if (GUI.Button(new Rect(col(1), row(12), buttonWidthInPixels, buttonHeightInPixels), "Instant Kills " + (IngameCamera.instantKills ? "ON" : "OFF"), myButtonStyle))
+            if (GUI.Button(new Rect(col(1), row(13), buttonWidthInPixels, buttonHeightInPixels), "Instant Kills " + (IngameCamera.instantKills ? "ON" : "OFF"), myButtonStyle))
             {
                 IngameCamera.instantKills = !IngameCamera.instantKills;
             }

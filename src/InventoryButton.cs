@@ -21,6 +21,7 @@ public class InventoryButton : MonoBehaviour
         if (PopupManager.cancelClicks)
         {
             Debug.LogError("PopupManager is cancelling clicks..");
+            return;
         }
         SoundManager.Instance.PlaySound(SoundID.swoosh);
         if (myButtonType == InventoryButtonType.none && myClaimType == ClaimButtonType.none)

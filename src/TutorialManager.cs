@@ -30,7 +30,7 @@ public class TutorialManager : MonoBehaviour
         set
         {
             _currentState = value;
-			SimpleSerial.SetInt( "TutState", (int)currentState, false);
+			SimpleSerial.SetInt( "TutState", (int)_currentState, false);
             IngameUI.mustUpdateLeftHandedness = true;
 			if( _currentState == TutState.doneFirstLevel )
 			{

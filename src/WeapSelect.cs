@@ -318,6 +318,7 @@ public class WeapSelect : MonoBehaviour
             panAngle = Mathf.Clamp(panAngle-(inDrag.y * dragSpeedY4), panMin, panMax); 
 
             lastDragSpeed = xDrag;
+            lastDraggedTime = Time.unscaledTime;
         }
     }
     public bool isFocused
@@ -342,7 +343,7 @@ public class WeapSelect : MonoBehaviour
             return timeSinceDrag > autoRotateTimer1;
         }
     }
-    public int lastDraggedTime = -1;
+    public float lastDraggedTime = -1;
     /// <summary>
     /// Reads and writes the slot stored on WeaponDetails, so the chosen slot outlives this screen.
     /// </summary>

@@ -289,7 +289,7 @@ public void SetOpacityTarget(float inVal)
       }
       float myLevel = inType == StatType.PREVIEW ? (float)_previewTier : GetUpgradeTier(StatType.ACTUAL);
       float dividedByThis = (float)maxUpgrades;
-      return myLevel / (dividedByThis-1f);
+      return dividedByThis > 1f ? myLevel / (dividedByThis-1f) : 1f;
     }
 
     public float GetSliderPercent(StatType inType)

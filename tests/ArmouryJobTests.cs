@@ -224,4 +224,16 @@ public class ArmouryJobTests : System.IDisposable
         Assert.DoesNotContain("BELOW MINIMUM", GameHost.Screen());
         Assert.False(WeapSelect.Instance.minStatsWidget.gameObject.activeSelf);
     }
+
+    [Fact]
+    public void J11_AfterADragTheGunHoldsStillUntilTheAutoRotateDelayHasPassed()
+    {
+        WeapSelect ws = ReturningPlayerInArmoury();
+        GameHost.Execute("drag 80 0");
+        float orbit = ws.orbitRadians;
+        GameHost.Wait(1);
+        Assert.Equal(orbit, ws.orbitRadians);
+        GameHost.Wait(1);
+        Assert.True(ws.orbitRadians < orbit);
+    }
 }

@@ -318,4 +318,24 @@ public class ShellJobTests
         Assert.Equal(MenuPanel.PANEL_INTRO, MenuManager.Instance.currentPanel);
         Assert.Null(Scenes.FindActive("dbg_disable_debug"));
     }
+
+    [Fact]
+    public void J01_ABootThatWakesBeforeTheLevelManagerWaitsForIt()
+    {
+        GameBoot.Returning();
+        int loads = SaveDataManager.Instance.playerAnalytics.numTimesLoaded;
+        // The boot and the tutorial manager awake, the level manager not yet: the scene's wake order is not fixed.
+        LevelManager levels = LevelManager.Instance;
+        LevelManager.Instance = null;
+        Bootstrap.Instance = null;
+        Bootstrap.BootstrapFinished = false;
+        new GameObject("Bootstrap").AddComponent<Bootstrap>();
+        GameHost.Wait(0.5f);
+        Assert.False(Bootstrap.BootstrapFinished);
+
+        LevelManager.Instance = levels;
+        GameHost.Wait(4);
+        Assert.True(Bootstrap.BootstrapFinished);
+        Assert.Equal(loads + 1, SaveDataManager.Instance.playerAnalytics.numTimesLoaded);
+    }
 }
