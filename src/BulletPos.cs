@@ -7,7 +7,10 @@ public class BulletPos : MonoBehaviour
 	[ContextMenu("UpdateNow")]
 	public void SetPos()
 	{
-		Shader.SetGlobalVector("_BulletPos", targetTransform.position);
+		if (targetTransform != null)
+		{
+			Shader.SetGlobalVector("_BulletPos", targetTransform.position);
+		}
 	}
 
 	private void OnValidate()

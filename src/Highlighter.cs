@@ -122,8 +122,9 @@ public class Highlighter : MonoBehaviour {
 			}
 
 			var alphaValue = 1f;
-			// With useCurve on, both curves are sampled at timeCounter instead of the elapsed
-			// fraction, so the sweep position and the end test below follow the curve output.
+			// With useCurve on, both curves are sampled at timeCounter, the elapsed fraction, so the
+			// sweep position and the end test below follow the curve output.
+			timeCounter = timePercent;
 			if (useCurve) timePercent = positionCurve.Evaluate(timeCounter);
 			if (useCurve) alphaValue = opacityCurve.Evaluate(timeCounter);
 

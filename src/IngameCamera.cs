@@ -1301,7 +1301,7 @@ public class IngameCamera : CameraBase {
 			}
 
 			this.flinchX = this.horizontalShakeAnimator.Evaluate (this.currentFlinchPercent) * 0.24f * this.flinchXDirection; //MAGIC NUMBER
-			this.flinchY = this.horizontalShakeAnimator.Evaluate (this.currentFlinchPercent) * 0.24f * this.flinchYDirection; //MAGIC NUMBER
+			this.flinchY = this.verticalShakeAnimator.Evaluate (this.currentFlinchPercent) * 0.24f * this.flinchYDirection; //MAGIC NUMBER
 		}
 
 		if (this.isFlinching == false) {
@@ -1856,6 +1856,7 @@ public class IngameCamera : CameraBase {
 		this.yRotationTarg += yDrag;
 
         if (this.ignoreMovementNextFrameDueToDragging) {
+            this.ignoreMovementNextFrameDueToDragging = false;
             xDrag = 0;
             yDrag = 0;
         }

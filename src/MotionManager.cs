@@ -83,6 +83,10 @@ public class MotionManager : MonoBehaviour
 		currentMode = inMode;
 		lastModeTime = Time.unscaledTime;
 		currentModeMaxDuration = inDuration;
+		if (inMode == SlowMode.regular)
+		{
+			currentTarget = null;
+		}
 	}
 
 	void SetScale(float timeTarg)
@@ -134,7 +138,7 @@ public class MotionManager : MonoBehaviour
 		//From current to holding slow
 		if (currentMode == SlowMode.slowingDown)
 		{
-			float fracDone = 1.0f - percentAtCurrentMode;
+			float fracDone = percentAtCurrentMode;
 			timeTarg = Mathf.Lerp(DEFAULT_TIMESCALE, sequenceHoldTimeScale, fracDone);
 			if (percentAtCurrentMode == 1.0f)
 			{

@@ -269,7 +269,7 @@ public class RandomFocusCamera : CameraBase
 	
 	public void OverrideLookTarget(Transform inTransform)
 	{
-		doingOverride = false;
+		doingOverride = true;
 		overrideTransform = inTransform;
 	}
 }

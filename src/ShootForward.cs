@@ -7,6 +7,6 @@ public class ShootForward : MonoBehaviour
 
     public void Update ()
     {
-        transform.position += transform.forward * forwardSpeed;
+        transform.position += transform.forward * forwardSpeed * Time.deltaTime;
     }
 }

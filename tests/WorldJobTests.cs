@@ -1,7 +1,8 @@
 // Levels and play through the start (J25-J34, and J01's tutorial level and menu backdrop): level
 // select, starting a mission, shooting, the soldiers, damage, the kill cam, the end of a mission,
 // the rating prompt, the daily special mission and the attract camera; then the rules they rest
-// on: difficulty and level choice for a progress, explosion falloff, pass and fail conditions.
+// on: difficulty and level choice for a progress, explosion falloff, pass and fail conditions,
+// a projectile's speed each second and the highlight sweep along its curve.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -429,6 +430,14 @@ public class WorldJobTests : IDisposable
         GameHost.Wait(20);
         Assert.NotEqual(first, attract.currentFocusPoint);
 
+        // A look target handed to the attract camera: it turns to it.
+        Transform view = attract.myCamera.transform;
+        Transform mark = new GameObject("mark").transform;
+        mark.position = view.position + new Vector3(30, -5, 10);
+        attract.OverrideLookTarget(mark);
+        GameHost.Wait(0.5f);
+        Assert.True(Vector3.Angle(view.forward, mark.position - view.position) < 1);
+
         SaveDataManager.Instance.playerAnalytics.lastPlayedWorldID = 1;
         GameBoot.Restart();
         Assert.Equal("w1_demo", LevelBlob.Instance.name);
@@ -501,5 +510,54 @@ public class WorldJobTests : IDisposable
         blob.RegisterEnemyDeath(null);
         Assert.True(GameState.isWon);
         Assert.Equal(1, LevelManager.Instance.GetCompletionProgress(0, LevelType.main));
+    }
+
+    [Fact]
+    public void J30_SlowMotionEasesInAndAFinishedSequenceTakesTheNextKillCam()
+    {
+        StartMission();
+        MotionManager motion = MotionManager.Instance;
+        BipedBase[] s = Soldiers();
+
+        // Not started at once, time slows from normal speed towards the held speed.
+        motion.RegisterKillCam(s[0], 0.5f, 0.25f);
+        GameHost.Wait(0.1f);
+        Assert.True(Time.timeScale > 0.8f);
+        GameHost.Wait(0.5f);
+        Assert.True(Time.timeScale < 0.8f);
+        Assert.True(WaitFor(() => !MotionManager.inSequence, 4));
+        Assert.Equal(1f, Time.timeScale);
+
+        // Back at normal speed, the next kill cam starts.
+        motion.RegisterKillCam(s[1], 0.5f, 0.25f, true);
+        Assert.True(MotionManager.inSequence);
+        Assert.Equal(s[1], motion.currentTarget);
+    }
+
+    [Fact]
+    public void Rules_AProjectileFliesItsSpeedEachSecondAtAnyFrameRate()
+    {
+        ShootForward shot = new GameObject("projectile").AddComponent<ShootForward>();
+        for (int i = 0; i < 30; i++) Engine.Step(1f / 30f);
+        Assert.Equal(shot.forwardSpeed, shot.transform.position.z, 1);
+        for (int i = 0; i < 60; i++) Engine.Step(1f / 60f);
+        Assert.Equal(shot.forwardSpeed * 2, shot.transform.position.z, 1);
+    }
+
+    [Fact]
+    public void Rules_HighlightSweepFollowsItsCurveToTheEndThenWaits()
+    {
+        Highlighter sweep = new GameObject("highlighter").AddComponent<Highlighter>();
+        sweep.topNodes = new System.Collections.Generic.List<Transform> { new GameObject("t0").transform, new GameObject("t1").transform };
+        sweep.bottomNodes = new System.Collections.Generic.List<Transform> { new GameObject("b0").transform, new GameObject("b1").transform };
+        sweep.topNodes[1].position = new Vector3(10, 0, 0);
+        sweep.bottomNodes[1].position = new Vector3(10, -1, 0);
+        sweep.positionCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
+        sweep.opacityCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1));
+        sweep.useCurve = true;
+        for (int i = 0; i < 5; i++) Engine.Step(0.1f);
+        Assert.Equal(5f, Shader.GetGlobalVector("_highlightTop").x, 1);
+        for (int i = 0; i < 7; i++) Engine.Step(0.1f);
+        Assert.Equal(Highlight.waiting, sweep.myState);
     }
 }
