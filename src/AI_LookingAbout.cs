@@ -130,7 +130,7 @@ public class AI_LookingAbout : AIBase {
                 aAttempt_x = fixAngle(aAttempt_x);
 
                 float aAttempt_y = Mathf.Atan2(
-                    aimTarget.z - soldier.transform.position.z,
+                    -aTargetDelta.magnitude,
                     aimTarget.y - soldier.transform.position.y
                 );
 

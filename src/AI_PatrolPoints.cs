@@ -270,7 +270,7 @@ public class AI_PatrolPoints : AIBase {
         get {
             float aTargetAngle = this.targetAngle;    
             float aLocalAngle = myAnimator.transform.localEulerAngles.y;
-            return this.targetAngle - aLocalAngle;
+            return Mathf.DeltaAngle(aLocalAngle, aTargetAngle);
         }
     }
 

@@ -140,7 +140,7 @@ public class AI_Targeting : AIBase {
                 aAttempt_x = fixAngle(aAttempt_x);
 
                 float aAttempt_y = Mathf.Atan2(
-                    aimTarget.transform.position.z - soldier.transform.position.z,
+                    -aTargetDelta.magnitude,
                     aimTarget.transform.position.y - soldier.transform.position.y
                 );
                 aAttempt_y *= 57.29578f;

@@ -19,10 +19,10 @@ public class MaterialReference : MonoBehaviour{
 	}
 
 	public static void SpawnOrIncrement(){
-		if (MeshReference.Instance != null) {
-			MeshReference.Instance.IncrementMesh ();
+		if (Instance != null) {
+			Instance.IncrementMaterial ();
 		} else {
-			GameObject.Instantiate (Resources.Load ("MeshReference"));
+			GameObject.Instantiate (Resources.Load ("MaterialReference"));
 		}
 	}
 }

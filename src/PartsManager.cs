@@ -118,7 +118,7 @@ public class PartsManager : MonoBehaviour
 
 		if(hasCombinedParts && combinedPartsRenderer != null)
 		{
-			SetMat(combinedPartsRenderer, highlight ? killshotShader : regularShader, highlight, materialLayer);
+			SetMat(combinedPartsRenderer, _KillShotEnabled ? killshotShader : regularShader, highlight, materialLayer);
 		}
 		else
 		{
@@ -144,8 +144,8 @@ public class PartsManager : MonoBehaviour
 		}
 		
 		// Set shader
-		inRenderer.sharedMaterials[0].shader = inShader;
-		inRenderer.sharedMaterials[0].renderQueue = materialLayer;
+		inRenderer.material.shader = inShader;
+		inRenderer.material.renderQueue = materialLayer;
 	}
 	
 	

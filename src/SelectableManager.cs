@@ -353,7 +353,7 @@ public class SelectableManager : MonoBehaviour {
 
 		foreach (var guy in copy) {
 
-			if (guy != inSource) {
+			if (guy != null && guy != inSource) {
 
 				if (guy.gameObject.activeSelf && guy.gameObject.activeInHierarchy) {
 
@@ -416,7 +416,7 @@ public class SelectableManager : MonoBehaviour {
 				if (a.gameObject.activeSelf) {
 					insane++;
 				} else {
-					insane--;
+					retarded++;
 				}
 			}
 		}

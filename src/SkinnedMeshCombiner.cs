@@ -55,12 +55,7 @@ public class SkinnedMeshCombiner : MonoBehaviour
 				modWeight.boneIndex2 += totalBones;
 				modWeight.boneIndex3 += totalBones;
 
-				modWeight.weight0 *= 0.01f;
-				modWeight.weight1 *= 0.02f;
-				modWeight.weight2 *= 0.03f;
-				modWeight.weight3 *= 0.04f;
-
-				boneWeights.Add(bw);
+				boneWeights.Add(modWeight);
 			}
 
 			totalBones += smr.bones.Length;

@@ -2,7 +2,11 @@
 // once it asks, resets it and pauses it by broadcast; a Fragmentable killed by damage breaks into
 // its gibs (drift, then explosion), or hands the break to a proxy copy, and a reset puts it back.
 // Toasts come one every 0.6 s, at most two stay up, each in its slot, and each leaves when done.
+// A soldier's aim pitch follows the target's height over its flat distance; a spawned soldier's
+// combined parts keep their bones and weights, and its highlight changes its own skin only; the
+// material reference cycles its materials.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -247,5 +251,126 @@ public class ActorsTests : IDisposable
         Assert.Empty(toaster.toasties);
         Assert.Empty(toaster.queue);
         Assert.True(second == null);
+    }
+
+    /// <summary>A soldier as its spawner makes it: not yet awake while its parts are set, then woken
+    /// with the manager there to tick it.</summary>
+    static BipedBase Soldier()
+    {
+        GameObject go = new GameObject("soldier");
+        go.SetActive(false);
+        Animator animator = go.AddComponent<Animator>();
+        go.AddComponent<AI_Targeting>().soldier = animator;
+        go.AddComponent<AI_LookingAbout>().soldier = animator;
+        BipedBase soldier = go.AddComponent<BipedBase>();
+        soldier.myWeaponType = NPCWeaponTypes.none;
+        soldier.myWobbler = go.AddComponent<Wobbler>();
+        soldier.myWobbler.shakeLerpSpeed = 0;
+        return soldier;
+    }
+
+    /// <summary>The aim pitch (aim_y, in ySpread steps) is the target's elevation, whichever way it lies.</summary>
+    [Fact]
+    public void AimingSoldierPitchesByTheTargetsHeightOverItsFlatDistance()
+    {
+        StartManager();
+        BipedBase soldier = Soldier();
+        SoldierSpawner.isLoadingCharacter = true;
+        soldier.gameObject.SetActive(true);
+        SoldierSpawner.isLoadingCharacter = false;
+
+        // Cover fire at a camera 4 m up and 4 m ahead: 45 degrees up.
+        Transform target = new GameObject("camera").transform;
+        target.position = new Vector3(0, 4, 4);
+        soldier.clearAIScripts();
+        soldier.GetAIScript<AI_Targeting>().SetTarget(target).ManualStart("shooting_coverFire");
+        Engine.Step();
+        Assert.Equal(1f, soldier.myAnimator.GetFloat("aim_y"), 3);
+
+        // Looking about at a point ahead at its own height: level.
+        soldier.clearAIScripts();
+        soldier.GetAIScript<AI_LookingAbout>().SetTarget(soldier.transform.position + soldier.transform.forward).ManualStart("investigate_look");
+        Engine.Step();
+        Assert.Equal(0f, soldier.myAnimator.GetFloat("aim_y"), 3);
+    }
+
+    /// <summary>A body part with one vertex on its own one bone, wearing the given skin.</summary>
+    static SkinnedMeshRenderer Part(PartsManager parts, List<Mesh> choices, Material skin)
+    {
+        SkinnedMeshRenderer r = Child<SkinnedMeshRenderer>(parts.gameObject, "part");
+        r.sharedMaterial = skin;
+        GameObject bone = new GameObject("bone");
+        bone.transform.parent = r.transform;
+        r.bones = new[] { bone.transform };
+        Mesh mesh = new Mesh { vertices = new Vector3[1], boneWeights = new[] { new BoneWeight { boneIndex0 = 0, weight0 = 1 } } };
+        r.sharedMesh = mesh;
+        choices.Add(mesh);
+        return r;
+    }
+
+    /// <summary>Two soldiers share their skin material: each one's parts, set and combined as its spawner
+    /// does, stay on their own bones at full weight, and the outline or killshot of one changes its own
+    /// combined skin only, with the killshot shader only for a killshot.</summary>
+    [Fact]
+    public void CombinedSoldierPartsKeepTheirBonesAndAHighlightChangesThatSoldierOnly()
+    {
+        Material skin = new Material(Shader.Find("regular"));
+        Material outline = new Material(Shader.Find("outline"));
+        PartsManager[] soldiers = new PartsManager[2];
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject go = new GameObject("soldier");
+            go.SetActive(false);
+            PartsManager parts = soldiers[i] = go.AddComponent<PartsManager>();
+            parts.myBiped = go.AddComponent<BipedBase>();
+            parts.myBiped.myWeaponType = NPCWeaponTypes.none;
+            parts.outlineMaterial = outline;
+            parts.regularShader = skin.shader;
+            parts.killshotShader = Shader.Find("killshot");
+            parts.r_hands = Part(parts, parts.parts_hands, skin);
+            parts.r_body = Part(parts, parts.parts_body, skin);
+            parts.r_head = Part(parts, parts.parts_head, skin);
+            parts.r_pants = Part(parts, parts.parts_pants, skin);
+            parts.r_shoes = Part(parts, parts.parts_shoes, skin);
+            parts.SetPartsArray(0, 0, 0, 0, 0, 0);
+        }
+        PartsManager a = soldiers[0], b = soldiers[1];
+
+        SkinnedMeshRenderer combined = a.combinedPartsRenderer;
+        Assert.Equal(5, combined.bones.Length);
+        for (int i = 0; i < 5; i++)
+        {
+            Assert.Equal(i, combined.sharedMesh.boneWeights[i].boneIndex0);
+            Assert.Equal(1f, combined.sharedMesh.boneWeights[i].weight0);
+        }
+
+        a.outlineEnabled = true;
+        Assert.Same(a.regularShader, combined.sharedMaterials[0].shader);
+        Assert.Equal(3010, combined.sharedMaterials[0].renderQueue);
+        Assert.Same(outline, combined.sharedMaterials[1]);
+        Assert.Equal(2000, b.combinedPartsRenderer.sharedMaterials[0].renderQueue);
+
+        a.killshotEnabled = true;
+        Assert.Same(a.killshotShader, combined.sharedMaterials[0].shader);
+        Assert.Same(b.regularShader, b.combinedPartsRenderer.sharedMaterials[0].shader);
+    }
+
+    /// <summary>Each call moves the material reference's renderer on to its next material, round again at the end.</summary>
+    [Fact]
+    public void MaterialReferenceCyclesItsMaterials()
+    {
+        GameObject go = new GameObject("materialReference");
+        MeshRenderer renderer = go.AddComponent<MeshRenderer>();
+        MaterialReference reference = go.AddComponent<MaterialReference>();
+        Material first = new Material(Shader.Find("first")), second = new Material(Shader.Find("second"));
+        reference.references.Add(first);
+        reference.references.Add(second);
+
+        MaterialReference.SpawnOrIncrement();
+        Assert.Same(first, renderer.sharedMaterial);
+        MaterialReference.SpawnOrIncrement();
+        Assert.Same(second, renderer.sharedMaterial);
+        MaterialReference.SpawnOrIncrement();
+        Assert.Same(first, renderer.sharedMaterial);
     }
 }
