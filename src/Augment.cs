@@ -189,6 +189,7 @@ public class AugManager : MonoBehaviour {
          Augment tt = defaultAugs[i];
          if(defaultAugs[i] == null) {
             defaultAugs[i] = inAugment;
+            foundOne = true;
             break;
          }
          if(tt.myType == inAugment.myType) {

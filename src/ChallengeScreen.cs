@@ -149,7 +149,7 @@ public class ChallengeScreen : IconContainer
             {
                 StartCoroutine(DelayedSelect( lowestUnclaimedChallengeType ));
             }
-            else
+            else if ( autoSelectUnclaimed || previousIndex == -1 )
             {
                 StartCoroutine(DelayedSelect( -1 ));
             }
@@ -393,7 +393,7 @@ public class ChallengeScreen : IconContainer
 
                 if ( !complete && isUnclaimed && lowestUnclaimedChallengeType == -1 )
                 {
-                    lowestUnclaimedChallengeType = typeCounter;
+                    lowestUnclaimedChallengeType = loadedIcons.Count;
                 }
 
                 Augment augment = ChallengeManager.Instance.ItemAt(augReplacement);

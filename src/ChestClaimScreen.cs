@@ -115,7 +115,7 @@ public class ChestClaimScreen : ChestBase
         int inFoundIndex = myChest.foregroundIcons.IndexOf(inIcon);
         Debug.Log(" index " +inFoundIndex);
 
-        if ( clickedList[inFoundIndex] )
+        if ( clickedList[inFoundIndex] || myChest.foregroundIcons[inFoundIndex].isTweening )
             return;
             
         myChest.foregroundIcons[inFoundIndex].TweenToInventory(IconTweenFinished);
@@ -129,7 +129,7 @@ public class ChestClaimScreen : ChestBase
 
         for (int i = 0; i < clickedList.Length; ++i)
         {
-            if ( clickedList[i] )
+            if ( clickedList[i] && ( myChest.foregroundIcons[i] == null || !myChest.foregroundIcons[i].isTweening ) )
             {
                 completeCounter++;
             }

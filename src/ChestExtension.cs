@@ -25,6 +25,7 @@ public static class ChestExtension
         {
             Debug.Log(" resetting timestamp: rv = " + rv + " vs " + inChest.GetDefaultTime());
             SetEquippedTimestamp(inChest);
+            rv = inChest.GetDefaultTime();
         }
         if (rv < 0)
         {

@@ -28,7 +28,7 @@ public class IconContainer : MonoBehaviour
 	public void TryRemove()
 	{
 		int lastContainerIndex = instanceStack.LastIndexOf(this);
-		if (lastContainerIndex > 0)
+		if (lastContainerIndex > -1)
 		{
 			instanceStack.RemoveAt(lastContainerIndex);
 		}

@@ -491,6 +491,7 @@ public class ItemIcon : MonoBehaviour
         timePassed = 0f;
         clampedTweenTime = 0f;
         myTweenCallback = inCallback;
+        isTweening = true;
 
         return true;
     }
@@ -590,6 +591,8 @@ public class ItemIcon : MonoBehaviour
             mainWidget.alpha = aVal;
         }
 
+        isTweening = false;
+
         if ( clampedTweenTime >= 1f )
         {
             // The callback runs before the inventory cleanup, while the icon still exists.
@@ -605,7 +608,7 @@ public class ItemIcon : MonoBehaviour
                     InventoryButtonSurrogate.Instance.Pulse ();
                     SoundManager.Instance.PlaySound (SoundID.fancy2);
                 }
-                DoEffect (PopupManager.Instance.inventoryButton.transform.position);
+                DoEffect (new Vector3 (targX, targY, targZ));
 
                 // Unity's overloaded equality treats a destroyed object as null, so this check
                 // copes with a callback that already destroyed the icon. DestroyImmediate removes

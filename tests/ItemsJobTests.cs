@@ -1,8 +1,9 @@
 /*
  * Jobs J15-J24 through the start: item definitions, the inventory, boosts, the daily reward,
  * chests, rewarded and interstitial adverts, unlock/energy/level-up choices, the shop and the
- * challenges; then the rules they rest on (stacking and the 999 cap, one charge per use, loot
- * weights, day rollover, claiming once).
+ * challenges; then the rules they rest on (stacking and the 999 cap, one charge per use, a chest
+ * reward tapped in flight, which screen takes the item buttons' clicks, loot weights, day rollover,
+ * claiming once).
  */
 using System;
 using System.Linq;
@@ -462,6 +463,34 @@ public class ItemsJobTests : IDisposable
         Assert.Equal(201, Inv.items[1].actualStackSize);
         Inv.RemoveChargeOfType(AugType.key);
         Assert.Equal(1199, Count(AugType.key));
+    }
+
+    /// <summary>A chest reward tapped while it still flies out of the chest lands first, so the chest ends its
+    /// opening, and goes to the inventory when tapped again; once closed, the inventory takes no more button clicks.</summary>
+    [Fact]
+    public void AChestRewardTappedInFlightLandsFirst_AClosedInventoryTakesNoClicks()
+    {
+        Menu();
+        Give(AugType.crate_small, 1);
+        Click("mainmenu_inventory");
+        Click("icon_slot_0");
+        Click("equipChest");
+        PassTime(3600, 1.5f);
+        Click("icon_chest_0");
+        Click("claimChest");
+        RewardChest chest = PopupManager.Instance.popup_chestcomplete.GetComponent<ChestClaimScreen>().myChest;
+        Click("chestClicked", 2.7f);
+        ItemIcon last = chest.foregroundIcons[2];
+        Click("reward_2", 1);
+        Assert.True(chest.finishedTweeningIcon);
+        Assert.True(last != null && last.transform.localScale == Vector3.one);
+
+        Click("reward_0");
+        Click("reward_1");
+        Click("reward_2", 2);
+        Assert.Null(Popup());
+        Click("close");
+        Assert.Null(IconContainer.currentContainerInstance);
     }
 
     [Fact]
