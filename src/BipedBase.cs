@@ -268,6 +268,7 @@ public class BipedBase : DamageTaker {
 		cachedBiped = this;
 		didTimedAlert =false;
 		hasEscaped =false;
+		didApplyDeathEffects =false;
 		timeWhenSpawned = Time.unscaledTime;
 		lastPointOfInterest = Vector3.zero;
 		if (laser != null) {
@@ -485,12 +486,11 @@ public class BipedBase : DamageTaker {
 				OnAction_Alerted(CameraManager.Instance.activeCamera.transform.position, null, null);
 			}
 		}
-
-		if (currentMacroState == MacroState.SHOOTING && currentSubState == SubState.shooting_seekingCover) {
+		else if (currentMacroState == MacroState.SHOOTING && currentSubState == SubState.shooting_seekingCover) {
 			//we're now in cover, and ready for a shootout
 			SetState(MacroState.SHOOTING, SubState.shooting_coverFire);
 		}
-		if (currentMacroState == MacroState.FLEE) {
+		else if (currentMacroState == MacroState.FLEE) {
 			if (currentSubState == SubState.flee_toCar) {
 				SetState(MacroState.FLEE, SubState.flee_driving);
 				LevelManager.Instance.InitLevelFailed(FailReason.targetEscaped);
@@ -498,7 +498,7 @@ public class BipedBase : DamageTaker {
 				SetState(MacroState.ESCAPED, SubState.escaped_complete);
 			}
 		}
-		if (currentMacroState == MacroState.INVESTIGATE) {
+		else if (currentMacroState == MacroState.INVESTIGATE) {
 			if (currentSubState == SubState.investigate_walk) {
 				SetState(MacroState.INVESTIGATE, SubState.investigate_look);
 			} else
@@ -616,7 +616,7 @@ public class BipedBase : DamageTaker {
 		if (escapedAction == ResponseAction.despawnRespawn) {
 			sel_SpawnerClone();
 			sel_DESPAWN();
-		} else if (alertAction == ResponseAction.levelFailed) {
+		} else if (escapedAction == ResponseAction.levelFailed) {
 			//Do the end of level fail here
 			LevelManager.Instance.InitLevelFailed(FailReason.targetEscaped);
 			sel_DESPAWN();
@@ -873,7 +873,7 @@ public class BipedBase : DamageTaker {
 					.SetCurrentTarget(AI_HeadLookController.HeadLookMode.interestingThings)
 					.ManualStart(currentSubState.ToString());
 				GetAIScript<AI_WalkToPoint>()
-					.SetTargetPosition(lastCoverPoint.transform.position)
+					.SetTargetPosition(lastCoverPoint != null ? lastCoverPoint.transform.position : transform.position)
 					.SetRunMode(RunMode.run)
 					.ManualStart(currentSubState.ToString()+"_explicit");
 			}
@@ -1207,8 +1207,8 @@ public class BipedBase : DamageTaker {
 		timeWhenSpawned = Time.unscaledTime;
 		SelectableManager.Instance.RequestTicks(this);
 
-		if (ragdoll != null && ragdoll.isRagdolled) {
-			ragdoll.UnRagdoll();
+		if (isRagdolled) {
+			unRagdoll();
 		}
 
 		if (partsManager != null) {

@@ -18,7 +18,7 @@ public class BipedDamagePoint : MonoBehaviour {
 
   public BipedBase GetBipedFromHierarchy() {
     Transform iterativeTransform = transform;
-    for(int i = 0; i < 50; i++) {
+    for(int i = 0; i < 50 && iterativeTransform != null; i++) {
       BipedBase iterativeBase = iterativeTransform.GetComponent<BipedBase>();
       if(iterativeBase != null) {
         return iterativeBase;

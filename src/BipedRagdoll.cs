@@ -183,7 +183,7 @@ public class BipedRagdoll : MonoBehaviour {
       Vector3 dirOfImpact = (iterativeRb.transform.position - worldPositionSource);
       float sqrDist = dirOfImpact.sqrMagnitude;
       sqrDist = sqrDist - minSqrDist;
-      float percentToClosest = distRange > 0 ? sqrDist / distRange : 0;
+      float percentToClosest = distRange > 0 ? 1 - sqrDist / distRange : 0;
 
       iterativeRb.velocity += dirOfImpact.normalized * (1 + (10 * percentToClosest));
     }

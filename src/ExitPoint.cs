@@ -95,6 +95,7 @@ public class ExitManager : MonoBehaviour
         {
             Debug.LogError("Couldn't find an exit point for group " + inGroup);
             Debug.Break();
+            return null;
         }
 
         return pts[Random.Range(0, pts.Count)];

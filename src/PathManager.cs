@@ -138,6 +138,7 @@ public class PathManager : MonoBehaviour
 		{
 			Debug.LogError("Couldn't find a patrol path for group " + inGroup + " on "+sourceObject + " from " + inSpawner);
 			Debug.Break();
+			return null;
 		}
 		
 		return goodList[Random.Range(0,goodList.Count)];

@@ -230,7 +230,7 @@ public class SoldierSpawner : MonoBehaviour {
 
 		var partArray = useLevelDefaultParts ? LevelBlob.Instance.defaultSoldierSetup : partsChoser;
 
-		ai.partsManager.SetPartsArray (partArray.body, partArray.hands, partArray.body, partArray.head, partArray.pants, partArray.shoes);
+		ai.partsManager.SetPartsArray (partArray.ammo, partArray.hands, partArray.body, partArray.head, partArray.pants, partArray.shoes);
 
 		ai.gameObject.SetActive (true);
 		ai.broadcastRadius_Alert = broadcastRadius_Alert;

@@ -502,4 +502,67 @@ public class WorldJobTests : IDisposable
         Assert.True(GameState.isWon);
         Assert.Equal(1, LevelManager.Instance.GetCompletionProgress(0, LevelType.main));
     }
+
+    /// <summary>A soldier sent to walk to a point runs on to cover once there, shoots, flees, and its escape
+    /// fails the mission when its escape action says so.</summary>
+    [Fact]
+    public void J28_SoldierWalkingToAPointRunsToCoverAndItsEscapeCanFailTheMission()
+    {
+        StartMission();
+        BipedBase s = Soldiers()[0];
+        s.escapedAction = BipedBase.ResponseAction.levelFailed;
+        s.sel_WalkPoint();
+        Assert.True(WaitFor(() => s.currentMacroState == BipedBase.MacroState.SHOOTING, 20));
+        Assert.Equal(BipedBase.SubState.shooting_seekingCover, s.currentSubState);
+        Assert.True(WaitFor(() => s.currentSubState == BipedBase.SubState.shooting_coverFire, 10));
+        Assert.True(Vector3.Distance(s.lastCoverPoint.transform.position, s.transform.position) < 1);
+
+        Assert.True(WaitFor(() => s.hasEscaped, 35));
+        Assert.True(GameState.isFailed);
+        Assert.Equal("The mission target escaped", LevelManager.Instance.lastFailReason);
+    }
+
+    /// <summary>A soldier with no cover of its group shoots from where it stands; its spawner, whose patrol
+    /// group has no path, still puts a standing soldier in its place after the kill.</summary>
+    [Fact]
+    public void J28_SoldierWithoutCoverShootsWhereItStandsAndASpawnerWithoutAPathStillRespawns()
+    {
+        StartMission();
+        BipedBase s = Soldiers()[1];
+        s.myCoverGroup = CoverGroup.red;
+        ShootAt(s);
+        Vector3 at = s.transform.position;
+        Assert.True(WaitFor(() => s.currentSubState == BipedBase.SubState.shooting_coverFire, 3));
+        Assert.Null(s.lastCoverPoint);
+        Assert.True(Vector3.Distance(at, s.transform.position) < 0.5f);
+
+        SoldierSpawner spawner = s.mySpawner;
+        spawner.myPatrolGroup = PatrolGroup.red;
+        spawner.defaultSubState = BipedBase.SubState.idle_anim;
+        Assert.True(WaitFor(() => Cam.myState == ShootyState.aimingAtThings, 3));
+        ShootAt(s, 1.65f);
+        Assert.True(s.dead);
+        Assert.True(WaitFor(() => spawner.spawnedSoldiers.Count == 2, 3));
+        Assert.Equal(BipedBase.SubState.idle_anim, spawner.spawnedSoldiers[1].currentSubState);
+    }
+
+    /// <summary>A soldier put back by the level reset and killed again goes limp again and counts as a kill again.</summary>
+    [Fact]
+    public void J29_SoldierPutBackByTheResetAndKilledAgainRagdollsAndCountsAgain()
+    {
+        StartMission();
+        BipedBase s = Soldiers()[0];
+        ShootAt(s, 1.65f);
+        Assert.True(s.ragdoll.isRagdolled);
+        int kills = ChallengeType.kill_guys.GetCounter();
+
+        SelectableManager.Instance.ResetEverything();
+        Assert.False(s.dead);
+        Assert.False(s.ragdoll.isRagdolled);
+        Assert.True(WaitFor(() => Cam.myState == ShootyState.aimingAtThings, 3));
+        ShootAt(s, 1.65f);
+        Assert.True(s.dead);
+        Assert.True(s.ragdoll.isRagdolled);
+        Assert.Equal(kills + 1, ChallengeType.kill_guys.GetCounter());
+    }
 }
