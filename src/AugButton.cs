@@ -85,7 +85,7 @@ public class AugButton : MonoBehaviour
         }
 
         //adjust accordingly for tutorial!
-        if (stackCount <= 0)
+        if (stackCount <= 0 && !AugManager.Instance.IsAugmentActive(myType))
         {
             return SetState(AugButtonState.empty);
         }

@@ -146,9 +146,12 @@ public class ItemsJobTests : IDisposable
         float damage = gun.defactoDamage(StatType.ACTUAL);
         GameHost.Wait(AugManager.Instance.cooldownTime1);
         Assert.Equal(AugButtonState.available, buttons[1].myState);
+        buttons[1].maxDuration = 5;
         Click("boost_1");
         Assert.True(AugManager.Instance.IsAugmentActive(AugType.rampage));
         Assert.Equal(damage * 4, gun.defactoDamage(StatType.ACTUAL), 3);
+        // The last charge's boost still runs out.
+        Assert.Equal(AugButtonState.active, buttons[1].myState);
 
         // Eagle Eye tags every living bad guy.
         BipedBase[] guys = UnityEngine.Object.FindObjectsOfType<BipedBase>().Where(b => b.isBadGuy && !b.dead).ToArray();
@@ -157,6 +160,7 @@ public class ItemsJobTests : IDisposable
         Click("boost_0");
         Assert.All(guys, b => Assert.True(b.isTagged));
 
+        Assert.False(AugManager.Instance.IsAugmentActive(AugType.rampage));
         Assert.Equal(AugButtonState.empty, buttons[1].myState);
         Click("boost_1");
         Assert.True(PauseUI.Instance.IABWindow.gameObject.activeInHierarchy);
