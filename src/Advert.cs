@@ -172,6 +172,7 @@ public class Advert
     /// <summary>
     /// The texture joins the ready list before the file write, so the advert can still be shown if
     /// saving fails, in which case the state becomes READY_WRITEFAILED. Only IOException is caught.
+    /// Bytes that are not an image go to DownloadFailed and are not saved.
     /// </summary>
     public void DownloadComplete(WWW loader)
     {
@@ -179,6 +180,11 @@ public class Advert
         if (LoadTexFromBytes(loader.bytes))
         {
             MIAS.Instance.AddToReadyList(this);
+        }
+        else
+        {
+            DownloadFailed();
+            return;
         }
 
 
@@ -212,30 +218,30 @@ public class Advert
     }
 
     /// <summary>
-    /// LoadImage resizes the 2x2 starting texture to the decoded image. The method returns true in
-    /// every case, so callers always add the advert.
+    /// LoadImage resizes the 2x2 starting texture to the decoded image. The method returns false
+    /// when the bytes are not an image, so callers do not add the advert.
     /// </summary>
     public bool LoadTexFromBytes(byte[] inBytes)
     {
         myTexture = new Texture2D(2, 2, Advert.GetBestTextureFormat(), false);
-        myTexture.LoadImage(inBytes);
+        bool decoded = myTexture.LoadImage(inBytes);
         myTexture.name = "Slot: " + slotid + "_" + adURL;
 
         MIAS.Instance.dbg_loadedTextures.Add(myTexture);
 
-        return true;
+        return decoded;
     }
 
     /// <summary>
-    /// The state is set to READY_FROMCACHE before loading, so the advert counts as ready whatever
-    /// LoadImage makes of the bytes.
+    /// The state becomes READY_FROMCACHE only when the file's bytes load as an image; otherwise
+    /// it becomes FAILED.
     /// </summary>
     public bool LoadTexFromCache()
     {
-        if (myFileAccessable)
+        if (myFileAccessable && LoadTexFromBytes(cachedFileBytes))
         {
             myState = AdState.READY_FROMCACHE;
-            return LoadTexFromBytes(cachedFileBytes);
+            return true;
         }
 
         myState = AdState.FAILED;

@@ -103,9 +103,19 @@ public class AssetBundleLoadManager : MonoBehaviour
 			bool didFinishLoadingSuccessfully = (!getBundleInfoRequest.isHttpError && !getBundleInfoRequest.isNetworkError && string.IsNullOrEmpty(getBundleInfoRequest.error));
 			if (didFinishLoadingSuccessfully)
 			{
-				bundleVersionInfo = JsonUtility.FromJson<AssetBundleVersionInfo>(getBundleInfoRequest.downloadHandler.text);
-				SaveVersionInfo();
-				bundleVersionStatus = BundleVersionState.SUCCESSFUL;
+				try
+				{
+					bundleVersionInfo = JsonUtility.FromJson<AssetBundleVersionInfo>(getBundleInfoRequest.downloadHandler.text);
+					SaveVersionInfo();
+					bundleVersionStatus = BundleVersionState.SUCCESSFUL;
+				}
+				catch (ArgumentException)
+				{
+					if (bundleVersionStatus == BundleVersionState.PENDING)
+					{
+						bundleVersionStatus = BundleVersionState.FAILED;
+					}
+				}
 			}
 			else
 			{
@@ -212,7 +222,7 @@ public class AssetBundleLoadManager : MonoBehaviour
 		// SECOND / THIRD - Try to find the file in cache, web if not
 		if (!bundleExistsInStreamingAssets)
 		{
-			while (!Caching.ready)
+			while (!Caching.ready || bundleVersionStatus == BundleVersionState.PENDING)
 			{
 				yield return null;
 			}
@@ -320,7 +330,7 @@ public class AssetBundleLoadManager : MonoBehaviour
 			currentAssetBundleState = GetAssetBundleState(bundleName);
 		}
 
-		if (!assetBundleData.ContainsKey(bundleName) || currentAssetBundleState == BundleState.INACTIVE || useCachedBundleStorage == false)
+		if (GetAssetBundle(bundleName) == null || currentAssetBundleState == BundleState.INACTIVE || useCachedBundleStorage == false)
 		{
 			SetBundleState(bundleName, BundleState.PENDING);
 

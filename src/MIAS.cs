@@ -177,7 +177,14 @@ public class MIAS : MonoBehaviour
 
         slotDataLists = new JSON_SlotData_Lists();
 
-        slotDataLists = JsonUtility.FromJson<JSON_SlotData_Lists>(wwwJSON.text.Replace("http://", "https://").Replace("http:\\/\\/", "https:\\/\\/"));
+        try
+        {
+            slotDataLists = JsonUtility.FromJson<JSON_SlotData_Lists>(wwwJSON.text.Replace("http://", "https://").Replace("http:\\/\\/", "https:\\/\\/"));
+        }
+        catch (ArgumentException)
+        {
+            slotDataLists = null;
+        }
         
         wwwJSON.Dispose();
 
@@ -377,11 +384,12 @@ public class MIAS : MonoBehaviour
         yield return loader;
 
         // Every failure path removes the advert from the active list so that queued downloads can
-        // start.
+        // start, and falls back to the saved file through DownloadFailed.
         if (!string.IsNullOrEmpty(loader.error))
         {
             GoogleAnalytics.Instance.IASLogError("Image download error! " + loader.error, false);
             dbg_activeAdDownloads.Remove(inAd);
+            inAd.DownloadFailed();
             yield break;
         }
 
@@ -389,6 +397,7 @@ public class MIAS : MonoBehaviour
         {
             GoogleAnalytics.Instance.IASLogError("Image download error! Serverside system error!", false);
             dbg_activeAdDownloads.Remove(inAd);
+            inAd.DownloadFailed();
             yield break;
         }
 
@@ -396,6 +405,7 @@ public class MIAS : MonoBehaviour
         {
             GoogleAnalytics.Instance.IASLogError("Image download error! Empty result!", false);
             dbg_activeAdDownloads.Remove(inAd);
+            inAd.DownloadFailed();
             yield break;
         }
         
@@ -417,6 +427,7 @@ public class MIAS : MonoBehaviour
             }
             
             inAd.DownloadFailed();
+            yield break;
         }
 
         inAd.DownloadComplete(loader);

@@ -125,11 +125,15 @@ public class MIASCache
             {
 
                 // A READY state loaded from the saved cache still needs its texture read from
-                // disk. If the file is unreadable, the state becomes FAILED and the check below
-                // schedules a download.
+                // disk. If the file is unreadable or not an image, the state becomes FAILED, it no
+                // longer counts as available and the check below schedules a download.
                 if (slot.LoadTexFromCache())
                 {
                     MIAS.Instance.AddToReadyList(slot);
+                }
+                else
+                {
+                    numAvailableForType[slotTypeInt]--;
                 }
                 
             }

@@ -2,8 +2,10 @@
  * Jobs J35 (cross-promotion adverts) and J36 (asset bundles) through the start, with the address
  * settings pointing at the sample files in tests/data/services (file://) or at a closed port of
  * this machine; then the rules they rest on: a bad saved cache falls back to empty, the slot list's
- * http addresses become https, three failed slot downloads go offline on the saved adverts, a
- * failed bundle download is reported as failed and a kept bundle loads with no answer.
+ * http addresses become https, three failed slot downloads (no answer or not JSON) go offline on
+ * the saved adverts, a failed bundle download is reported as failed and a kept bundle loads with no
+ * answer; an advert image that is missing or not an image is not shown and is fetched at the next
+ * start, and a missing bundle loads when played again, even with a bundle list that is not JSON.
  */
 using System;
 using System.IO;
@@ -178,7 +180,7 @@ public class ServicesJobTests : IDisposable
     }
 
     [Fact]
-    public void WithNoAnswerTheSlotListIsTriedThreeTimesFiveSecondsApart_ThenTheSavedAdvertsShow()
+    public void WithNoAnswerOrNoJsonTheSlotListIsTriedThreeTimesFiveSecondsApart_ThenTheSavedAdvertsShow()
     {
         Environment.SetEnvironmentVariable("GAME_ADVERT_URL", SlotList(SampleImages));
         GameBoot.Returning();
@@ -197,6 +199,15 @@ public class ServicesJobTests : IDisposable
         Assert.Equal(3, tries());
         Assert.NotNull(tile.mainTexture);
         Assert.Equal(64, tile.mainTexture.width);
+
+        // An answer that is not JSON counts as no answer.
+        string page = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName() + ".html");
+        File.WriteAllText(page, "<html>Service Unavailable</html>");
+        Environment.SetEnvironmentVariable("GAME_ADVERT_URL", new Uri(page).AbsoluteUri);
+        before = GameBoot.LogCount("MIAS: No internet connectivity - retrying in 5");
+        GameBoot.Restart(12);
+        Assert.Equal(3, tries());
+        Assert.Equal(64, Tile(MenuPanel.PANEL_INTRO, "mias_tile").mainTexture.width);
     }
 
     [Fact]
@@ -239,5 +250,62 @@ public class ServicesJobTests : IDisposable
             if (seen.Count > 0 && !SceneLoader.Instance.isLoading) end++;
         }
         return seen.ToArray();
+    }
+
+    /// <summary>
+    /// One advert's image answers with bytes that are not an image and the other's is not there:
+    /// neither is shown, and both are fetched at the next start once their images are there.
+    /// </summary>
+    [Fact]
+    public void AnAdvertImageThatIsMissingOrNotAnImageIsNotShown_AndIsFetchedAtTheNextStart()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
+        string images = Path.Combine(dir, "uploads", "adverts");
+        Directory.CreateDirectory(images);
+        File.WriteAllText(Path.Combine(images, "tanks.png"), "<html>Service Unavailable</html>");
+        Environment.SetEnvironmentVariable("GAME_ADVERT_URL", SlotList(new Uri(dir).AbsoluteUri));
+        GameBoot.Returning();
+        Assert.Null(Tile(MenuPanel.PANEL_INTRO, "mias_tile").mainTexture);
+
+        foreach (string image in new[] { "tanks.png", "racing.png" }) File.Copy(Path.Combine(data, "uploads", "adverts", image), Path.Combine(images, image), true);
+        GameBoot.Restart();
+        GameBoot.CloseAllPopups();
+        GameHost.Execute("key Escape");
+        GameHost.Wait(1);
+        foreach (string tile in new[] { "mias_back_0", "mias_back_1" })
+        {
+            Texture shown = Tile(MenuPanel.PANEL_BACKSCREEN, tile).mainTexture;
+            Assert.NotNull(shown);
+            Assert.Equal(64, shown.width);
+        }
+    }
+
+    /// <summary>
+    /// The bundle list answers with a page that is not JSON and the second world's bundle is not
+    /// there yet: the load ends on the bundle's error instead of waiting, and once the bundle is
+    /// there, playing again loads it.
+    /// </summary>
+    [Fact]
+    public void AMissingBundleLoadsWhenPlayedAgain_EvenWithABundleListThatIsNotJson()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "bundle_version_info.php"), "<html>Service Unavailable</html>");
+        Environment.SetEnvironmentVariable("GAME_WORLD_BUNDLE", "world1");
+        Environment.SetEnvironmentVariable("GAME_BUNDLE_URL", new Uri(dir).AbsoluteUri + "/");
+        string[] play = { "mainMenu_play", "armoury_play", "worldNext", "level_sniper", "play" };
+        GameBoot.Returning();
+        foreach (string button in play) GameHost.Execute("click " + button);
+        GameHost.Wait(3);
+        GameBoot.OnScreen("panel_Error/errorLabel: The download of world1 is unavailable or damaged.");
+
+        GameHost.Execute("click dlc_error_return");
+        GameHost.Wait(3);
+        File.Copy(Path.Combine(data, "bundles", "world0"), Path.Combine(dir, "world1"));
+        foreach (string button in play) GameHost.Execute("click " + button);
+        GameHost.Wait(3);
+        Assert.Equal(BundleState.SUCCESS, AssetBundleLoadManager.instance.GetAssetBundleState("world1"));
+        Assert.Equal(File.ReadAllBytes(Path.Combine(data, "bundles", "world0")), AssetBundleLoadManager.instance.GetAssetBundle("world1").data);
+        Assert.True(GameState.isGameplay);
     }
 }
