@@ -85,7 +85,7 @@ public class AugButton : MonoBehaviour
         }
 
         //adjust accordingly for tutorial!
-        if (stackCount <= 0 && !AugManager.Instance.IsAugmentActive(myType))
+        if (stackCount <= 0)
         {
             return SetState(AugButtonState.empty);
         }
@@ -227,7 +227,7 @@ public class AugButton : MonoBehaviour
             counterProgress.fillAmount = Mathf.Clamp01(AugManager.Instance.countdownTimer / AugManager.Instance.cooldownTime1);
         }
 
-        if (myState == AugButtonState.active)
+        if (AugManager.Instance.IsAugmentActive(myType))
         {
             if (runTime < maxDuration)
             {

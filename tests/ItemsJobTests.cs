@@ -150,8 +150,6 @@ public class ItemsJobTests : IDisposable
         Click("boost_1");
         Assert.True(AugManager.Instance.IsAugmentActive(AugType.rampage));
         Assert.Equal(damage * 4, gun.defactoDamage(StatType.ACTUAL), 3);
-        // The last charge's boost still runs out.
-        Assert.Equal(AugButtonState.active, buttons[1].myState);
 
         // Eagle Eye tags every living bad guy.
         BipedBase[] guys = UnityEngine.Object.FindObjectsOfType<BipedBase>().Where(b => b.isBadGuy && !b.dead).ToArray();
@@ -160,6 +158,7 @@ public class ItemsJobTests : IDisposable
         Click("boost_0");
         Assert.All(guys, b => Assert.True(b.isTagged));
 
+        // The last charge's boost runs its time out while its button shows empty.
         Assert.False(AugManager.Instance.IsAugmentActive(AugType.rampage));
         Assert.Equal(AugButtonState.empty, buttons[1].myState);
         Click("boost_1");
