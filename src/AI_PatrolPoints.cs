@@ -128,11 +128,11 @@ public class AI_PatrolPoints : AIBase {
 
         // find out which point we are closest to
         for (int i = 0; i < sourcePath.patrolPoints.Count; i++) {
-            Transform aPuresuitTarget = sourcePath.patrolPoints[i];
-            float aPureuitDistance = Vector3.Distance(transform.position, aPuresuitTarget.position);
-            if (aNearestPoint == null || (aNearestPointDistance != -1 && aPureuitDistance < aNearestPointDistance)) {
-                aNearestPointDistance = aPureuitDistance;
-                aNearestPoint = aPuresuitTarget;
+            Transform aPoint = sourcePath.patrolPoints[i];
+            float aPointDistance = Vector3.Distance(transform.position, aPoint.position);
+            if (aNearestPoint == null || (aNearestPointDistance != -1 && aPointDistance < aNearestPointDistance)) {
+                aNearestPointDistance = aPointDistance;
+                aNearestPoint = aPoint;
                 aNearestPointIndex = i;
             }
         }
@@ -231,8 +231,7 @@ public class AI_PatrolPoints : AIBase {
 
     public Vector3 targetDelta {
         get {
-            Vector3 aDirection = targetPos - myAnimator.transform.position;
-            return aDirection;
+            return targetPos - myAnimator.transform.position;
         }
     }
 
@@ -250,19 +249,18 @@ public class AI_PatrolPoints : AIBase {
 
     public Vector3 lookPos {
         get {
-            Vector3 aDirection = immediateTarget.transform.position;
-            return aDirection;
+            return immediateTarget.transform.position;
         }
     }
 
     public float targetAngle {
         get {
             Vector3 aTargetDeltaLookPos = lookPos;
-            Quaternion tempCache = myAnimator.transform.rotation;
+            Quaternion aCachedRotation = myAnimator.transform.rotation;
             myAnimator.transform.LookAt(lookPos);
-            float aReturnAttempt = myAnimator.transform.localEulerAngles.y;
-            myAnimator.transform.rotation = tempCache;
-            return aReturnAttempt;
+            float aLookAngle = myAnimator.transform.localEulerAngles.y;
+            myAnimator.transform.rotation = aCachedRotation;
+            return aLookAngle;
         }
     }
 
@@ -281,13 +279,13 @@ public class AI_PatrolPoints : AIBase {
     }
 
     public void lerpToTarget(float inspeed) {
-        Quaternion temp1 = myAnimator.transform.rotation;
+        Quaternion aStartRotation = myAnimator.transform.rotation;
         myAnimator.transform.LookAt(lookPos);
         myAnimator.transform.localEulerAngles = new Vector3(0, myAnimator.transform.localEulerAngles.y, 0);
-        Quaternion temp2 = myAnimator.transform.rotation;
-        Quaternion temp3 = Quaternion.Lerp(temp1, temp2, Time.deltaTime * inspeed);
+        Quaternion aTargetRotation = myAnimator.transform.rotation;
+        Quaternion aNewRotation = Quaternion.Lerp(aStartRotation, aTargetRotation, Time.deltaTime * inspeed);
 
-        myAnimator.transform.rotation = temp3;
+        myAnimator.transform.rotation = aNewRotation;
     }
 
     void Update() {
