@@ -60,7 +60,7 @@ public class InfoWidget : BasicSpringWidget {
 			newLabelGO.transform.localPosition = protoLabel.transform.localPosition;
 			newLabelGO.transform.localEulerAngles = protoLabel.transform.localEulerAngles;
 			newLabelGO.transform.localScale = protoLabel.transform.localScale;
-			StatLabel newLabel = newLabelGO.GetComponent<StatLabel>() as StatLabel;
+			StatLabel newLabel = newLabelGO.GetComponent<StatLabel>();
 			newLabel.Init( (WeaponStat) i, cachedWeapon );
 			spawnedLabels.Add( newLabel );
 		}
@@ -77,7 +77,7 @@ public class InfoWidget : BasicSpringWidget {
 		for( int i=0; i<statCount; i++ ){
 			WeaponStat thisStat = (WeaponStat) i;
 			bool isFocusStat = WeapSelect.Instance.focusType.AffectsStat( thisStat );
-			StatLabel thisLabel = spawnedLabels[ i ] as StatLabel;
+			StatLabel thisLabel = spawnedLabels[ i ];
 			// For a 700-wide widget, each slot is 100, label i centres at 100i+50, and the -350
 			// shift below puts label 0 at -300 and label 6 at 300.
 			float boundSize = isVertical? mainWidget.height: mainWidget.width;
