@@ -67,7 +67,7 @@ public class World
 		{
 			List<LevelBlob> tmpList = new List<LevelBlob> ();
 
-			for (int ii=0;ii< 17;ii++)
+			for (int ii=0;ii< (int)LevelType.count;ii++)
 			{
 				List<LevelBlob> levelsForThisType = ArrayForType ((LevelType) ii);
 				if (levelsForThisType != null)
@@ -116,8 +116,7 @@ public class LevelDetails : MonoBehaviour
 			Debug.LogError ("Couldn't get WORLD at index ");
 			return null;
 		}
-		World tmpWorld = worlds [inWorld];
-		return tmpWorld;
+		return worlds [inWorld];
 	}
 
 	public LevelBlob GetLevelPrefab (int inWorld, LevelType inType, int inIndex)
@@ -222,8 +221,8 @@ public class LevelDetails : MonoBehaviour
 
 	public int GetLevelIndexFromInstanceOrPrefab (LevelBlob inBlob, LevelType inType)
 	{
-		int overrideIndex = WorldIndexFromPrefabOrInstance (inBlob);
-		return GetLevelIndexFromInstanceOrPrefab (overrideIndex, inBlob, inType);
+		int worldIndex = WorldIndexFromPrefabOrInstance (inBlob);
+		return GetLevelIndexFromInstanceOrPrefab (worldIndex, inBlob, inType);
 	}
 
 	public int GetLevelIndexFromInstanceOrPrefab (int WorldIndex, LevelBlob inBlob, LevelType inType)
