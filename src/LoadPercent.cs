@@ -8,7 +8,7 @@ public class LoadPercent : MonoBehaviour
 
 	private void Update ()
 	{
-		float num = SceneLoader.Instance.targLoadPercent * 0.25f;
-		base.GetComponent<SpriteRenderer> ().transform.localScale = new Vector3 (1f * num, 1f, 1f);
+		float barWidth = SceneLoader.Instance.targLoadPercent * 0.25f;
+		base.GetComponent<SpriteRenderer> ().transform.localScale = new Vector3 (1f * barWidth, 1f, 1f);
 	}
 }
