@@ -26,12 +26,12 @@ public class PhysicsGib : GibBase
 		if(myRigidBody != null)
 			myRigidBody.useGravity = false;
 		
-		sessionRotationAngle = new Vector3(rv(),rv(),rv());
+		sessionRotationAngle = new Vector3(RandomSpin(),RandomSpin(),RandomSpin());
 		
 		sessionAlterationAngle = new Vector3(Random.value,Random.value,Random.value) * 0.25f;
 	}
 	
-	private float rv()
+	private float RandomSpin()
 	{
 		return Random.value * 50;
 	}
