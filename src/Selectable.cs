@@ -20,7 +20,7 @@ public class Selectable : MonoBehaviour
     public bool allowSelection = true;
 
     /// <summary>
-    /// True for a stand-in copy spawned in its place (ParticleManager.SpawnProxy); the manager
+    /// True for a proxy copy spawned in its place (ParticleManager.SpawnProxy); the manager
     /// destroys these on a reset.
     /// </summary>
     [Header("SELECTABLE (Readonly)")]
