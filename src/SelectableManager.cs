@@ -162,14 +162,14 @@ public class SelectableManager : MonoBehaviour {
 		}
 		
 		// List all the commands...
-		MethodInfo[] myArray = current.GetType().GetMethods( BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance); // declare a myArray
-		foreach(MethodInfo mi in myArray) { // iterate method info of the current class
+		MethodInfo[] methods = current.GetType().GetMethods( BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance); // declare the methods
+		foreach(MethodInfo mi in methods) { // iterate method info of the current class
 			if (mi.ReturnType == typeof(void)) {
-				string n = (mi.Name);
-				if (!n.StartsWith ("sel_")) {
+				string methodName = (mi.Name);
+				if (!methodName.StartsWith ("sel_")) {
 					continue;
 				}
-				commandList.Add (n);
+				commandList.Add (methodName);
 			}
 		}
 
@@ -295,15 +295,15 @@ public class SelectableManager : MonoBehaviour {
 			var findPos = guy.transform.position + Vector3.up * 1.5f;
 
 
-			var val = Vector3.Dot((findPos - sourceTransform.position).normalized,sourceTransform.forward);
+			var dot = Vector3.Dot((findPos - sourceTransform.position).normalized,sourceTransform.forward);
 
-			if (val < cutoffMinValue) {
+			if (dot < cutoffMinValue) {
 				continue;
 			}
-			if (val > biggestDot || closestGuy == null) {
+			if (dot > biggestDot || closestGuy == null) {
 
 				closestGuy = guy;
-				biggestDot = val;
+				biggestDot = dot;
 			}
 		}
 		
@@ -406,21 +406,21 @@ public class SelectableManager : MonoBehaviour {
 
 
 	public void DebugToggleSelectables(){
-		var insane = 0;
-		var retarded = 0;
+		var activeCount = 0;
+		var disabledCount = 0;
 		for (int i = 0; i < completeList.Count; i++) {
-			var a = completeList [i];
-			if (a != null) {
-				var active = a.gameObject.activeSelf;
-				a.gameObject.SetActive (!active);
-				if (a.gameObject.activeSelf) {
-					insane++;
+			var selectable = completeList [i];
+			if (selectable != null) {
+				var active = selectable.gameObject.activeSelf;
+				selectable.gameObject.SetActive (!active);
+				if (selectable.gameObject.activeSelf) {
+					activeCount++;
 				} else {
-					retarded++;
+					disabledCount++;
 				}
 			}
 		}
-		Toaster.Instance.MakeToast ("A/D " + insane + "/" + retarded, "A/D " + insane + "/" + retarded, IconEnumExtensions.spriteName(Icon.advert));
+		Toaster.Instance.MakeToast ("A/D " + activeCount + "/" + disabledCount, "A/D " + activeCount + "/" + disabledCount, IconEnumExtensions.spriteName(Icon.advert));
 	}
 
 	public void SetCollidersOnDamageTakers(bool inVal){
