@@ -25,8 +25,7 @@ public class ShitDrag : MonoBehaviour {
 
 	public Camera targetCamera{
 		get{
-			var d = (myCamera);
-			return d;
+			return myCamera;
 		}
 	}
 
