@@ -20,8 +20,7 @@ public class Toaster : MonoBehaviour
         get{
             float delta = Time.unscaledTime - lastToastTimestamp;
             float timeLeft = interToastDelay1 - delta;
-            float timeLeftClamped = Mathf.Clamp(timeLeft, 0, timeLeft);
-            return timeLeftClamped;
+            return Mathf.Clamp(timeLeft, 0, timeLeft);
         }
     }
 
