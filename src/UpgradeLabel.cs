@@ -126,8 +126,8 @@ public class UpgradeLabel : MonoBehaviour
         mainWidget.transform.localScale = Vector3.one * curScale;
         
         //NGUI positions
-        WeapSelect Ws = WeapSelect.Instance;
-        transform.parent = ( foreground ? Ws.backgroundPanel.transform : Ws.foregroundPanel.transform );
+        WeapSelect weapSelect = WeapSelect.Instance;
+        transform.parent = ( foreground ? weapSelect.backgroundPanel.transform : weapSelect.foregroundPanel.transform );
         gameObject.layer = transform.parent.gameObject.layer;
         myCollider.enabled = !foreground;
         
@@ -173,8 +173,8 @@ public class UpgradeLabel : MonoBehaviour
             float iFrac = 1f - frac;
             if( goingUp )
             {
-                float backgroundHeight = (foregroundHeight1 - backgroundHeight1);
-                mainWidget.height = (int)( backgroundHeight1 + (backgroundHeight * frac));
+                float offset = (foregroundHeight1 - backgroundHeight1);
+                mainWidget.height = (int)( backgroundHeight1 + (offset * frac));
                 widgetMiddle.alpha = frac;
                 widgetTop.bottomAnchor.Set(titleBottomAnchor, 0 );
                 widgetBottom.topAnchor.Set(sliderTopAnchor, 0 );
@@ -219,9 +219,9 @@ public class UpgradeLabel : MonoBehaviour
         myX -= 0.5f;
         myY -= 0.5f;
 
-        float screenWidthX = 1280;
-        float screenWidthY = 720;
+        float screenWidth = 1280;
+        float screenHeight = 720;
 
-        return new Vector3( myX * screenWidthX, myY * screenWidthY, 0 );
+        return new Vector3( myX * screenWidth, myY * screenHeight, 0 );
     }
 }
