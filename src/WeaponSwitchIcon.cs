@@ -17,18 +17,18 @@ public class WeaponSwitchIcon : MonoBehaviour
 
   public void UpdateIcons()
   {
-    int myType = 0;
+    int weaponType = 0;
     if (CameraManager.Instance != null)
     {
       if (CameraManager.Instance.cam_ingame.myWeapon != null)
       {
-        myType = (int)CameraManager.Instance.cam_ingame.myWeapon.myWeaponType;
+        weaponType = (int)CameraManager.Instance.cam_ingame.myWeapon.myWeaponType;
       }
     }
 
     for (int i = 0; i < weaponIcons.Count; i++)
     {
-      weaponIcons[i].gameObject.SetActive(i == myType);
+      weaponIcons[i].gameObject.SetActive(i == weaponType);
     }
   }
 }
