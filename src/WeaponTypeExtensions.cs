@@ -5,12 +5,12 @@ public static class WeaponTypeExtensions
   public static Icon GetMyIcon(this WeaponType inType)
   {
     object[] attributes = inType.GetType().GetField(inType.ToString()).GetCustomAttributes(typeof(WeaponIconAttribute), false);
-    foreach (var attb in attributes)
+    foreach (var attribute in attributes)
     {
-      WeaponIconAttribute IAttrib = attb as WeaponIconAttribute;
-      if (IAttrib != null)
+      WeaponIconAttribute iconAttribute = attribute as WeaponIconAttribute;
+      if (iconAttribute != null)
       {
-        return IAttrib.myIcon;
+        return iconAttribute.myIcon;
       }
     }
 
@@ -25,14 +25,14 @@ public static class WeaponTypeExtensions
     }
 
     object[] attributes = inType.GetType().GetField(inType.ToString()).GetCustomAttributes(typeof(MutableDescriptionAttribute), false);
-    foreach (var attb in attributes)
+    foreach (var attribute in attributes)
     {
 
-      MutableDescriptionAttribute DAttrib = attb as MutableDescriptionAttribute;
-      if (DAttrib != null)
+      MutableDescriptionAttribute descriptionAttribute = attribute as MutableDescriptionAttribute;
+      if (descriptionAttribute != null)
       {
 
-        return DAttrib.DescriptionValue;
+        return descriptionAttribute.DescriptionValue;
       }
     }
 
