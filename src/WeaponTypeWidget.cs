@@ -97,12 +97,12 @@ public class WeaponTypeWidget : BasicSpringWidget
 		lastSelectedID = activeWeaponSlot;
 		if (inDirty)
 		{
-			Weapon weapon = ((WeapSelect.Instance.activeSlot == 0) ? WeapSelect.Instance.currentWeapon : WeaponDetails.Instance.activeWeaponPrefab(0));
-			primaryName.text = weapon.myName;
-			primarySprite.spriteName = IconEnumExtensions.spriteName(weapon.myWeaponType.GetMyIcon());
-			Weapon weapon2 = ((WeapSelect.Instance.activeSlot == 1) ? WeapSelect.Instance.currentWeapon : WeaponDetails.Instance.activeWeaponPrefab(1));
-			secondaryName.text = weapon2.myName;
-			secondarySprite.spriteName = IconEnumExtensions.spriteName(weapon2.myWeaponType.GetMyIcon());
+			Weapon primaryWeapon = ((WeapSelect.Instance.activeSlot == 0) ? WeapSelect.Instance.currentWeapon : WeaponDetails.Instance.activeWeaponPrefab(0));
+			primaryName.text = primaryWeapon.myName;
+			primarySprite.spriteName = IconEnumExtensions.spriteName(primaryWeapon.myWeaponType.GetMyIcon());
+			Weapon secondaryWeapon = ((WeapSelect.Instance.activeSlot == 1) ? WeapSelect.Instance.currentWeapon : WeaponDetails.Instance.activeWeaponPrefab(1));
+			secondaryName.text = secondaryWeapon.myName;
+			secondarySprite.spriteName = IconEnumExtensions.spriteName(secondaryWeapon.myWeaponType.GetMyIcon());
 		}
 		if (WeapSelect.Instance.currentState != WeapSelect.State.selectingWeapons)
 		{
@@ -183,17 +183,17 @@ public class WeaponTypeWidget : BasicSpringWidget
 		}
 		if (WeapSelect.Instance.currentWeapon.isOwned)
 		{
-			string activeWeaponString = WeaponDetails.Instance.GetActiveWeaponString(0);
-			string activeWeaponString2 = WeaponDetails.Instance.GetActiveWeaponString(1);
-			if (WeapSelect.Instance.activeSlot == 0 && WeapSelect.Instance.currentWeapon.myPayload == activeWeaponString2)
+			string primaryWeaponString = WeaponDetails.Instance.GetActiveWeaponString(0);
+			string secondaryWeaponString = WeaponDetails.Instance.GetActiveWeaponString(1);
+			if (WeapSelect.Instance.activeSlot == 0 && WeapSelect.Instance.currentWeapon.myPayload == secondaryWeaponString)
 			{
-				WeaponDetails.Instance.SetWeaponString(0, activeWeaponString2);
-				WeaponDetails.Instance.SetWeaponString(1, activeWeaponString);
+				WeaponDetails.Instance.SetWeaponString(0, secondaryWeaponString);
+				WeaponDetails.Instance.SetWeaponString(1, primaryWeaponString);
 			}
-			if (WeapSelect.Instance.activeSlot == 1 && WeapSelect.Instance.currentWeapon.myPayload == activeWeaponString)
+			if (WeapSelect.Instance.activeSlot == 1 && WeapSelect.Instance.currentWeapon.myPayload == primaryWeaponString)
 			{
-				WeaponDetails.Instance.SetWeaponString(0, activeWeaponString2);
-				WeaponDetails.Instance.SetWeaponString(1, activeWeaponString);
+				WeaponDetails.Instance.SetWeaponString(0, secondaryWeaponString);
+				WeaponDetails.Instance.SetWeaponString(1, primaryWeaponString);
 			}
 		}
 		if (WeapSelect.Instance.currentWeapon.isOwned)
