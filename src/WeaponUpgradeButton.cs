@@ -58,19 +58,19 @@ public class WeaponUpgradeButton : MonoBehaviour
 
 	public string GenerateString(int shownTier, int maxTiers)
 	{
-		string text = string.Empty;
+		string stars = string.Empty;
 		for (int i = 0; i < maxTiers; i++)
 		{
 			if (i <= shownTier)
 			{
-				text += ":star_lit:";
+				stars += ":star_lit:";
 			}
 			else
 			{
-				text += ":star_unlit:";
+				stars += ":star_unlit:";
 			}
 		}
-		return text;
+		return stars;
 	}
 
 	public IEnumerator Co_Flash(int actualtier, int previewTier, int maxTiers)
