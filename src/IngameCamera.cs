@@ -248,16 +248,14 @@ public class IngameCamera : CameraBase {
 	{
 		get 
 		{
-			float val = this.breathHoldTimer / this.breathHoldTime;
-			return Mathf.Clamp01 (val);
+			return Mathf.Clamp01 (this.breathHoldTimer / this.breathHoldTime);
 		}
 	}
 	public float breathHoldCooldownPercent
 	{
 		get 
 		{
-			float val = this.breathHoldCooldownTimer / this.breathHoldCooldownTime;
-			return Mathf.Clamp01 (val);
+			return Mathf.Clamp01 (this.breathHoldCooldownTimer / this.breathHoldCooldownTime);
 		}
 	}
 
@@ -337,19 +335,19 @@ public class IngameCamera : CameraBase {
     {
         get
         {
-            float val = this.maxRotationX;
+            float maxRotation = this.maxRotationX;
             if (LevelBlob.Instance != null) {
                 if (LevelBlob.Instance.overrideMaxLookSpan > 0f) {
-                    val = LevelBlob.Instance.overrideMaxLookSpan;
+                    maxRotation = LevelBlob.Instance.overrideMaxLookSpan;
                 }
-                val += LevelBlob.Instance.additionalLookDegrees;
+                maxRotation += LevelBlob.Instance.additionalLookDegrees;
             }
 
             if (IngameCamera.doRotationClamps && this.isDragging) {
-                val += this.dragSnap;
+                maxRotation += this.dragSnap;
             }
 
-            return val;
+            return maxRotation;
         }
     }
 
@@ -357,8 +355,7 @@ public class IngameCamera : CameraBase {
     {
         get
         {
-            float val = this.maxRotationY;
-            return val + (this.isDragging ? this.dragSnap : 0f);
+            return this.maxRotationY + (this.isDragging ? this.dragSnap : 0f);
         }
     }
 
@@ -409,13 +406,13 @@ public class IngameCamera : CameraBase {
 		}
 
 		float mult = this.zoomSigmoid.Evaluate (actualYPercent);
-		float returnVal = defaultFOV - (diff*mult);
+		float wantedFOV = defaultFOV - (diff*mult);
 
 		float lerpSpeed = this.isRecoiling ? 6 : 3;
 		if (doEarlyFOV) {
-			return returnVal;
+			return wantedFOV;
 		} else {
-			return this.myCamera.fieldOfView + (returnVal - this.myCamera.fieldOfView) * Mathf.Clamp01 (Time.deltaTime) * lerpSpeed + this.currentRecoilPercent*0.5f;
+			return this.myCamera.fieldOfView + (wantedFOV - this.myCamera.fieldOfView) * Mathf.Clamp01 (Time.deltaTime) * lerpSpeed + this.currentRecoilPercent*0.5f;
 		}
 	}
 
@@ -439,8 +436,7 @@ public class IngameCamera : CameraBase {
 				this.cachedLabelZoomMaxPending = false;
 				this.cachedLabelZoomMax = this.myWeapon.defactoZoomMax (StatType.ACTUAL);
 			}
-			float returnVal = this.currentZoomPercent * this.cachedLabelZoomMax;
-			return returnVal;
+			return this.currentZoomPercent * this.cachedLabelZoomMax;
 		}
 	}
 
@@ -592,8 +588,8 @@ public class IngameCamera : CameraBase {
 			return;
 		}
 		this.currentTaggingTarget = null;
-        float tagRadius = TutorialManager.AtLeast (TutState.doneFirstLevel) ? 0.9994f : 0.99f;
-        BipedBase closestTarget = SelectableManager.Instance.FindBipedNearestCrosshairs (this.myCamera.transform, tagRadius);
+        float tagMinDot = TutorialManager.AtLeast (TutState.doneFirstLevel) ? 0.9994f : 0.99f;
+        BipedBase closestTarget = SelectableManager.Instance.FindBipedNearestCrosshairs (this.myCamera.transform, tagMinDot);
 		if (closestTarget != null) {
 			this.currentTaggingTarget = closestTarget;
 		}
@@ -605,9 +601,9 @@ public class IngameCamera : CameraBase {
 			float maxDistance = this.myWeapon.defactoMaxRange (StatType.ACTUAL)*4;
 			if (Physics.Raycast (this.taggingRay, out this.taggingHit, maxDistance,65535,QueryTriggerInteraction.Collide) && this.taggingHit.collider != null) {
 				if (this.taggingHit.collider.gameObject.layer == this.cachedSoldierLayer) {
-					BipedDamagePoint checker = this.taggingHit.collider.gameObject.GetComponent<BipedDamagePoint> ();
-					if (checker != null) {
-						this.currentTaggingTarget = checker.myBiped;
+					BipedDamagePoint damagePoint = this.taggingHit.collider.gameObject.GetComponent<BipedDamagePoint> ();
+					if (damagePoint != null) {
+						this.currentTaggingTarget = damagePoint.myBiped;
 					}
 				}
 			}
@@ -635,9 +631,9 @@ public class IngameCamera : CameraBase {
         Vector3 farTarg = myCamera.transform.position + (myCamera.transform.forward * myWeapon.defactoMaxRange(StatType.ACTUAL) * 1.1f);
 
         float stability = myWeapon.defactoStability(StatType.ACTUAL) * (myWeapon.myWeaponType == WeaponType.sniper ? 8 : 4);
-        float rnd= 1f / stability;
+        float jitterChance= 1f / stability;
 
-        if (UnityEngine.Random.value < rnd && TutorialManager.AtLeast(TutState.doneFirstLevel))
+        if (UnityEngine.Random.value < jitterChance && TutorialManager.AtLeast(TutState.doneFirstLevel))
         {
 
             float jitterRange = 1.4f;
@@ -659,12 +655,12 @@ public class IngameCamera : CameraBase {
 
             if (taker == null)
             {
-                BipedDamagePoint checker = hit.collider.gameObject.GetComponent<BipedDamagePoint>();
-                if (checker != null)
+                BipedDamagePoint damagePoint = hit.collider.gameObject.GetComponent<BipedDamagePoint>();
+                if (damagePoint != null)
                 {
-                    taker = checker.myBiped;
-                    this.cachedDamageString = checker.damageString;
-                    this.cachedDamageWasHeadhshot = checker.isHeadShot;
+                    taker = damagePoint.myBiped;
+                    this.cachedDamageString = damagePoint.damageString;
+                    this.cachedDamageWasHeadhshot = damagePoint.isHeadShot;
                 }
 
             }
@@ -738,12 +734,12 @@ public class IngameCamera : CameraBase {
                 }
 
 
-				ParticleBase tr = ParticleManager.Instance.SpawnParticle (ExplosionGraphics.NormalBulletTrail, myWeapon.actualSpawnPosition.position);
+				ParticleBase trail = ParticleManager.Instance.SpawnParticle (ExplosionGraphics.NormalBulletTrail, myWeapon.actualSpawnPosition.position);
 				Vector3 targDir = hit.point - myWeapon.actualSpawnPosition.position;
 				float distanceFrom = targDir.magnitude;
 				
-				tr.transform.forward = targDir.normalized;
-				tr.transform.localScale = new Vector3 (tr.transform.localScale.x, tr.transform.localScale.y, distanceFrom);
+				trail.transform.forward = targDir.normalized;
+				trail.transform.localScale = new Vector3 (trail.transform.localScale.x, trail.transform.localScale.y, distanceFrom);
 
 				this.cachedDamageTargetPoint = hit.point;
 
@@ -824,8 +820,8 @@ public class IngameCamera : CameraBase {
     {
         get
         {
-            float val = this.myWeapon.defactoFiringSpeed(StatType.ACTUAL); // MAGIC NUMBER
-            return val * UnityEngine.Random.Range(0.9f, 1.1f);
+            float firingSpeed = this.myWeapon.defactoFiringSpeed(StatType.ACTUAL); // MAGIC NUMBER
+            return firingSpeed * UnityEngine.Random.Range(0.9f, 1.1f);
         }
     }
 
@@ -1055,8 +1051,8 @@ public class IngameCamera : CameraBase {
 
         if (GameState.anyInGame && this.myWeapon.gameObject.activeInHierarchy)
         {
-            ParticleBase smokeP = ParticleManager.Instance.SpawnParticle(ExplosionGraphics.BarrelSmoke, myWeapon.actualSpawnPosition.position);
-            smokeP.transform.parent = myWeapon.actualSpawnPosition.transform;
+            ParticleBase smoke = ParticleManager.Instance.SpawnParticle(ExplosionGraphics.BarrelSmoke, myWeapon.actualSpawnPosition.position);
+            smoke.transform.parent = myWeapon.actualSpawnPosition.transform;
         }
     }
 
@@ -1256,11 +1252,11 @@ public class IngameCamera : CameraBase {
 
         this.lastShowGun = showGun;
 
-        ShowGunX (showGun);
+        ShowGun (showGun);
         return showGun;
 	}
 
-	private void ShowGunX(bool visibility)
+	private void ShowGun(bool visibility)
 	{
 		if (visibility) {
 			CameraManager.Instance.activeCamera.cullingMask |= 1 << LayerMask.NameToLayer ("GunLayer");
@@ -1324,11 +1320,11 @@ public class IngameCamera : CameraBase {
 		}
 
 		if (this.myWeapon.myWeaponType == WeaponType.sniper) {
-			float target1 = (this.isZoomed && this.myState != ShootyState.reloading && this.myState != ShootyState.breachOrBolt) ? 1 : 0;
-			float target2 = (!this.isZoomed && this.myState != ShootyState.reloading && this.myState != ShootyState.breachOrBolt) ? 1 : 0;
+			float zoomedAlpha = (this.isZoomed && this.myState != ShootyState.reloading && this.myState != ShootyState.breachOrBolt) ? 1 : 0;
+			float unzoomedAlpha = (!this.isZoomed && this.myState != ShootyState.reloading && this.myState != ShootyState.breachOrBolt) ? 1 : 0;
 
-			this.overlay_sniper_zoomed.alpha += (target1 - this.overlay_sniper_zoomed.alpha) * Time.deltaTime * 10;
-			this.overlay_sniper_unzoomed.alpha += (target2 - this.overlay_sniper_unzoomed.alpha) * Time.deltaTime * 10;
+			this.overlay_sniper_zoomed.alpha += (zoomedAlpha - this.overlay_sniper_zoomed.alpha) * Time.deltaTime * 10;
+			this.overlay_sniper_unzoomed.alpha += (unzoomedAlpha - this.overlay_sniper_unzoomed.alpha) * Time.deltaTime * 10;
 
 			this.overlay_rifle_zoomed.alpha = 0;
 			this.overlay_rifle_unzoomed.alpha = 0;
@@ -1339,16 +1335,16 @@ public class IngameCamera : CameraBase {
 
 		if (this.myWeapon.myWeaponType == WeaponType.rifle) 
 		{
-			float target1 = (this.isZoomed && this.myState != ShootyState.reloading) ? 1 : 0;
-			float target2 = (!this.isZoomed && this.myState != ShootyState.reloading) ? 1 : 0;
+			float zoomedAlpha = (this.isZoomed && this.myState != ShootyState.reloading) ? 1 : 0;
+			float unzoomedAlpha = (!this.isZoomed && this.myState != ShootyState.reloading) ? 1 : 0;
 
 
 			this.overlay_sniper_zoomed.alpha = 0;
 			this.overlay_sniper_unzoomed.alpha= 0;
 
 			
-			this.overlay_rifle_zoomed.alpha += (target1 - this.overlay_rifle_zoomed.alpha) * Time.deltaTime * 10;
-			this.overlay_rifle_unzoomed.alpha += (target2 - this.overlay_rifle_unzoomed.alpha) * Time.deltaTime * 10;
+			this.overlay_rifle_zoomed.alpha += (zoomedAlpha - this.overlay_rifle_zoomed.alpha) * Time.deltaTime * 10;
+			this.overlay_rifle_unzoomed.alpha += (unzoomedAlpha - this.overlay_rifle_unzoomed.alpha) * Time.deltaTime * 10;
 
 			this.UpdateWidgetAlpha ();
 		}
@@ -1789,10 +1785,10 @@ public class IngameCamera : CameraBase {
     {
         get
         {
-            float returnVal = (1f + this.dragFloat);
-            returnVal = returnVal * returnVal * returnVal;
+            float dragScale = (1f + this.dragFloat);
+            dragScale = dragScale * dragScale * dragScale;
 
-            return returnVal;
+            return dragScale;
         }
     }
 
@@ -1821,7 +1817,7 @@ public class IngameCamera : CameraBase {
 			return; //aargh such a crap hack! this shouldnt be needed!
 		}
 
-        float maxDrag = new Vector2 ((float)Screen.width, (float)Screen.height).magnitude;
+        float maxDrag = new Vector2 (Screen.width, Screen.height).magnitude;
         float dragPercent = inDrag.magnitude / maxDrag;
         this.dragFloat += dragPercent * 4.2f; //MAGIC NUMBER
 
