@@ -60,8 +60,7 @@ public class FocusPoint : MonoBehaviour
 
     public Vector3 GetClampedPoint()
     {
-        Vector3 result = PointLerp.LerpPoints(myPoints, defactoCompletionPercent);
-        return result;
+        return PointLerp.LerpPoints(myPoints, defactoCompletionPercent);
     }
 
     public FocusOrigin GetFocusOrigin()
