@@ -11,7 +11,7 @@ public class AIBase : MonoBehaviour
     public const float TURN_TRANSITION_TIME = 0.2f;
     public const float WALK_TRANSITION_TIME = 0.5f;
     public const float IDLE_TRANSITION_TIME = 2.5f;
-    public const float AIM_TRANSOTION_TIME = 0.5f;
+    public const float AIM_TRANSITION_TIME = 0.5f;
 
     public string cachedLastReason;
     public BipedBase bipedScript;
@@ -59,9 +59,9 @@ public class AIBase : MonoBehaviour
     public string randomIdle()
         {
 
-        var testString = flipFlop ? "idle_0" : "idle_b_0";
+        var idlePrefix = flipFlop ? "idle_0" : "idle_b_0";
         string animationName =
-            testString
+            idlePrefix
             + idleMod;
 
         idleMod += 1;
