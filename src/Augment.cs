@@ -186,13 +186,13 @@ public class AugManager : MonoBehaviour {
    public void AddOrUpdate(Augment inAugment) {
       bool foundOne = false;
       for(int i = 0; i < defaultAugs.Count; i++) {
-         Augment tt = defaultAugs[i];
+         Augment existing = defaultAugs[i];
          if(defaultAugs[i] == null) {
             defaultAugs[i] = inAugment;
             foundOne = true;
             break;
          }
-         if(tt.myType == inAugment.myType) {
+         if(existing.myType == inAugment.myType) {
             defaultAugs[i] = inAugment;
             foundOne = true;
          }
