@@ -61,16 +61,15 @@ public class CoverManager : MonoBehaviour
 	public CoverPoint FindRandomCoverPoint()
 	{
 		int spot = UnityEngine.Random.Range (0, coverPoints.Count);
-		CoverPoint rv = coverPoints [spot];
-		return rv;
+		return coverPoints [spot];
 	}
 	public CoverPoint lastReturnedPoint;
 
-	public CoverPoint FindNearestCoverPoint(Selectable inSelectable, CoverGroup ingroup, bool excludeLastPoint = false, bool allowClaimedSpots = false)
+	public CoverPoint FindNearestCoverPoint(Selectable inSelectable, CoverGroup inGroup, bool excludeLastPoint = false, bool allowClaimedSpots = false)
 	{
-		bool containsValue = false;
-		float elapsed = 0;
-		CoverPoint rv = null;
+		bool foundOne = false;
+		float bestScore = 0;
+		CoverPoint nearest = null;
         foreach (CoverPoint p in coverPoints)
         {
             if (p == null)
@@ -86,28 +85,24 @@ public class CoverManager : MonoBehaviour
             {
                 if (!excludeLastPoint || (lastReturnedPoint != p))
                 {
-                    if (ingroup == CoverGroup.ANY || (ingroup == p.myGroup))
+                    if (inGroup == CoverGroup.ANY || (inGroup == p.myGroup))
                     {
-                        if (p == null)
-                        {
-                            continue;
-                        }
                         float proximityFactorInMeters = (p.transform.position - inSelectable.transform.position).magnitude;
                         // give some weight to cover spots that are closer to you.
                         float proximityToPlayerPenalty = (p.transform.position - CameraManager.Instance.activeCamera.transform.position).magnitude * 0.1f;
-                        float testValue = proximityFactorInMeters - proximityToPlayerPenalty;
-                        if (!containsValue || (testValue < elapsed))
+                        float score = proximityFactorInMeters - proximityToPlayerPenalty;
+                        if (!foundOne || (score < bestScore))
                         {
-                            containsValue = true;
-                            elapsed = testValue;
-                            rv = p;
+                            foundOne = true;
+                            bestScore = score;
+                            nearest = p;
                         }
                     }
                 }
             }
         }
-        lastReturnedPoint = rv;
-		return rv;
+        lastReturnedPoint = nearest;
+		return nearest;
 	}
     public bool loggedNullWarning = false;
 
