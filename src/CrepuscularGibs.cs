@@ -50,7 +50,7 @@ public class CrepuscularGibs : GibBase {
             GameObject newRay = GameObject.Instantiate(sourceRay);
             newRay.transform.parent = sourceRay.transform.parent;
             newRay.transform.localPosition = Vector3.zero;
-            newRay.transform.localEulerAngles = new Vector3(0, 0, (i / (float)numRays) * 360);
+            newRay.transform.localEulerAngles = new Vector3(0, 0, (i / numRays) * 360);
             newRay.SetActive(true);
             rays.Add(newRay);
         }
