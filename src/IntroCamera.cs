@@ -21,8 +21,8 @@ public class IntroCamera : CameraBase
     public float introTimerValue;
     public float lastIntroTimerValue;
 
-    private Vector3 xxStartOffset = new Vector3(.50f, 1.50f, 2.00f);
-    private Vector3 xxEndOffset = new Vector3(-.50f, 1.50f, 2.00f);
+    private Vector3 startOffset = new Vector3(.50f, 1.50f, 2.00f);
+    private Vector3 endOffset = new Vector3(-.50f, 1.50f, 2.00f);
 
     public float tweenTime = 6.00f;
 
@@ -31,9 +31,9 @@ public class IntroCamera : CameraBase
         get
         {
             if (LevelBlob.Instance != null && LevelBlob.Instance.introBiped != null)
-                return LevelBlob.Instance.introBiped.transform.TransformPoint(xxStartOffset);
+                return LevelBlob.Instance.introBiped.transform.TransformPoint(startOffset);
             else
-                return xxStartOffset;
+                return startOffset;
         }
     }
 
@@ -42,9 +42,9 @@ public class IntroCamera : CameraBase
         get
         {
             if (LevelBlob.Instance != null && LevelBlob.Instance.introBiped != null)
-                return LevelBlob.Instance.introBiped.transform.TransformPoint(xxEndOffset);
+                return LevelBlob.Instance.introBiped.transform.TransformPoint(endOffset);
             else
-                return xxEndOffset;
+                return endOffset;
         }
     }
 
@@ -180,7 +180,7 @@ public class IntroCamera : CameraBase
                     //spawn an explosion at that position
                     ExplosionGraphics gType = (LevelManager.Instance.currentLevelType == LevelType.special) ? ExplosionGraphics.levelExplosionSpecial : ExplosionGraphics.levelExplosionRegular;
 
-                    ParticleBase granuleParticle = (ParticleBase)ParticleManager.Instance.SpawnParticle(gType, Vector3.zero);
+                    ParticleBase granuleParticle = ParticleManager.Instance.SpawnParticle(gType, Vector3.zero);
                     granuleParticle.transform.position = new Vector3(currentX, tBounds.center.y - bHeight * 0.5f, tBounds.center.z - 0.02f);
 
                     granuleParticle.transform.localScale = Vector3.one * 0.05f;
