@@ -140,32 +140,32 @@ public class Laser : MonoBehaviour
 		}
 
 		Vector3 rayTracePos = currentTarget - transform.position;
-		Vector3 psotPullBackRayTrace = transform.position + rayTracePos.normalized * (rayTracePos.magnitude - pullback);
+		Vector3 postPullBackRayTrace = transform.position + rayTracePos.normalized * (rayTracePos.magnitude - pullback);
 
-		bool flag = true;
+		bool allowWobble = true;
 		if (CameraManager.Instance.currentMode == CamMode.INTRO)
 		{
-			flag = false;
+			allowWobble = false;
 		}
 
-		if (doWobble && flag && parentBiped != null && parentBiped.myWobbler.enabled && flag)
+		if (doWobble && allowWobble && parentBiped != null && parentBiped.myWobbler.enabled)
 		{
-			psotPullBackRayTrace += parentBiped.myWobbler.shakeVal.x * transform.right + transform.up * parentBiped.myWobbler.shakeVal.y;
+			postPullBackRayTrace += parentBiped.myWobbler.shakeVal.x * transform.right + transform.up * parentBiped.myWobbler.shakeVal.y;
 		}
 
 		if (lastTarget == Vector3.zero)
 		{
-			lastTarget = psotPullBackRayTrace;
+			lastTarget = postPullBackRayTrace;
 		}
 		if (lastLastTarget == Vector3.zero)
 		{
-			lastLastTarget = psotPullBackRayTrace;
+			lastLastTarget = postPullBackRayTrace;
 		}
 
-		lastTarget += (psotPullBackRayTrace - lastTarget) * Time.deltaTime * 16;
+		lastTarget += (postPullBackRayTrace - lastTarget) * Time.deltaTime * 16;
 		lastLastTarget += (lastTarget - lastLastTarget) * Time.deltaTime * 16;
 
-		pointBeamAtTarget (psotPullBackRayTrace, bottomBit, null);
+		pointBeamAtTarget (postPullBackRayTrace, bottomBit, null);
 	}
 
 	public void pointBeamAtTarget (Vector3 finalPosition, Transform inBottomBit, Transform inTopBit)
