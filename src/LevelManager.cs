@@ -46,12 +46,12 @@ public class LevelManager : MonoBehaviour
 
 	public int GetCompletionProgress (int inGroup, LevelType inType)
 	{
-		return SimpleSerial.GetInt ("levelcompletion" + "_" + inGroup.ToString () + "_" + ((int)inType).ToString (), 0);
+		return SimpleSerial.GetInt (LEVELCOMPLETION + "_" + inGroup.ToString () + "_" + ((int)inType).ToString (), 0);
 	}
 
 	public void SetCompletionProgress (int inGroup, LevelType inType, int newValue)
 	{
-		SimpleSerial.SetInt ("levelcompletion" + "_" + inGroup.ToString () + "_" + ((int)inType).ToString (), newValue, true);
+		SimpleSerial.SetInt (LEVELCOMPLETION + "_" + inGroup.ToString () + "_" + ((int)inType).ToString (), newValue, true);
 	}
 
 	public void Increment (int inGroup, LevelType inType)
@@ -82,33 +82,33 @@ public class LevelManager : MonoBehaviour
 
 	public LevelBlob GetLevelForProgress (int inWorldGroup, LevelType inType, int currentProgress)
 	{
-		int inWorld = 0;
+		int worldIndex = 0;
 		if (inWorldGroup == 0) {
-			inWorld = this.worldFromGroup (inWorldGroup, inType, currentProgress);
+			worldIndex = this.worldFromGroup (inWorldGroup, inType, currentProgress);
 		}
-		World world = LevelDetails.Instance.WorldAtIndex (inWorld);
-		List<LevelBlob> array = (inType == LevelType.main) ? world.mainLevels : world.ArrayForType (inType);
-		int num = currentProgress;
+		World world = LevelDetails.Instance.WorldAtIndex (worldIndex);
+		List<LevelBlob> levels = (inType == LevelType.main) ? world.mainLevels : world.ArrayForType (inType);
+		int levelIndex = currentProgress;
 		if (inType == LevelType.boss) {
-			num = currentProgress / 2;
+			levelIndex = currentProgress / 2;
 		} else if (inType == LevelType.main) {
-			if (num >= 10) {
-				num = this.RandomIndexFromProgress (currentProgress, 0, array.Count);
+			if (levelIndex >= 10) {
+				levelIndex = this.RandomIndexFromProgress (currentProgress, 0, levels.Count);
 			}
-		} else if (num >= 6) {
-			num = this.RandomIndexFromProgress (currentProgress, 0, array.Count);
+		} else if (levelIndex >= 6) {
+			levelIndex = this.RandomIndexFromProgress (currentProgress, 0, levels.Count);
 		}
-		if (num >= array.Count) {
-			num %= array.Count;
+		if (levelIndex >= levels.Count) {
+			levelIndex %= levels.Count;
 		}
-		return array [num];
+		return levels [levelIndex];
 	}
 
-	public int RandomIndexFromProgress (int inprogress, int min, int max)
+	public int RandomIndexFromProgress (int inProgress, int min, int max)
 	{
 		System.Random random = new System.Random (224488);
 		int result = 0;
-		for (int i = 0; i < inprogress; i++) {
+		for (int i = 0; i < inProgress; i++) {
 			result = random.Next (min, max);
 		}
 		return result;
@@ -125,26 +125,26 @@ public class LevelManager : MonoBehaviour
 		}
 	}
 
-	public float DefaultBipedHealth (int inWorldGroup, LevelType intype, int inProgress)
+	public float DefaultBipedHealth (int inWorldGroup, LevelType inType, int inProgress)
 	{
-		return this.DifficultyForProgress (inWorldGroup, intype, inProgress) * baseBipedHealth1;
+		return this.DifficultyForProgress (inWorldGroup, inType, inProgress) * baseBipedHealth1;
 	}
 
 	public float DifficultyForLevel (LevelBlob inBlob, LevelType inType)
 	{
-		int num = this.currentLevelWorld;
+		int world = this.currentLevelWorld;
 		LevelType type = this.currentLevelType;
-		int num2 = this.currentLevelIndex;
+		int levelIndex = this.currentLevelIndex;
 		if (inBlob != null) {
-			num = LevelDetails.Instance.WorldIndexFromPrefabOrInstance (inBlob);
+			world = LevelDetails.Instance.WorldIndexFromPrefabOrInstance (inBlob);
 			type = this.currentLevelType;
-			num2 = LevelDetails.Instance.GetLevelIndexFromInstanceOrPrefab (num, inBlob, inType);
+			levelIndex = LevelDetails.Instance.GetLevelIndexFromInstanceOrPrefab (world, inBlob, inType);
 		}
-		if (num2 == -1) {
+		if (levelIndex == -1) {
 			Debug.LogError ("This blob probably hasn't been set up properly yet");
 		}
-		int completionProgress = this.GetCompletionProgress (this.groupFromWorld (num), type);
-		return this.DifficultyForProgress (this.groupFromWorld (num), type, completionProgress);
+		int completionProgress = this.GetCompletionProgress (this.groupFromWorld (world), type);
+		return this.DifficultyForProgress (this.groupFromWorld (world), type, completionProgress);
 	}
 
 	public float DefaultBipedHealth (LevelBlob inBlob)
@@ -155,11 +155,11 @@ public class LevelManager : MonoBehaviour
 	public void StartSpecialMission ()
 	{
 		PopupChain.lastInstance.bonusMissionPlayed = true;
-		int inGroup = 0;
-		LevelType inType = LevelType.special;
-		int completionProgress = LevelManager.Instance.GetCompletionProgress (inGroup, inType);
-		LevelBlob inPrefab = LevelManager.Instance.GetLevelForProgress (inGroup, inType, completionProgress);
-		this.LoadLevelPrefab (inPrefab, inType);
+		int group = 0;
+		LevelType levelType = LevelType.special;
+		int completionProgress = LevelManager.Instance.GetCompletionProgress (group, levelType);
+		LevelBlob levelPrefab = LevelManager.Instance.GetLevelForProgress (group, levelType, completionProgress);
+		this.LoadLevelPrefab (levelPrefab, levelType);
 	}
 
 	private void LoadLevel (LevelBlob inBlobPrefab, LevelType inLevelType, SceneLoader.CallbackFunction inCallFunction, SceneLoader.FailFunction inFailFunction)
@@ -169,7 +169,7 @@ public class LevelManager : MonoBehaviour
 		this.currentLevelType = inLevelType;
 		this.currentLevelIndex = LevelDetails.Instance.GetLevelIndexFromInstanceOrPrefab (this.currentLevelWorld, inBlobPrefab, inLevelType);
 		if (!inBlobPrefab.isDemo) {
-			GameState.SetState (20);
+			GameState.SetState (GameMode.LOADING);
 			SoundManager.Instance.StopAll (SoundID.music_main);
 		}
 		if (SceneLoader.Instance.isLoading) {
@@ -207,12 +207,12 @@ public class LevelManager : MonoBehaviour
 			MenuManager.Instance.tempLoadingPanel.gameObject.SetActive (true);
 		}
 		this.UnloadCurrentLevelAndCleanup ();
-		int num = SaveDataManager.Instance.playerAnalytics.lastPlayedWorldID;
+		int worldID = SaveDataManager.Instance.playerAnalytics.lastPlayedWorldID;
 		if (MenuManager.Instance != null && MenuManager.Instance.testLoadBackdrop3ToFail) {
-			num = 2;
+			worldID = 2;
 		}
-		LevelBlob inPrefab = LevelDetails.Instance.GetLevelPrefab (num, LevelType.demo, 0);
-		this.LoadLevel (inPrefab, LevelType.demo, new SceneLoader.CallbackFunction (this.BackdropLoadingCallback), new SceneLoader.FailFunction (this.BackdropLoadingFailedCallback));
+		LevelBlob backdropPrefab = LevelDetails.Instance.GetLevelPrefab (worldID, LevelType.demo, 0);
+		this.LoadLevel (backdropPrefab, LevelType.demo, new SceneLoader.CallbackFunction (this.BackdropLoadingCallback), new SceneLoader.FailFunction (this.BackdropLoadingFailedCallback));
 	}
 
 	public void LevelLoadingCallback ()
@@ -221,7 +221,7 @@ public class LevelManager : MonoBehaviour
 		if (PopupChain.lastInstance != null) {
 			PopupChain.lastInstance.nagsSinceLastMenu = 0;
 		}
-		GameState.SetState (30);
+		GameState.SetState (GameMode.INGAME);
 		if (MenuManager.Instance != null) {
 			MenuManager.Instance.OnLevelLoaded ();
 		}
@@ -230,7 +230,7 @@ public class LevelManager : MonoBehaviour
 
 	public void LevelLoadingFailedCallback (string inReason)
 	{
-		GameState.SetState (10);
+		GameState.SetState (GameMode.MENU);
 		MenuManager.Instance.OnLevelLoadingFailed (inReason);
 	}
 
@@ -259,7 +259,7 @@ public class LevelManager : MonoBehaviour
 	{
 		SelectableManager.Instance.ResetEverything ();
 		if (GameState.anyInGame) {
-			GameState.SetState (70);
+			GameState.SetState (GameMode.LEVEL_RESET);
 		}
 		if (CameraManager.Instance != null) {
 			CameraManager.Instance.Cleanup ();
@@ -342,7 +342,7 @@ public class LevelManager : MonoBehaviour
 			SaveDataManager.SaveAnalytics ();
 			LevelManager.Instance.lastFailReason = inReason;
 			CameraManager.Instance.SetPendingFail ();
-			GameState.SetState (60);
+			GameState.SetState (GameMode.LOST);
 			LevelManager.wonLastGame = false;
 		}
 	}
@@ -366,7 +366,7 @@ public class LevelManager : MonoBehaviour
 			GoogleAnalytics.Instance.LogEvent ("Stats", "LevelsComplete", string.Empty, (long)SaveDataManager.Instance.playerAnalytics.numlevelsCompleted);
 			SaveDataManager.SaveAnalytics ();
 			CameraManager.Instance.SetPendingCompletion ();
-			GameState.SetState (50);
+			GameState.SetState (GameMode.WON);
 			LevelManager.wonLastGame = true;
 			this.Increment (this.groupFromWorld (LevelManager.Instance.currentLevelWorld), LevelManager.Instance.currentLevelType);
 		}
