@@ -12,14 +12,14 @@ public class LevelMeter : MonoBehaviour {
 
 	void Update () {
 		float prevXPreq = Stats.XPRequiredForLevel( Stats.Instance.playerLevel );
-		float derp = Stats.XPRequiredForLevel( Stats.Instance.playerLevel + 1 );
-		float derpMinusIncline = derp - prevXPreq;
-		float froot = (Stats.Instance.XP - prevXPreq) / derpMinusIncline;
+		float nextXPreq = Stats.XPRequiredForLevel( Stats.Instance.playerLevel + 1 );
+		float levelXPSpan = nextXPreq - prevXPreq;
+		float levelProgress = (Stats.Instance.XP - prevXPreq) / levelXPSpan;
 
-		if (froot < myProgressBar.value) {
+		if (levelProgress < myProgressBar.value) {
 			myProgressBar.value = 0;
 		}
-		myProgressBar.value += (froot - myProgressBar.value) * Time.deltaTime * 2;
+		myProgressBar.value += (levelProgress - myProgressBar.value) * Time.deltaTime * 2;
 
 		if(Stats.Instance.playerLevel != lastKnownLevel){
 			myLabel.text = "Lvl "+Stats.Instance.playerLevel;
