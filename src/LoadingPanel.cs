@@ -22,8 +22,8 @@ public class LoadingPanel : MonoBehaviour
 
 	public string GetRandomHint()
 	{
-		int randString = UnityEngine.Random.Range (0, 7);
-		return ((HintStrings)randString).text ();
+		int hintIndex = UnityEngine.Random.Range (0, (int)HintStrings.COUNT);
+		return ((HintStrings)hintIndex).text ();
 	}
 	public void OnEnable()
 	{
