@@ -109,8 +109,8 @@ public class MotionManager : MonoBehaviour
 		else
 		{
 
-			float timpstop = DEFAULT_FIXED_TIMESTEP * (Time.timeScale / DEFAULT_TIMESCALE);
-			Time.fixedDeltaTime = Graphics.activeTier == GraphicsTier.Tier1 ? timpstop * 2.0f : timpstop; 
+			float timestep = DEFAULT_FIXED_TIMESTEP * (Time.timeScale / DEFAULT_TIMESCALE);
+			Time.fixedDeltaTime = Graphics.activeTier == GraphicsTier.Tier1 ? timestep * 2.0f : timestep; 
 			Time.maximumDeltaTime = Time.fixedDeltaTime * 2.0f;
 		}
 	}
@@ -119,8 +119,7 @@ public class MotionManager : MonoBehaviour
 	{
 		if (GameState.isPaused)
 		{
-			float timeTarg2 = 0.0f;
-			SetScale(timeTarg2);
+			SetScale(0.0f);
 			return;
 		}
 		float timeTarg = DEFAULT_TIMESCALE;
