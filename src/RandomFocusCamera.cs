@@ -93,7 +93,7 @@ public class RandomFocusCamera : CameraBase
 	public float FOVForDistance(float inDistance)
 	{
 		//this is kinda dumb but scales the fov adjustment based on how long it will be for, so that we don't see all the jerky movements in the fov change in one instantaneous absolute-number jump.
-		float effectMagnitude = currentCurve.Evaluate(currentCompmpletionPercent);
+		float effectMagnitude = currentCurve.Evaluate(currentCompletionPercent);
 		return inDistance * fovAdjustmentFactor2 * effectMagnitude * 0.4f;//this 0.4 is a miracle number
 	}
 	
@@ -147,12 +147,12 @@ public class RandomFocusCamera : CameraBase
 			}
 		}
 		
-		if(currentMode == FocusMode.dimming && currentCompmpletionPercent == 1f)
+		if(currentMode == FocusMode.dimming && currentCompletionPercent == 1f)
 		{
 			SetMode(FocusMode.undimming, 0.8f);
 		}
 		
-		if(currentMode == FocusMode.undimming && currentCompmpletionPercent == 1f)
+		if(currentMode == FocusMode.undimming && currentCompletionPercent == 1f)
 		{
 			currentFocusPoint = cachedFocusPoint;
 			currentFocusOrigin = cachedFocusOrigin;
@@ -161,14 +161,14 @@ public class RandomFocusCamera : CameraBase
 			SetMode(FocusMode.zoomedout, 3f);
 		}
 		
-		if(currentMode == FocusMode.zoomedout && currentCompmpletionPercent == 1f)
+		if(currentMode == FocusMode.zoomedout && currentCompletionPercent == 1f)
 		{
 			SetMode(FocusMode.zoomingin, 2f);
             
 			currentCurve = Random.value > 0.5f ? inCurve1 : inCurve2;
 		}
 		
-		if(currentMode == FocusMode.zoomingin && currentCompmpletionPercent == 1f)
+		if(currentMode == FocusMode.zoomingin && currentCompletionPercent == 1f)
 		{
 			SetMode(FocusMode.zoomedin, -1f);
 			
@@ -178,7 +178,7 @@ public class RandomFocusCamera : CameraBase
 		if(currentMode == FocusMode.zoomedin)
 		{
 			currentFocusPoint.ManualUpdate();
-			if(currentCompmpletionPercent == 1f)
+			if(currentCompletionPercent == 1f)
 			{
                 SetMode(FocusMode.zoomingout, 2f);
                 
@@ -186,7 +186,7 @@ public class RandomFocusCamera : CameraBase
 			}
 		}
 		
-		if(currentMode == FocusMode.zoomingout && currentCompmpletionPercent == 1f)
+		if(currentMode == FocusMode.zoomingout && currentCompletionPercent == 1f)
 		{
 			SetMode(FocusMode.uninitialised, 0.01f);
 		}
@@ -214,13 +214,13 @@ public class RandomFocusCamera : CameraBase
 
 			myCamera.transform.LookAt(currentLookPos);
 			
-			float doingFOVLerp = startFOV;
+			float targetFOV = startFOV;
 			
 			if(currentCurve != null)
 			{
-				doingFOVLerp = FOVForCurrentPoint();
+				targetFOV = FOVForCurrentPoint();
 			}
-			myCamera.fieldOfView += (doingFOVLerp - myCamera.fieldOfView) * Time.deltaTime * 4f;
+			myCamera.fieldOfView += (targetFOV - myCamera.fieldOfView) * Time.deltaTime * 4f;
 		}
 		
 		if(fadeOverlayMesh != null)
@@ -235,11 +235,11 @@ public class RandomFocusCamera : CameraBase
 				if(!fadeOverlayMesh.activeSelf) fadeOverlayMesh.SetActive(true);
 				if(currentMode == FocusMode.dimming)
 				{
-					fadeMaterial.SetColor("_Color", new Color(0f, 0f, 0f, currentCompmpletionPercent));
+					fadeMaterial.SetColor("_Color", new Color(0f, 0f, 0f, currentCompletionPercent));
 				}
 				else
 				{
-					fadeMaterial.SetColor("_Color", new Color(0f, 0f, 0f, 1f-currentCompmpletionPercent));
+					fadeMaterial.SetColor("_Color", new Color(0f, 0f, 0f, 1f-currentCompletionPercent));
 				}
 			}
 		}
@@ -252,7 +252,7 @@ public class RandomFocusCamera : CameraBase
 		}
 	}
 
-	public float currentCompmpletionPercent
+	public float currentCompletionPercent
 	{
 		get
 		{
