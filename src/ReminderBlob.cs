@@ -27,13 +27,13 @@ public class ReminderBlob : MonoBehaviour
 	public void ForceUpdate()
 	{
 		lastUpdateTime = Time.unscaledTime;
-		int numb = ReminderManager.CountBlobs( myType );
-		int numb2 = Mathf.Clamp(numb, 0, 9);
-		if( numb > 0 )
+		int count = ReminderManager.CountBlobs( myType );
+		int shownCount = Mathf.Clamp(count, 0, 9);
+		if( count > 0 )
 		{
 
 			
-			textLabel.text = numb2 + (numb > numb2 ? "+" : string.Empty );
+			textLabel.text = shownCount + (count > shownCount ? "+" : string.Empty );
 			parentWidget.alpha = 1f;	
 		}
 		else
