@@ -103,15 +103,15 @@ using UnityEngine;
 
     public string HighestWeaponForType(WeaponType inType)
     {
-      List<Weapon> myType = ArrayForType(inType);
-      for (int i = myType.Count-1; i >= 0; i--)
+      List<Weapon> weapons = ArrayForType(inType);
+      for (int i = weapons.Count-1; i >= 0; i--)
       {
-        if (myType[i] != null && myType[i].isOwned)
+        if (weapons[i] != null && weapons[i].isOwned)
         {
-          return myType[i].myPayload;
+          return weapons[i].myPayload;
         }
       }
-      return myType[0].myPayload;
+      return weapons[0].myPayload;
     }
 
     public string GetActiveWeaponString()
@@ -199,7 +199,7 @@ public Weapon activeWeaponPrefab(int inSlot)
     private Weapon GetWeaponPrefabByPayload(string inString)
     {
       List<Weapon> allPrefabs = allArrays;
-      foreach (var prefab in allArrays)
+      foreach (var prefab in allPrefabs)
       {
         if (prefab.myPayload == inString)
         {
