@@ -336,7 +336,7 @@ public class BipedBase : DamageTaker {
 		}
 
 		if (cachedStateWaiting) {
-			if (CameraManager.Instance != null && CameraManager.Instance.currentMode == CamMode.INGAME && cachedStateWaiting) {
+			if (CameraManager.Instance != null && CameraManager.Instance.currentMode == CamMode.INGAME) {
 				cachedStateWaiting =false;
 				SetState(cachedMacroState, cachedSubState, cachedStateOptions);
 			}
