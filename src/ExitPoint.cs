@@ -39,7 +39,7 @@ public class ExitManager : MonoBehaviour
     {
         ExitPoint[] points = GameObject.FindObjectsOfType<ExitPoint>();
 
-        while (colourGroups.Count < 12)
+        while (colourGroups.Count < (int)ExitGroup.COUNT)
         {
             colourGroups.Add(null);
         }
