@@ -196,7 +196,7 @@ public class RewardManager : MonoBehaviour
         float DAY_LENGTH = 86400;
 
 		long dif = TimeManager.Instance.timeSinceLastDailyReward;
-        var daysForward = (float)(dif / DAY_LENGTH);
+        var daysForward = dif / DAY_LENGTH;
 
 
         if (daysForward > 1 
@@ -221,8 +221,8 @@ public class RewardManager : MonoBehaviour
             future = currentDay + Mathf.FloorToInt(daysForward);
 
 
-            while (future >= 28) {
-                future -= 28;
+            while (future >= MAX_ITEMS) {
+                future -= MAX_ITEMS;
                 newMonth = true;
             }
 			
@@ -242,10 +242,10 @@ public class RewardManager : MonoBehaviour
 
 
             SaveDataManager.SaveAnalytics();
-            for(int x = 0; x < 13; x++) {
-				ChallengeType a = (ChallengeType)x;
-                a.SetCounter(0, true);
-                a.SetRecord(0, true);
+            for(int x = 0; x < (int)ChallengeType.COUNT; x++) {
+				ChallengeType challenge = (ChallengeType)x;
+                challenge.SetCounter(0, true);
+                challenge.SetRecord(0, true);
             } //Reset the daily challenges
 
 
@@ -404,16 +404,16 @@ public class RewardManager : MonoBehaviour
     }
 
     public int FirstItemForBonus(int inReward) {
-        return inReward * 4;
+        return inReward * BONUS_LENGTH;
     }
 
     public int FirstBonusForStreak(int inDayOfCalendar) {
-        return inDayOfCalendar / 4;
+        return inDayOfCalendar / BONUS_LENGTH;
     }
 
     public bool CanRewardBeCompleted(int inReward) {
         int firstItem = FirstItemForBonus(inReward);
-        for (int x = 0; x < 4; x++)
+        for (int x = 0; x < BONUS_LENGTH; x++)
         {
             var isComplete = WasSlotComplete(firstItem + x) || GetDailyRewardState(firstItem + x) == RewardState.future;
             if (!isComplete)
@@ -426,7 +426,7 @@ public class RewardManager : MonoBehaviour
 
     public bool AllHaveState(int inBonus, RewardState inState) {
         int firstItem = FirstItemForBonus(inBonus);
-        for (int x = 0; x < 4; x++) {
+        for (int x = 0; x < BONUS_LENGTH; x++) {
             if (GetDailyRewardState(firstItem + x) != inState)
                 return false;
         }
@@ -434,7 +434,7 @@ public class RewardManager : MonoBehaviour
     }
     public bool AnyHasState(int inBonus, RewardState inState) {
         int firstItem = FirstItemForBonus(inBonus);
-        for (int x = 0; x < 4; x++) {
+        for (int x = 0; x < BONUS_LENGTH; x++) {
             if (GetDailyRewardState(firstItem + x) == inState)
                 return true;
         }
@@ -522,8 +522,8 @@ public class RewardManager : MonoBehaviour
                 retString = "Claimed!";
                 break;
             case RewardState.future:
-                var text = howFar + (howFar > 1 ? " days" : " day");
-                retString = string.Format("Come back in [DDDDFF]{0}[-] to unlock", text);
+                var daysText = howFar + (howFar > 1 ? " days" : " day");
+                retString = string.Format("Come back in [DDDDFF]{0}[-] to unlock", daysText);
                 break;
             case RewardState.missed:
                 retString = "Missed it!";
