@@ -85,7 +85,7 @@ public class SavedData_Analytics
     /// <summary>
     /// Which days of the 28-day reward calendar have been claimed.
     /// </summary>
-    public bool[] rewardDailyCompletion = new bool[28];
+    public bool[] rewardDailyCompletion = new bool[RewardManager.MAX_ITEMS];
 
     /// <summary>
     /// AugType of the crate in each Chest slot.
