@@ -155,11 +155,11 @@ public class LevelSelect : MonoBehaviour
 	{
 		this.currentCentred = this.myScrollView.centerOnChild.centeredObject;
 		if (this.currentCentred != this.lastCentred && this.currentCentred != null) {
-			int num = this.availablePanels.IndexOf (this.currentCentred);
-			if (num < 0) {
-				num = 0;
+			int centredWorld = this.availablePanels.IndexOf (this.currentCentred);
+			if (centredWorld < 0) {
+				centredWorld = 0;
 			}
-			this.SelectWorld (num);
+			this.SelectWorld (centredWorld);
 		}
 		this.lastCentred = this.currentCentred;
 	}
