@@ -21,9 +21,9 @@ public class LoadingBullet : MonoBehaviour {
 
 	public static LoadingBullet Instance = null;
 	public void Update(){
-		float aspernatia = 300f;
+		float outroPercent = 300f;
 		if (zoomingOut) {
-			lerp_target = aspernatia + 5;
+			lerp_target = outroPercent + 5;
 		} else if ( SceneLoader.Instance != null && SceneLoader.Instance.isLoading) {
 			lerp_target = 50+(0.5f * SceneLoader.Instance.currentLoadedPercent) + 0.1f;
 			if( SceneLoader.Instance.currentLoadedPercent > 89.9 ){
@@ -39,7 +39,7 @@ public class LoadingBullet : MonoBehaviour {
 		float lerpDest = bulletRightPos - bulletLeftPos;
 		float moveVal = bulletLeftPos + (lerpDest * ( lerp_percent * 0.01f) );
 		bullet.localPosition = new Vector3 (moveVal, bullet.localPosition.y, bullet.localPosition.z);
-		if (zoomingOut && lerp_percent >= aspernatia) {
+		if (zoomingOut && lerp_percent >= outroPercent) {
 			Finished = true;
 			DestroyImmediate (this.gameObject);
 		}
