@@ -8,7 +8,7 @@ public static class MenuPanelExtensions
 	public static string ToCachedString (this MenuPanel inPanel)
 	{
 		if (MenuPanelExtensions.cachedStrings.Count == 0) {
-			for (int i = 0; i <= 13; i++) {
+			for (int i = 0; i <= (int)MenuPanel.NUM_PANELS; i++) {
 				string item = ((MenuPanel)i).ToString ();
 				MenuPanelExtensions.cachedStrings.Add (item);
 			}
@@ -22,9 +22,9 @@ public static class MenuPanelExtensions
 			return false;
 		}
 		if (MenuPanelExtensions.cachedShowValues.Count == 0) {
-			for (int i = 0; i <= 13; i++) {
-				ShowCameraAttribute[] array = (ShowCameraAttribute[])inPanel.GetType ().GetField (((MenuPanel)i).ToString ()).GetCustomAttributes (typeof(ShowCameraAttribute), false);
-				MenuPanelExtensions.cachedShowValues.Add ((array.Length <= 0) ? true : array [0].ShowCameraValue);
+			for (int i = 0; i <= (int)MenuPanel.NUM_PANELS; i++) {
+				ShowCameraAttribute[] showCameraAttributes = (ShowCameraAttribute[])inPanel.GetType ().GetField (((MenuPanel)i).ToString ()).GetCustomAttributes (typeof(ShowCameraAttribute), false);
+				MenuPanelExtensions.cachedShowValues.Add ((showCameraAttributes.Length <= 0) ? true : showCameraAttributes [0].ShowCameraValue);
 			}
 		}
 		return MenuPanelExtensions.cachedShowValues [(int)inPanel];
