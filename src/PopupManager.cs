@@ -220,11 +220,11 @@ public class PopupManager : MonoBehaviour
         {
             if(iconName2 != string.Empty)
             {
-                var ss = popup.secondIcon.GetComponent<UISprite>();
-                if(ss != null)
+                var secondSprite = popup.secondIcon.GetComponent<UISprite>();
+                if(secondSprite != null)
                 {
-                    ss.spriteName = iconName2;
-                    ss.gameObject.SetActive(true);
+                    secondSprite.spriteName = iconName2;
+                    secondSprite.gameObject.SetActive(true);
                 }
             }
             else
@@ -291,10 +291,10 @@ public class PopupManager : MonoBehaviour
 	
 	public void Showpopup_DailyReward(MenuManager.ButtonCallback inCallback, int inDayOfCalendar, int bonusIDForThisStreak, int firstCalendarIndexOfStreak, int whichDayOfStreak, bool alsoClaimBonus)
 	{
-		PopupWindow allPopups = popup_dailyreward;
-		allPopups.GetComponent<DailyRewardsClaimScreen>().isExpectingLoad = true;
-		ShowPopup (allPopups, inCallback);
-		allPopups.GetComponent<DailyRewardsClaimScreen>().ManualStart(inDayOfCalendar, bonusIDForThisStreak, firstCalendarIndexOfStreak, whichDayOfStreak, alsoClaimBonus);
+		PopupWindow popup = popup_dailyreward;
+		popup.GetComponent<DailyRewardsClaimScreen>().isExpectingLoad = true;
+		ShowPopup (popup, inCallback);
+		popup.GetComponent<DailyRewardsClaimScreen>().ManualStart(inDayOfCalendar, bonusIDForThisStreak, firstCalendarIndexOfStreak, whichDayOfStreak, alsoClaimBonus);
 	}
 	
 	public void DailyReward_Callback()
@@ -304,10 +304,10 @@ public class PopupManager : MonoBehaviour
 	
 	public void ShowPopup_ClaimChest(Chest inChest, Augment inAugment, Augment[] inRewards)
 	{
-		PopupWindow allPopups = popup_chestcomplete;
-		allPopups.GetComponent<ChestClaimScreen>().isExpectingLoad = true;
-		ShowPopup (allPopups, new MenuManager.ButtonCallback(ClaimChest_Callback), new MenuManager.ButtonCallback(ClaimChest_Callback), new MenuManager.ButtonCallback(ClaimChest_Callback));
-		allPopups.GetComponent<ChestClaimScreen>().ManualStart(inChest, inAugment, inRewards);
+		PopupWindow popup = popup_chestcomplete;
+		popup.GetComponent<ChestClaimScreen>().isExpectingLoad = true;
+		ShowPopup (popup, new MenuManager.ButtonCallback(ClaimChest_Callback), new MenuManager.ButtonCallback(ClaimChest_Callback), new MenuManager.ButtonCallback(ClaimChest_Callback));
+		popup.GetComponent<ChestClaimScreen>().ManualStart(inChest, inAugment, inRewards);
 	}
 	
 	
@@ -318,16 +318,16 @@ public class PopupManager : MonoBehaviour
 	
 	public void ShowPopup_GenericClaim(Augment inAugment, string inTitle, string inTopLine, string inBody)
 	{
-		List<Augment> inLine = new List<Augment>();
-		inLine.Add(inAugment);
-		ShowPopup_GenericClaim(inLine, inTitle, inTopLine, inBody);
+		List<Augment> augments = new List<Augment>();
+		augments.Add(inAugment);
+		ShowPopup_GenericClaim(augments, inTitle, inTopLine, inBody);
 	}
 	
 	public void ShowPopup_GenericClaim(Augment inAugment, string inTitle, string inTopLine, string inBody, MenuManager.ButtonCallback inCallback)
 	{
-		List<Augment> inLine = new List<Augment>();
-		inLine.Add(inAugment);
-		ShowPopup_GenericClaim(inLine, inTitle, inTopLine, inBody, inCallback);
+		List<Augment> augments = new List<Augment>();
+		augments.Add(inAugment);
+		ShowPopup_GenericClaim(augments, inTitle, inTopLine, inBody, inCallback);
 	}
 	
 	public void ShowPopup_GenericClaim(List<Augment> inAugments, string inTitle, string inTopLine, string inBody)
@@ -342,24 +342,24 @@ public class PopupManager : MonoBehaviour
 	
 	public void ShowPopup_GenericClaim(List<Augment> inAugments, string inTitle, string inTopLine, string inBody, MenuManager.ButtonCallback inCallback)
 	{
-		PopupWindow allPopups = popup_genericclaim;
-		allPopups.GetComponent<GenericClaimScreen>().isExpectingLoad = true;
-		ShowPopup (allPopups, inCallback, inCallback, inCallback);
-		allPopups.GetComponent<GenericClaimScreen>().ManualSetup(inAugments, inTitle, inTopLine, inBody);
+		PopupWindow popup = popup_genericclaim;
+		popup.GetComponent<GenericClaimScreen>().isExpectingLoad = true;
+		ShowPopup (popup, inCallback, inCallback, inCallback);
+		popup.GetComponent<GenericClaimScreen>().ManualSetup(inAugments, inTitle, inTopLine, inBody);
 	}
 	
 	public void ShowPopup_Unlock(MenuManager.ButtonCallback advertCallback, MenuManager.ButtonCallback keyCallback, MenuManager.ButtonCallback goldCallback, MenuManager.ButtonCallback shopCallback, MenuManager.ButtonCallback closeCallback)
 	{
-		PopupWindow allPopups = popup_unlockScreen;
-		ShowPopup(allPopups, closeCallback, closeCallback, closeCallback);
-		allPopups.GetComponent<UnlockScreen>().ManualStart(advertCallback, keyCallback, goldCallback, shopCallback, closeCallback);
+		PopupWindow popup = popup_unlockScreen;
+		ShowPopup(popup, closeCallback, closeCallback, closeCallback);
+		popup.GetComponent<UnlockScreen>().ManualStart(advertCallback, keyCallback, goldCallback, shopCallback, closeCallback);
 	}
 	
 	public void ShowPopup_Refill(string intitle, MenuManager.ButtonCallback advertCallback, MenuManager.ButtonCallback refillCallback, MenuManager.ButtonCallback goldCallback, MenuManager.ButtonCallback shopCallback, MenuManager.ButtonCallback closeCallback)
 	{
-		PopupWindow allPopups = popup_refillScreen;
-		ShowPopup(allPopups, closeCallback, closeCallback, closeCallback);
-		allPopups.GetComponent<EnergyScreen>().ManualStart(intitle, advertCallback, refillCallback, goldCallback, shopCallback, closeCallback);
+		PopupWindow popup = popup_refillScreen;
+		ShowPopup(popup, closeCallback, closeCallback, closeCallback);
+		popup.GetComponent<EnergyScreen>().ManualStart(intitle, advertCallback, refillCallback, goldCallback, shopCallback, closeCallback);
 	}
 	
 	public void ShowPopup_LevelUp(MenuManager.ButtonCallback inCallback)
@@ -367,28 +367,28 @@ public class PopupManager : MonoBehaviour
 		//level up should now also just reset that variable it means, so that we only get 1 levelup popup.
         Stats.Instance.levelUpPending = false;   
         
-		PopupWindow allPopups = popup_levelUp;
-		ShowPopup (allPopups, inCallback, inCallback, inCallback);
+		PopupWindow popup = popup_levelUp;
+		ShowPopup (popup, inCallback, inCallback, inCallback);
         SoundManager.Instance.PlaySound(SoundID.fancy);
 	}
 	
 	public void ShowPopup_MiniSell(MenuManager.ButtonCallback sellCallback, MenuManager.ButtonCallback cancelCallback, Augment inAugment)
 	{
         popup_minisell.GetComponent<MiniSellScreen>().ManualStart(inAugment);
-		PopupWindow allPopups = popup_minisell;
-		ShowPopup (allPopups, sellCallback, cancelCallback, cancelCallback);
+		PopupWindow popup = popup_minisell;
+		ShowPopup (popup, sellCallback, cancelCallback, cancelCallback);
 	}
 	
 	public void ShowPopup_BonusMission(MenuManager.ButtonCallback inCallback, MenuManager.ButtonCallback cancelCallback)
 	{
-		PopupWindow allPopups = popup_bonusMission;
-		ShowPopup (allPopups, inCallback, cancelCallback, cancelCallback);
+		PopupWindow popup = popup_bonusMission;
+		ShowPopup (popup, inCallback, cancelCallback, cancelCallback);
 	}
 	
 	public void ShowPopup_Login(MenuManager.ButtonCallback inCallback)
 	{
-		PopupWindow allPopups = popup_login;
-		ShowPopup (allPopups, inCallback, inCallback, inCallback);
+		PopupWindow popup = popup_login;
+		ShowPopup (popup, inCallback, inCallback, inCallback);
 	}
 	
 	
