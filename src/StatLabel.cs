@@ -82,21 +82,21 @@ public class StatLabel : MonoBehaviour
 			showMaxValue = true;
 		}
 
-		float inActualValue = inWeapon.ValueForStat (mystat, showMaxValue ? StatType.MAXED : StatType.ACTUAL );
-		float inPreviewValue = inWeapon.ValueForStat (mystat, showMaxValue ? StatType.MAXED : StatType.PREVIEW );
+		float actualValue = inWeapon.ValueForStat (mystat, showMaxValue ? StatType.MAXED : StatType.ACTUAL );
+		float previewValue = inWeapon.ValueForStat (mystat, showMaxValue ? StatType.MAXED : StatType.PREVIEW );
 		
 		bool affected = UpgradeTypeExtensions.AffectsStat(WeapSelect.Instance.focusType, mystat);
-		bool inValueGreaterThanCurrent = UpgradeTypeExtensions.AffectsStat(WeapSelect.Instance.focusType, mystat) && inPreviewValue > inActualValue; 
+		bool valueGreaterThanCurrent = UpgradeTypeExtensions.AffectsStat(WeapSelect.Instance.focusType, mystat) && previewValue > actualValue; 
 		
 		lbl_Title.text = WeaponStatExtensions.GetDescription (mystat);
-		lbl_Value.text = this.formatValue (inWeapon, inActualValue, inPreviewValue, FORMAT_FULL);
-		lbl_AddedValue.text = this.formatValue (inWeapon, inActualValue, inPreviewValue, FORMAT_DIFFERENCE);
+		lbl_Value.text = this.formatValue (inWeapon, actualValue, previewValue, FORMAT_FULL);
+		lbl_AddedValue.text = this.formatValue (inWeapon, actualValue, previewValue, FORMAT_DIFFERENCE);
 		
 		if(WeapSelect.pendingMinStats != null)
 		{	
-			if (inActualValue >= WeapSelect.pendingMinStats.ValueForStat (mystat)) {
+			if (actualValue >= WeapSelect.pendingMinStats.ValueForStat (mystat)) {
 				highlightWidget.gameObject.SetActive (false);	
-			} else if (inPreviewValue >= WeapSelect.pendingMinStats.ValueForStat (mystat)) {
+			} else if (previewValue >= WeapSelect.pendingMinStats.ValueForStat (mystat)) {
 				highlightWidget.gameObject.SetActive (false);	
 			} else {
 				highlightWidget.gameObject.SetActive (true);	
@@ -121,7 +121,7 @@ public class StatLabel : MonoBehaviour
 			mainWidget.alpha = 0.2f;
 		}
 
-		bool showWide = inFocus && inValueGreaterThanCurrent;
+		bool showWide = inFocus && valueGreaterThanCurrent;
 		bool reformat = lastWeaponSelectFocusedOnMyStat != inFocus && showWide != this.lastShowWide;
 		if( lastAffected != affected )
 		{
@@ -149,7 +149,7 @@ public class StatLabel : MonoBehaviour
 
 		this.lastWeaponSelectFocusedOnMyStat = inFocus;
 		this.lastAffected = affected;
-		this.lastGreaterThanCurrent = inValueGreaterThanCurrent;
+		this.lastGreaterThanCurrent = valueGreaterThanCurrent;
 		this.lastShowWide = showWide;
 	}
 
@@ -232,8 +232,7 @@ public class StatLabel : MonoBehaviour
 		}
 		
 		
-		string actuallyCalced = valueIncreased ? "[FF6600]" + retVal + "[-]" : retVal.ToString();
-		return actuallyCalced;
+		return valueIncreased ? "[FF6600]" + retVal + "[-]" : retVal.ToString();
 	}	
 
 	public void OnClick ()
