@@ -112,15 +112,15 @@ public class ChestClaimScreen : ChestBase
     {
         base.IconClicked(inIcon);
         Debug.Log(" sub click " + inIcon);
-        int inFoundIndex = myChest.foregroundIcons.IndexOf(inIcon);
-        Debug.Log(" index " +inFoundIndex);
+        int foundIndex = myChest.foregroundIcons.IndexOf(inIcon);
+        Debug.Log(" index " +foundIndex);
 
-        if ( clickedList[inFoundIndex] || myChest.foregroundIcons[inFoundIndex].isTweening )
+        if ( clickedList[foundIndex] || myChest.foregroundIcons[foundIndex].isTweening )
             return;
             
-        myChest.foregroundIcons[inFoundIndex].TweenToInventory(IconTweenFinished);
+        myChest.foregroundIcons[foundIndex].TweenToInventory(IconTweenFinished);
 
-        clickedList[inFoundIndex] = true;
+        clickedList[foundIndex] = true;
     }
 
     public void IconTweenFinished()
