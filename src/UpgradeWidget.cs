@@ -316,7 +316,7 @@ public class UpgradeWidget : BasicSpringWidget {
 
 		Stats.AddSilver(-wu.GetSilverPrice(true), true);
 		wu.SetTierOwned(wu.previewTier);
-		WeapSelect.Instance.UserApppliedUpgrade();
+		WeapSelect.Instance.UserAppliedUpgrade();
 
 		GoogleAnalytics.Instance.IASLogEvent("Upgrades", "Bought With Silver", wu.GetSaveString(wu.previewTier));	
 		
@@ -330,7 +330,7 @@ public class UpgradeWidget : BasicSpringWidget {
 
 		Stats.AddGold(-wu.GetGoldPrice(true), true);
 		wu.SetTierOwned(wu.previewTier);
-		WeapSelect.Instance.UserApppliedUpgrade();
+		WeapSelect.Instance.UserAppliedUpgrade();
 
 		GoogleAnalytics.Instance.IASLogEvent("Upgrades", "Bought With Gold", wu.GetSaveString(wu.previewTier));	
 
@@ -342,7 +342,7 @@ public class UpgradeWidget : BasicSpringWidget {
 		UpgradeType ft 	= WeapSelect.Instance.focusType;
 		WeaponUpgrade wu 	= WeapSelect.Instance.currentWeapon.UpgradeForType(ft);
 		wu.SetTierOwned(wu.previewTier);
-		WeapSelect.Instance.UserApppliedUpgrade();
+		WeapSelect.Instance.UserAppliedUpgrade();
 		GoogleAnalytics.Instance.IASLogEvent("Upgrades", "Bought With Upgrade", wu.GetSaveString(wu.previewTier));	
 		
 		SoundManager.Instance.PlaySound(SoundID.cashbing);

@@ -476,7 +476,7 @@ public class WeapSelect : MonoBehaviour
     /// Otherwise it marks the screen dirty and returns false, so the caller can go on with its
     /// normal flow. First it counts the bought tier for the upgrade challenges, as a kill counts.
     /// </summary>
-    public bool UserApppliedUpgrade()
+    public bool UserAppliedUpgrade()
     {
         Stats.Bump(ChallengeType.upgrade_weapons);
         Stats.Instance.CheckCompletion();
