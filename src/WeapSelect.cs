@@ -215,7 +215,7 @@ public class WeapSelect : MonoBehaviour
             int thisTier = currentWeapon.UpgradeForType(thisType).GetUpgradeTier(StatType.ACTUAL);
             int thisPreviewTier = currentWeapon.UpgradeForType(thisType).GetUpgradeTier(StatType.PREVIEW);
 
-            int max = (int)currentWeapon.UpgradeForType(thisType).maxUpgrades;
+            int max = currentWeapon.UpgradeForType(thisType).maxUpgrades;
 
             spawnedButtons[i].Refresh(
                 thisType,
@@ -297,9 +297,9 @@ public class WeapSelect : MonoBehaviour
             newButton.transform.localPosition = prototypeButton.transform.localPosition + ((prototypeButton.mainWidget.width + buttonSpacing) * i * Vector3.right);
             newButton.transform.localScale = prototypeLabel.transform.localScale;
             newButton.transform.localEulerAngles = prototypeLabel.transform.localEulerAngles;
-            WeaponUpgradeButton sw = newButton.GetComponent<WeaponUpgradeButton>();
-            spawnedButtons.Add(sw);
-            sw.name = "Button [" + i + "] " + (UpgradeType)i;
+            WeaponUpgradeButton button = newButton.GetComponent<WeaponUpgradeButton>();
+            spawnedButtons.Add(button);
+            button.name = "Button [" + i + "] " + (UpgradeType)i;
         }
         prototypeButton.gameObject.SetActive(false);
     }
@@ -616,8 +616,8 @@ public class WeapSelect : MonoBehaviour
         float largestExtent = 1;
         for (int i = 0; i <= (int)UpgradeType.COUNT; i++)
         {
-            WeaponUpgrade wu = currentWeapon.UpgradeForType((UpgradeType)i);
-            Vector3 center = wu.rotationalExtent != null ? wu.rotationalExtent.position : currentWeapon.rotationalCentre.position;
+            WeaponUpgrade upgrade = currentWeapon.UpgradeForType((UpgradeType)i);
+            Vector3 center = upgrade.rotationalExtent != null ? upgrade.rotationalExtent.position : currentWeapon.rotationalCentre.position;
             Vector3 rotationalCenter = currentWeapon.rotationalCentre.position;
             float thisSqMagnitude = Vector3.SqrMagnitude(center - rotationalCenter);
             if (thisSqMagnitude > largestExtent)
@@ -649,9 +649,9 @@ public class WeapSelect : MonoBehaviour
         UpgradeType currentlyProminent = UpgradeType.COUNT;
 
 		// Until the base camera works differently, we check to see in which x proportion we're in
-        var mp = Mathf.Sin(orbitRadians) * 0.5f + 0.5f;
+        var orbitProportion = Mathf.Sin(orbitRadians) * 0.5f + 0.5f;
 		var propPart = (1f/7f);
-		float prop = Mathf.Floor(mp/propPart);
+		float prop = Mathf.Floor(orbitProportion/propPart);
 		switch ((int)prop)
 		{
 		default:
@@ -791,7 +791,7 @@ public class WeapSelect : MonoBehaviour
             if (shouldAutoRotate)
                 orbitRadians += (cameraRotationSpeed * Time.deltaTime * 0.01f * lastDragSpeed);
 
-            Vector3 v0 = new Vector3(Mathf.Cos(orbitRadians), 0, Mathf.Sin(orbitRadians)); // put angle into cos and sin.. 
+            Vector3 orbitOffset = new Vector3(Mathf.Cos(orbitRadians), 0, Mathf.Sin(orbitRadians)); // put angle into cos and sin.. 
 
             float rotOrbitCentreDist = cachedHighestOrbitDistance;
 
@@ -802,14 +802,14 @@ public class WeapSelect : MonoBehaviour
             }
 
             // Shrinks the radius where cos is large. Example: with radius 1.8 at orbitRadians 0,
-            // mul2 is 0.5, so the camera sits 0.9 away; at orbitRadians π/2 it sits the full 1.8
+            // radiusScale is 0.5, so the camera sits 0.9 away; at orbitRadians π/2 it sits the full 1.8
             // away.
-            float mul2 = 1 - Mathf.Abs(Mathf.Cos(orbitRadians)) * 0.5f;
+            float radiusScale = 1 - Mathf.Abs(Mathf.Cos(orbitRadians)) * 0.5f;
 
-            v0 *= rotOrbitCentreDist * mul2;
-            v0 += (Vector3.up * panAngle);
+            orbitOffset *= rotOrbitCentreDist * radiusScale;
+            orbitOffset += (Vector3.up * panAngle);
 
-            Vector3 rotationalCentrePoint = rotationalCentre.position + v0;
+            Vector3 rotationalCentrePoint = rotationalCentre.position + orbitOffset;
 
             Vector3 thisPosition = myCamera.transform.position;
 
@@ -828,7 +828,7 @@ public class WeapSelect : MonoBehaviour
             if (timeSinceDrag < 1)
             {
                 // During a drag the camera is then put back at exactly rotOrbitCentreDist from the
-                // centre along its current direction, which leaves out the mul2 scaling.
+                // centre along its current direction, which leaves out the radiusScale scaling.
                 float thisDistance = Vector3.Distance(myCamera.transform.position, rotationalCentre.position);
                 Vector3 thisDirection = myCamera.transform.position - rotationalCentre.position;
                 thisDirection.Normalize();
@@ -1002,8 +1002,8 @@ public class WeapSelect : MonoBehaviour
 			}
             everythingIsDirty = true; // refresh all the buttons
 
-            foreach (WeaponUpgradeButton wub in spawnedButtons)
-                wub.mainWidget.alpha = 1;
+            foreach (WeaponUpgradeButton button in spawnedButtons)
+                button.mainWidget.alpha = 1;
 
 			if (pendingMinStats != null)
                 minStatsWidget.ManualStart(currentWeapon);
@@ -1079,11 +1079,11 @@ public class WeapSelect : MonoBehaviour
     /// </summary>
     public void NextUpgradeClicked()
     {
-        SetFocus((UpgradeType)(focusType + 1));
+        SetFocus(focusType + 1);
     }
     public void PreviousUpgradeClicked()
     {
-        SetFocus((UpgradeType)(focusType - 1));
+        SetFocus(focusType - 1);
     }
     public bool TierDecrementAvailable
     {
@@ -1091,7 +1091,7 @@ public class WeapSelect : MonoBehaviour
         {
             if (!isFocused)
                 return false;
-            WeaponUpgrade targetUpgrade = currentWeapon.UpgradeForType((UpgradeType)focusType);
+            WeaponUpgrade targetUpgrade = currentWeapon.UpgradeForType(focusType);
             if (targetUpgrade.previewTier > 0)
                 return true;
             return false;
@@ -1107,7 +1107,7 @@ public class WeapSelect : MonoBehaviour
         {
             if (!isFocused)
                 return false;
-            WeaponUpgrade targetUpgrade = currentWeapon.UpgradeForType((UpgradeType)focusType);
+            WeaponUpgrade targetUpgrade = currentWeapon.UpgradeForType(focusType);
             if (targetUpgrade.previewTier + 1 < targetUpgrade.maxUpgrades)
                 return true;
             return false;
@@ -1116,14 +1116,14 @@ public class WeapSelect : MonoBehaviour
     [ContextMenu("Editor Decrement Preview")]
     public void DecrementPreviewValue()
     {
-        WeaponUpgrade targetUpgrade = currentWeapon.UpgradeForType((UpgradeType)focusType);
+        WeaponUpgrade targetUpgrade = currentWeapon.UpgradeForType(focusType);
         if (TierDecrementAvailable)
             SetPreviewValue(targetUpgrade.previewTier - 1);
     }
     [ContextMenu("Editor Increment Preview")]
     public void IncrementPreviewValue()
     {
-        WeaponUpgrade targetUpgrade = currentWeapon.UpgradeForType((UpgradeType)focusType);
+        WeaponUpgrade targetUpgrade = currentWeapon.UpgradeForType(focusType);
         if (TierIncrementAvailable)
             SetPreviewValue(targetUpgrade.previewTier + 1);
     }
@@ -1138,10 +1138,10 @@ public class WeapSelect : MonoBehaviour
 		UpgradeType priType = inStat.GetFirstUpgradeThatAffectsMe();
         UpgradeType secType = inStat.GetSecondUpgradeThatAffectsMe();
 
-		Weapon w = Instance.currentWeapon;
-		WeaponUpgrade upgrade1 = w.UpgradeForType(priType);
+		Weapon weapon = Instance.currentWeapon;
+		WeaponUpgrade upgrade1 = weapon.UpgradeForType(priType);
 		int max1 = upgrade1.maxUpgrades; int current1 = upgrade1.actualTier;
-		WeaponUpgrade upgrade2 = w.UpgradeForType(secType);
+		WeaponUpgrade upgrade2 = weapon.UpgradeForType(secType);
 		int max2 = upgrade2.maxUpgrades; int current2 = upgrade2.actualTier;
 
         // Ideally, we force the player to do the suggested upgrade
