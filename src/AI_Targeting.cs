@@ -112,13 +112,13 @@ public class AI_Targeting : AIBase {
                 bool shouldGoToAim = (aForwardDot > 0.85f);
 
 
-                Quaternion temp1 = soldier.transform.rotation;
+                Quaternion startRotation = soldier.transform.rotation;
                 soldier.transform.LookAt(aimTarget.position);
                 soldier.transform.localEulerAngles = new Vector3(0, soldier.transform.localEulerAngles.y, 0);
-                Quaternion temp2 = soldier.transform.rotation;
-                Quaternion temp3 = Quaternion.Lerp(temp1, temp2, Time.deltaTime * turnSpeed);
+                Quaternion facingRotation = soldier.transform.rotation;
+                Quaternion turnedRotation = Quaternion.Lerp(startRotation, facingRotation, Time.deltaTime * turnSpeed);
 
-                soldier.transform.rotation = temp3;
+                soldier.transform.rotation = turnedRotation;
 
                 if(shouldGoToAim || !enableTurning) {
                     if (currentAction == AimAction.turning) {
