@@ -15,25 +15,25 @@ public class AugButtonSetup : MonoBehaviour
     {
         var setupCounter = 0;
 
-        for (int augTypeInt = 0; augTypeInt < 13; augTypeInt++)
+        for (int augTypeInt = 0; augTypeInt < (int)AugType.COUNT; augTypeInt++)
         {
-            AugType augTypeLet = (AugType)augTypeInt;
+            AugType augType = (AugType)augTypeInt;
 
-            if (augTypeLet == AugType.none) continue;
+            if (augType == AugType.none) continue;
 
-            Augment aug = AugManager.Instance.DefaultAugForType(augTypeLet);
+            Augment aug = AugManager.Instance.DefaultAugForType(augType);
             if (!aug.canActivate)
             {
                 continue;
             }
 
-            if (InventoryManager.Instance.CountChargesForType(augTypeLet) <= 0)
+            if (InventoryManager.Instance.CountChargesForType(augType) <= 0)
             {
                 continue;
             }
 
-            childButtons[setupCounter].myType = augTypeLet;
-            childButtons[setupCounter].myShopItem = (DefaultItems)System.Enum.Parse(typeof(DefaultItems), augTypeLet + "_ingame");
+            childButtons[setupCounter].myType = augType;
+            childButtons[setupCounter].myShopItem = (DefaultItems)System.Enum.Parse(typeof(DefaultItems), augType + "_ingame");
             childButtons[setupCounter].ManualStart();
             setupCounter++;
         }
