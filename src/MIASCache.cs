@@ -208,9 +208,9 @@ public class MIASCache
     /// </summary>
     public bool SaveToDisk()
     {
-        long temp = MIAS.timestamp - lastSaveTimestamp;
+        long sinceLastSave = MIAS.timestamp - lastSaveTimestamp;
 
-        if (temp < 5)
+        if (sinceLastSave < 5)
             return true;
 
         lastSaveTimestamp = MIAS.timestamp;
@@ -272,8 +272,7 @@ public class MIASCache
     /// </summary>
     public static string PackageFromURL(string inString)
     {
-        string rv = Regex.Match(inString, @"(?<=id=)((?!(&|\?)).)*").Value;
-        return rv;
+        return Regex.Match(inString, @"(?<=id=)((?!(&|\?)).)*").Value;
     }
 
     /// <summary>
@@ -350,9 +349,7 @@ public class MIASCache
                     throw new System.FormatException("Test error");
                 }
 
-                string retString = System.Convert.ToBase64String(Encoding.UTF8.GetBytes(json));
-
-                return retString;
+                return System.Convert.ToBase64String(Encoding.UTF8.GetBytes(json));
             }
             catch(System.FormatException e)
             {
