@@ -52,7 +52,7 @@ public class PathManager : MonoBehaviour
 		PatrolPath[] paths = FindObjectsOfType<PatrolPath>();
 		
 		// Avoid null references
-		while(colourGroups.Count < 12)
+		while(colourGroups.Count < (int)PatrolGroup.COUNT)
 		{
 			colourGroups.Add(null);
 		}
