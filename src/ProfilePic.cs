@@ -24,19 +24,19 @@ public class ProfilePic : MonoBehaviour
 
 		if( !setDownloadedImage )
 		{
-			string tempString = PlayerPrefs.GetString("cached_avatar",string.Empty);
-			if (tempString != string.Empty)
+			string cachedAvatar = PlayerPrefs.GetString("cached_avatar",string.Empty);
+			if (cachedAvatar != string.Empty)
 			{
-				Texture2D secretImage = SimpleSerial.DecryptTexture2D(tempString);
+				Texture2D secretImage = SimpleSerial.DecryptTexture2D(cachedAvatar);
 				if(secretImage != null) 
 				{
 					playerAvatar.mainTexture = secretImage;
 				}
 			}
-			string tempNameString = PlayerPrefs.GetString("cached_name",string.Empty);
-			if( tempNameString != null && nameLabel != null )
+			string cachedName = PlayerPrefs.GetString("cached_name",string.Empty);
+			if( cachedName != null && nameLabel != null )
 			{
-				nameLabel.text = tempNameString;
+				nameLabel.text = cachedName;
 			}
 		}
 
