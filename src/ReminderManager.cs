@@ -13,9 +13,7 @@ public class ReminderManager : MonoBehaviour
 	}
 	static public int CountBlobs( BlobType inType )
 	{
-		int num = SaveDataManager.Instance.playerAnalytics.blobCount[(int)inType];
-
-		return num;
+		return SaveDataManager.Instance.playerAnalytics.blobCount[(int)inType];
 	}
 
 	static public void ClearBlobs( BlobType inType )
