@@ -117,9 +117,9 @@ public class RewardChest : MonoBehaviour
 	
 
 	public void ManualSetup(bool inBonus, bool isToday, Transform inParent, RewardState inMode, CrateCallback inCallback, Augment inAugment) {
-		var autbs = new List<Augment>();
-		autbs.Add(inAugment);
-		ManualSetup(inBonus,isToday,inParent,inMode, inCallback, autbs);
+		var augments = new List<Augment>();
+		augments.Add(inAugment);
+		ManualSetup(inBonus,isToday,inParent,inMode, inCallback, augments);
 	}
 
 
@@ -143,81 +143,81 @@ public class RewardChest : MonoBehaviour
         }
 
 		for (int x = 0; x < cachedAugments.Count; x++) {
-			ItemIcon a = ItemIcon.CreateForItem(inAugments[x], cachedParent, true, false, false, false);
+			ItemIcon foregroundIcon = ItemIcon.CreateForItem(inAugments[x], cachedParent, true, false, false, false);
 			
-			foregroundIcons.Add(a);
+			foregroundIcons.Add(foregroundIcon);
 			
-			a.isSelectable = false;
-			a.myCollider.enabled = false;
-			a.ShowBackground(false);
+			foregroundIcon.isSelectable = false;
+			foregroundIcon.myCollider.enabled = false;
+			foregroundIcon.ShowBackground(false);
 			
-			a.mainWidget.keepAspectRatio = UIWidget.AspectRatioSource.BasedOnHeight;
+			foregroundIcon.mainWidget.keepAspectRatio = UIWidget.AspectRatioSource.BasedOnHeight;
 			
-			a.ExpandToGrid(defactoContainer[x].cachedTransform, defactoContainer[x].cachedTransform, 0);
-			a.mainWidget.ResetAndUpdateAnchors();
-			a.mainWidget.SetAnchor((Transform)null);
+			foregroundIcon.ExpandToGrid(defactoContainer[x].cachedTransform, defactoContainer[x].cachedTransform, 0);
+			foregroundIcon.mainWidget.ResetAndUpdateAnchors();
+			foregroundIcon.mainWidget.SetAnchor((Transform)null);
 			
-			a.mainWidget.ResetAndUpdateAnchors();
+			foregroundIcon.mainWidget.ResetAndUpdateAnchors();
 			
-			a.mainWidget.depth += 20;
+			foregroundIcon.mainWidget.depth += 20;
 			
-			a.transform.position = spawnPoints[x].transform.position;
-			a.transform.localScale = Vector3.one*0;
+			foregroundIcon.transform.position = spawnPoints[x].transform.position;
+			foregroundIcon.transform.localScale = Vector3.one*0;
 			
-			a.name = "_FORE_" + x + " " + name;
+			foregroundIcon.name = "_FORE_" + x + " " + name;
 			
-			a.UpdateWidgets(true);
+			foregroundIcon.UpdateWidgets(true);
 			
 			if(inAugments[x].actualStackSize == 1) {
-				a.ShowStack(false);
-				a.ShowWideStack(false);
+				foregroundIcon.ShowStack(false);
+				foregroundIcon.ShowWideStack(false);
 			}
 			
-			a.gameObject.SetActive(true);
+			foregroundIcon.gameObject.SetActive(true);
 			
 			
-			ItemIcon c = ItemIcon.CreateForItem(inAugments[x], cachedParent, true, false, false, false);
-			backgroundIcons.Add(c);
+			ItemIcon backgroundIcon = ItemIcon.CreateForItem(inAugments[x], cachedParent, true, false, false, false);
+			backgroundIcons.Add(backgroundIcon);
 			
-			c.isSelectable = false;
-			c.myCollider.enabled = false;
+			backgroundIcon.isSelectable = false;
+			backgroundIcon.myCollider.enabled = false;
 			
-			c.ShowBackground(true);
-            c.ShowForeground(cachedFuture);
+			backgroundIcon.ShowBackground(true);
+            backgroundIcon.ShowForeground(cachedFuture);
             
-			c.transform.position = defactoContainer[x].transform.position;
+			backgroundIcon.transform.position = defactoContainer[x].transform.position;
 			
 			
 			
-			c.mainWidget.keepAspectRatio = UIWidget.AspectRatioSource.BasedOnHeight;
-			c.ExpandToGrid(defactoContainer[x].cachedTransform, defactoContainer[x].cachedTransform, 0);
-			c.mainWidget.ResetAndUpdateAnchors();
-			c.mainWidget.SetAnchor((Transform)null);
-			c.mainWidget.ResetAndUpdateAnchors();
+			backgroundIcon.mainWidget.keepAspectRatio = UIWidget.AspectRatioSource.BasedOnHeight;
+			backgroundIcon.ExpandToGrid(defactoContainer[x].cachedTransform, defactoContainer[x].cachedTransform, 0);
+			backgroundIcon.mainWidget.ResetAndUpdateAnchors();
+			backgroundIcon.mainWidget.SetAnchor((Transform)null);
+			backgroundIcon.mainWidget.ResetAndUpdateAnchors();
 			
 			
 			
 			
 			
-			c.ShowForeground(false);
+			backgroundIcon.ShowForeground(false);
 			
 			if(genericMode) {
-				c.ShowForeground(false);
+				backgroundIcon.ShowForeground(false);
 			}
 			else if(inMode == RewardState.future) {
-				c.itemSprite.color = Color.white;
-				c.itemSprite.alpha = .5f;
+				backgroundIcon.itemSprite.color = Color.white;
+				backgroundIcon.itemSprite.alpha = .5f;
 			}
 			else if(inMode == RewardState.missed || inMode == RewardState.notCompletable) {
-				c.itemSprite.alpha = .5f;
-				a.itemSprite.alpha = .5f;
+				backgroundIcon.itemSprite.alpha = .5f;
+				foregroundIcon.itemSprite.alpha = .5f;
 			}
 			
-			c.transform.localScale = Vector3.one*0;
+			backgroundIcon.transform.localScale = Vector3.one*0;
 			
-			c.name = "_BACK_" + name;
+			backgroundIcon.name = "_BACK_" + name;
 
-			c.gameObject.SetActive(true);
+			backgroundIcon.gameObject.SetActive(true);
         }
 
         
@@ -294,7 +294,7 @@ public class RewardChest : MonoBehaviour
 		popFx.transform.position = chestMid + goalPos*-.25f;
 		popFx.transform.localScale = Vector3.one*.01f;
 		popFx.transform.forward = goalPos;
-		popFx.gameObject.layer = 5;
+		popFx.gameObject.layer = (int)Layer.AugGraphics;
 		popFx.destroyOnMainMenu = false;
 	}
 
