@@ -88,9 +88,9 @@ public class SoldierSpawner : MonoBehaviour {
 
 		}
 
-		var childIndex = soldierNames [currentSoldier % soldierNames.Length];
+		var pickedName = soldierNames [currentSoldier % soldierNames.Length];
 		currentSoldier++;
-		return (childIndex);
+		return (pickedName);
 
 	}
 
