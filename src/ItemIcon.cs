@@ -76,18 +76,18 @@ public class ItemIcon : MonoBehaviour
             Debug.Break ();
         }
 
-        Augment a = AugManager.Instance.UniqueAugmentForType (inType);
-        ItemIcon i = CreateForItem (a, inParent, true, inHideStack);
-        i.gameObject.name = "Icon Def" + a.ToString ();
+        Augment augment = AugManager.Instance.UniqueAugmentForType (inType);
+        ItemIcon icon = CreateForItem (augment, inParent, true, inHideStack);
+        icon.gameObject.name = "Icon Def" + augment.ToString ();
         // Type icons cannot be dragged. GetComponent assumes the prefab carries a UIDragDropItem.
-        i.gameObject.GetComponent<UIDragDropItem> ().enabled = false;
+        icon.gameObject.GetComponent<UIDragDropItem> ().enabled = false;
         
         if ( inType == AugType.none )
         {
-            i.mainWidget.alpha = 0.1f;
+            icon.mainWidget.alpha = 0.1f;
         }
 
-        return i;
+        return icon;
     }
 
     /// <summary>
@@ -97,31 +97,31 @@ public class ItemIcon : MonoBehaviour
     /// </summary>
     public static ItemIcon CreateForItem (Augment inAugment, Transform inParent, bool isDefault = false, bool inHideStack = false, bool showTotalOnly = false, bool inUseIconVariant = false)
     {
-        ItemIcon i = AugManager.Instance.GetDefaultIcon ();
+        ItemIcon icon = AugManager.Instance.GetDefaultIcon ();
 
-        i.isDefaultIcon = isDefault;
-        i.readOnlyAugment = inAugment;
-        i.cachedHideStack = inHideStack;
-        i.initialised = true;
-        i.useIconVariant = inUseIconVariant;
+        icon.isDefaultIcon = isDefault;
+        icon.readOnlyAugment = inAugment;
+        icon.cachedHideStack = inHideStack;
+        icon.initialised = true;
+        icon.useIconVariant = inUseIconVariant;
 
-        i.UpdateWidgets (showTotalOnly);
-        i.Select (false);
+        icon.UpdateWidgets (showTotalOnly);
+        icon.Select (false);
 
-        if (i.myCollider != null)
+        if (icon.myCollider != null)
         {
-            i.myCollider.gameObject.SetActive (false);
+            icon.myCollider.gameObject.SetActive (false);
         }
 
         // The local transform is reset after reparenting, so the icon sits at the parent's origin
         // with unit scale whatever its earlier world transform was.
-        i.transform.parent = inParent;
-        i.transform.localPosition = Vector3.zero;
-        i.transform.localEulerAngles = Vector3.zero;
-        i.transform.localScale = Vector3.one;
-        i.name = "Icon Inst " + inAugment.ToString ();
+        icon.transform.parent = inParent;
+        icon.transform.localPosition = Vector3.zero;
+        icon.transform.localEulerAngles = Vector3.zero;
+        icon.transform.localScale = Vector3.one;
+        icon.name = "Icon Inst " + inAugment.ToString ();
 
-        return i;
+        return icon;
     }
 
     /// <summary>
