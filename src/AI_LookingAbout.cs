@@ -101,13 +101,12 @@ public class AI_LookingAbout : AIBase {
                 bool shouldGoToAim = (aForwardDot > 0.85f);
 
 
-                Quaternion temp1 = soldier.transform.rotation;
+                Quaternion startRotation = soldier.transform.rotation;
                 soldier.transform.LookAt(aimTarget);
                 soldier.transform.localEulerAngles = new Vector3(0, soldier.transform.localEulerAngles.y, 0);
-                Quaternion temp2 = soldier.transform.rotation;
-                Quaternion temp3 = Quaternion.Lerp(temp1, temp2, Time.deltaTime * turnSpeed);
+                Quaternion targetRotation = soldier.transform.rotation;
 
-                soldier.transform.rotation = temp3;
+                soldier.transform.rotation = Quaternion.Lerp(startRotation, targetRotation, Time.deltaTime * turnSpeed);
 
                 if(shouldGoToAim || !enableTurning) {
                     if (currentAction == AimAction.turning) {
