@@ -62,12 +62,12 @@ public class BulletCamera : CameraBase
 	{
 		get
 		{
-			float num = 0.5f;
+			float speed = 0.5f;
 			if (currentState == BulletState.enteringBody)
 			{
-				num *= 0.1f;
+				speed *= 0.1f;
 			}
-			return num;
+			return speed;
 		}
 	}
 
@@ -152,17 +152,16 @@ public class BulletCamera : CameraBase
 	public void UpdateBulletRotation(Vector3 inputForwardVector)
 	{
 		Vector3 forward = Vector3.forward;
-		Quaternion quaternion = Quaternion.LookRotation(inputForwardVector);
-		Quaternion quaternion2 = Quaternion.Euler(Quaternion.identity * forward * bulletRotationDegrees);
-		myBullet.transform.rotation = quaternion * quaternion2;
+		Quaternion lookRotation = Quaternion.LookRotation(inputForwardVector);
+		Quaternion spin = Quaternion.Euler(Quaternion.identity * forward * bulletRotationDegrees);
+		myBullet.transform.rotation = lookRotation * spin;
 	}
 
 	public Vector3 bulletRight
 	{
 		get
 		{
-			Quaternion quaternion = Quaternion.LookRotation(bulletFlightVector);
-			return quaternion * Vector3.right;
+			return Quaternion.LookRotation(bulletFlightVector) * Vector3.right;
 		}
 	}
 
@@ -170,8 +169,7 @@ public class BulletCamera : CameraBase
 	{
 		get
 		{
-			Quaternion quaternion = Quaternion.LookRotation(bulletFlightVector);
-			return quaternion * Vector3.forward;
+			return Quaternion.LookRotation(bulletFlightVector) * Vector3.forward;
 		}
 	}
 
@@ -179,8 +177,7 @@ public class BulletCamera : CameraBase
 	{
 		get
 		{
-			Quaternion quaternion = Quaternion.LookRotation(bulletFlightVector);
-			return quaternion * Vector3.up;
+			return Quaternion.LookRotation(bulletFlightVector) * Vector3.up;
 		}
 	}
 
@@ -194,8 +191,8 @@ public class BulletCamera : CameraBase
 
 	public Vector3 globalOffsetsForPoint(float inPercent)
 	{
-		Vector3 vector = localOffsetsForPoint(inPercent);
-		return bulletForward * vector.z + bulletRight * vector.x + bulletUp * vector.y;
+		Vector3 localOffsets = localOffsetsForPoint(inPercent);
+		return bulletForward * localOffsets.z + bulletRight * localOffsets.x + bulletUp * localOffsets.y;
 	}
 
 	public Vector3 exitVector
@@ -289,9 +286,8 @@ public class BulletCamera : CameraBase
 
 	public void LerpCameraLook(Vector3 lookPoint)
 	{
-		Vector3 vector = lookPoint - myCamera.transform.position;
-		Quaternion quaternion = Quaternion.LookRotation(vector);
-		myCamera.transform.rotation = Quaternion.Lerp(myCamera.transform.rotation, quaternion, Time.unscaledDeltaTime * 4f);
+		Quaternion lookRotation = Quaternion.LookRotation(lookPoint - myCamera.transform.position);
+		myCamera.transform.rotation = Quaternion.Lerp(myCamera.transform.rotation, lookRotation, Time.unscaledDeltaTime * 4f);
 	}
 
 	public override void OnPress(bool isDown, DragSource inSource)
@@ -299,8 +295,8 @@ public class BulletCamera : CameraBase
 		base.OnPress(isDown, inSource);
 		if (currentState == BulletState.leavingGun)
 		{
-			float num = Mathf.Clamp01(barrelExitTime / barrelExitDuration);
-			if (num > 0.6f)
+			float barrelExitPercent = Mathf.Clamp01(barrelExitTime / barrelExitDuration);
+			if (barrelExitPercent > 0.6f)
 			{
 				finishQuickly = true;
 			}
@@ -331,7 +327,7 @@ public class BulletCamera : CameraBase
 				entryParticleOrDecal2.transform.forward = flightNormal;
 			}
 		}
-		float num = Mathf.Clamp01(zoomPercent);
+		float clampedZoomPercent = Mathf.Clamp01(zoomPercent);
 		bulletRotationDegrees += Time.unscaledDeltaTime * -1f * bulletRotationSpeed;
 		if (currentState == BulletState.movingCamera)
 		{
@@ -344,30 +340,28 @@ public class BulletCamera : CameraBase
 			{
 				barrelExitTime = barrelExitDuration;
 			}
-			float num2 = Mathf.Clamp01(barrelExitTime / barrelExitDuration);
-			myBullet.transform.position = exitPointForPercent(num2);
+			float barrelExitPercent = Mathf.Clamp01(barrelExitTime / barrelExitDuration);
+			myBullet.transform.position = exitPointForPercent(barrelExitPercent);
 			myBullet.transform.forward = exitNormal;
 			UpdateBulletRotation(cachedExitTransform.forward);
-			myCamera.fieldOfView = Mathf.Lerp(myCamera.fieldOfView, CameraManager.Instance.cam_ingame.defaultFOV, num2);
-			Vector3 a = cachedExitTransform.transform.right * cameraMoveCurve.Evaluate(num2);
-			Vector3 camPos = cachedSourcePoint + globalOffsetsForPoint(0f) + a;
+			myCamera.fieldOfView = Mathf.Lerp(myCamera.fieldOfView, CameraManager.Instance.cam_ingame.defaultFOV, barrelExitPercent);
+			Vector3 sideOffset = cachedExitTransform.transform.right * cameraMoveCurve.Evaluate(barrelExitPercent);
+			Vector3 camPos = cachedSourcePoint + globalOffsetsForPoint(0f) + sideOffset;
 			LerpCameraPos(camPos);
-			Vector3 lookPoint = cachedSourcePoint;
-			LerpCameraLook(lookPoint);
-			if (lastMuzzleFlash == null && num2 > 0.88f)
+			LerpCameraLook(cachedSourcePoint);
+			if (lastMuzzleFlash == null && barrelExitPercent > 0.88f)
 			{
 				Vector3 forward = cachedExitTransform.forward;
 				if (!CameraManager.Instance.cam_ingame.myWeapon.hasMuzzleBrake)
 				{
-					Vector3 forwardVector = cachedSourcePoint;
-					lastMuzzleFlash = ParticleManager.Instance.SpawnParticleWithForwardVector(ExplosionGraphics.muzzle_17, forwardVector, forward);
+					lastMuzzleFlash = ParticleManager.Instance.SpawnParticleWithForwardVector(ExplosionGraphics.muzzle_17, cachedSourcePoint, forward);
 				}
 			}
-			if (lastMuzzleSmoke == null && num2 >= 0.4f)
+			if (lastMuzzleSmoke == null && barrelExitPercent >= 0.4f)
 			{
 				lastMuzzleSmoke = ParticleManager.Instance.SpawnParticleOntoTarget(ExplosionGraphics.MuzzleSmoke, CameraManager.Instance.cam_ingame.myWeapon.actualSpawnPosition, Vector3.zero);
 			}
-			if (num2 >= 1f)
+			if (barrelExitPercent >= 1f)
 			{
 				SetState(BulletState.shooting);
 				SoundManager.Instance.PlaySound(SoundID.slowmoshot_2, base.transform.position);
@@ -383,21 +377,21 @@ public class BulletCamera : CameraBase
 				myBullet.transform.position = cachedTargetPoint;
 				zoomPercent = 1f;
 			}
-			float num3 = zoomPercent;
+			float previousZoomPercent = zoomPercent;
 			cachedDistanceToTarget = (myBullet.transform.position - cachedTargetPoint).magnitude;
 			cachedDistanceFromSource = (myBullet.transform.position - cachedSourcePoint).magnitude;
 			zoomPercent += Time.unscaledDeltaTime * defactoBulletSpeed;
-			float num4 = Vector3.Distance(myCamera.transform.position, myBullet.transform.position);
-			wigglyTrail2.transform.localScale = new Vector3(1f, 1f, num4 * 2f);
+			float cameraToBullet = Vector3.Distance(myCamera.transform.position, myBullet.transform.position);
+			wigglyTrail2.transform.localScale = new Vector3(1f, 1f, cameraToBullet * 2f);
 			wigglyTrail.transform.LookAt(wigglyTrail.transform.position + myBullet.transform.forward, Vector3.up);
-			if (zoomPercent > 0.95f && num3 <= 0.95f)
+			if (zoomPercent > 0.95f && previousZoomPercent <= 0.95f)
 			{
 				SoundManager.Instance.StopAll(SoundID.slowmoWind);
 				SoundManager.Instance.StopAll(SoundID.music_bullettime);
 				SoundManager.Instance.PlaySound(SoundID.slowmoHit);
 				SoundManager.Instance.PlaySound(SoundID.slowmoHit);
 			}
-			if (zoomPercent > 1f && num3 <= 1f)
+			if (zoomPercent > 1f && previousZoomPercent <= 1f)
 			{
 				bulletPosOffset = cachedBulletPos - cachedTarget.cameraTargetPos;
 				SetState(BulletState.enteringBody);
@@ -432,22 +426,22 @@ public class BulletCamera : CameraBase
 					}
 				}
 			}
-			Vector3 vector = bulletFlightVector;
-			float magnitude = vector.magnitude;
-			Vector3 position = cachedSourcePoint + vector.normalized * magnitude * zoomPercent;
-			Vector3 vector2 = cachedSourcePoint + vector.normalized * magnitude * num;
-			cachedBulletPos = vector2;
+			Vector3 flightVector = bulletFlightVector;
+			float magnitude = flightVector.magnitude;
+			Vector3 position = cachedSourcePoint + flightVector.normalized * magnitude * zoomPercent;
+			Vector3 clampedBulletPos = cachedSourcePoint + flightVector.normalized * magnitude * clampedZoomPercent;
+			cachedBulletPos = clampedBulletPos;
 			myBullet.transform.position = position;
 			UpdateBulletRotation(bulletFlightVector);
 			if (currentState == BulletState.shooting)
 			{
-				Vector3 camPos2 = vector2 + globalOffsetsForPoint(num);
-				LerpCameraPos(camPos2);
-				myCamera.fieldOfView = defaultFieldOfView + FOVCurve.Evaluate(num) * FOVMultiplier;
+				Vector3 camPos = clampedBulletPos + globalOffsetsForPoint(clampedZoomPercent);
+				LerpCameraPos(camPos);
+				myCamera.fieldOfView = defaultFieldOfView + FOVCurve.Evaluate(clampedZoomPercent) * FOVMultiplier;
 			}
-			LerpCameraLook(vector2);
-			particleTrailMaterial.SetColor("_TintColor", new Color(0.5f, 0.5f, 0.5f, trailOpacityCurve.Evaluate(num) * 0.5f));
-			meshTrailMaterial.SetFloat("_Opacity", trailOpacityCurve.Evaluate(num));
+			LerpCameraLook(clampedBulletPos);
+			particleTrailMaterial.SetColor("_TintColor", new Color(0.5f, 0.5f, 0.5f, trailOpacityCurve.Evaluate(clampedZoomPercent) * 0.5f));
+			meshTrailMaterial.SetFloat("_Opacity", trailOpacityCurve.Evaluate(clampedZoomPercent));
 		}
 		if (currentState == BulletState.crumpled)
 		{
@@ -456,9 +450,9 @@ public class BulletCamera : CameraBase
 			{
 				crumpleTime = crumpleDuration;
 			}
-			float num5 = Mathf.Clamp01(crumpleTime / crumpleDuration);
+			float crumplePercent = Mathf.Clamp01(crumpleTime / crumpleDuration);
 			myCamera.transform.LookAt(myBullet.transform, Vector3.up);
-			if (num5 == 1f)
+			if (crumplePercent == 1f)
 			{
 				SetState(BulletState.gone);
 				InternalSpawn(ExplosionGraphics.SparkBullet, UnityEngine.Random.onUnitSphere);
@@ -469,10 +463,10 @@ public class BulletCamera : CameraBase
 			if (cachedTarget != null)
 			{
 				myCamera.fieldOfView = Mathf.Lerp(CameraManager.Instance.cam_ingame.myCamera.fieldOfView, CameraManager.Instance.cam_ingame.defaultFOV, enteringBodyTime);
-				Quaternion rotation = myCamera.transform.rotation;
+				Quaternion startRotation = myCamera.transform.rotation;
 				myCamera.transform.LookAt(cachedTarget.cameraTargetPos + bulletPosOffset);
-				Quaternion rotation2 = myCamera.transform.rotation;
-				myCamera.transform.rotation = Quaternion.Lerp(rotation, rotation2, Time.deltaTime * 8f);
+				Quaternion targetRotation = myCamera.transform.rotation;
+				myCamera.transform.rotation = Quaternion.Lerp(startRotation, targetRotation, Time.deltaTime * 8f);
 			}
 			goneTimer += Time.unscaledDeltaTime;
 			if (finishQuickly)
