@@ -187,10 +187,10 @@ public class CameraManager : MonoBehaviour
     }
 
 
-	public void DoBulletTime(DamageTaker target, DamageTaker source, Vector3 sourcePoint, Vector3 targetPoint, Transform muzzleForward, bool inHeadshot, float whichSide)
+	public void DoBulletTime(DamageTaker source, DamageTaker target, Vector3 sourcePoint, Vector3 targetPoint, Transform muzzleForward, bool inHeadshot, float whichSide)
 	{
 		SetMode (CamMode.BULLET);
-		cam_bullet.DoBulletTime (target, source, sourcePoint, targetPoint, muzzleForward, inHeadshot, whichSide);
+		cam_bullet.DoBulletTime (source, target, sourcePoint, targetPoint, muzzleForward, inHeadshot, whichSide);
 	}
 
 	public void CheckPendingFailOrCompletion()
