@@ -69,9 +69,9 @@ public class ChallengeManager : MonoBehaviour
 
         for (int x = 0; x < MAX_TYPES; x++)
         {
-            ChallengeType a = (ChallengeType)x;
-            a.SetCounter(0, true);
-            a.SetRecord(0, true);
+            ChallengeType challengeType = (ChallengeType)x;
+            challengeType.SetCounter(0, true);
+            challengeType.SetRecord(0, true);
         }
         // Only the current daily challenge is ever given a daily state.
         Challenge previous = (Challenge)SaveDataManager.Instance.playerAnalytics.currentDailyChallenge;
@@ -152,11 +152,11 @@ public class ChallengeManager : MonoBehaviour
     {
         for (int x = 0; x < MAX_TYPES; x++)
         {
-            ChallengeType a = (ChallengeType)x;
-            if (a.ShouldClearOnsession())
+            ChallengeType challengeType = (ChallengeType)x;
+            if (challengeType.ShouldClearOnsession())
             {
-                a.SetCounter(0, false);
-                a.SetCounter(0, true);
+                challengeType.SetCounter(0, false);
+                challengeType.SetCounter(0, true);
             }
         }
         SaveDataManager.SaveAnalytics();
