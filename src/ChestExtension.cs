@@ -4,8 +4,7 @@ public static class ChestExtension
 {
     public static AugType GetAugType(this Chest inChest)
     {
-        int rv = SaveDataManager.Instance.playerAnalytics.chestItemType[(int)inChest];
-        return (AugType)rv;
+        return (AugType)SaveDataManager.Instance.playerAnalytics.chestItemType[(int)inChest];
     }
 
     public static void SetAugType(this Chest inChest, AugType inAugType)
@@ -15,11 +14,11 @@ public static class ChestExtension
 
     public static long GetTimeLeft(this Chest inChest, string querySource)
     {
-        long z = TimeManager.Instance.CurrentTimeWrapper;
+        long now = TimeManager.Instance.CurrentTimeWrapper;
 
         long equipTime = GetEquippedTimestamp(inChest);
 
-        long haveSpent = (z - equipTime);
+        long haveSpent = (now - equipTime);
         long rv = inChest.GetDefaultTime() - haveSpent;
         if (rv > inChest.GetDefaultTime())
         {
@@ -37,8 +36,8 @@ public static class ChestExtension
     public static long GetDefaultTime(this Chest inChest)
     {
         AugType queryType = inChest.GetAugType();
-        Augment a = AugManager.Instance.DefaultAugForType(queryType);
-        return a.defaultUnlockTime;
+        Augment defaultAug = AugManager.Instance.DefaultAugForType(queryType);
+        return defaultAug.defaultUnlockTime;
     }
 
     public static long GetEquippedTimestamp(this Chest inChest)
