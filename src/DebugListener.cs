@@ -44,6 +44,6 @@ public class DebugListener : MonoBehaviour {
         tempCube.transform.parent = UIRoot.list[0].transform;
         tempCube.transform.localPosition = inPos;
         tempCube.transform.localScale = Vector3.one * 2;
-        tempCube.layer = 5;
+        tempCube.layer = (int)SetLayers.NGUI;
     }
 }
