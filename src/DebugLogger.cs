@@ -67,7 +67,7 @@ public class DebugLogger : MonoBehaviour
 
     void RegisterLogCallback()
     {
-        Application.logMessageReceived += HandleHandleLogCallbackhandler;
+        Application.logMessageReceived += HandleLogCallback;
     }
 
     void UnlinkLogCallback()
@@ -76,10 +76,10 @@ public class DebugLogger : MonoBehaviour
         {
             return;
         }
-        Application.logMessageReceived -= HandleHandleLogCallbackhandler;
+        Application.logMessageReceived -= HandleLogCallback;
     }
 
-    void HandleHandleLogCallbackhandler(string inCondition, string inStackTrace, LogType inType)
+    void HandleLogCallback(string inCondition, string inStackTrace, LogType inType)
     {
         if (lastMessage == inCondition)
         {
@@ -127,7 +127,7 @@ public class DebugLogger : MonoBehaviour
         if (Input.GetMouseButtonUp(0))
         {
             float screenWidth = Screen.width;
-            float screenHeigth = Screen.height;
+            float screenHeight = Screen.height;
 
             float posX = Input.mousePosition.x;
             float posY = Input.mousePosition.y;
@@ -138,9 +138,9 @@ public class DebugLogger : MonoBehaviour
 
             if (posX > screenWidth * 0.75f && posX < screenWidth * 1.0f) { quarterRow = false; }
             
-            if (posY > screenHeigth * 0.75f && posY < screenHeigth * 1.0f) { halfRow = false; }
+            if (posY > screenHeight * 0.75f && posY < screenHeight * 1.0f) { halfRow = false; }
 
-            if (posY > screenHeigth * 0.5f && posY < screenHeigth * 0.75f) { halfRow = true; }
+            if (posY > screenHeight * 0.5f && posY < screenHeight * 0.75f) { halfRow = true; }
             
             
             
@@ -199,15 +199,15 @@ public class DebugLogger : MonoBehaviour
         GUIStyle style = new GUIStyle();
         style.fontSize = currentSettings.FontSize;
 
-        GUIStyle style2 = new GUIStyle();
-        style2.fontSize = currentSettings.FontSize;
-        style2.normal.textColor = Color.white;
+        GUIStyle textStyle = new GUIStyle();
+        textStyle.fontSize = currentSettings.FontSize;
+        textStyle.normal.textColor = Color.white;
 
         GUIStyle myButtonStyle = new GUIStyle("button");
         myButtonStyle.fontSize = 20;
 
         float beginningY = currentSettings.LabelSpacing + 60;
-        style2.normal.textColor = Color.blue;
+        textStyle.normal.textColor = Color.blue;
         beginningY += 20;
 
         if (logToggle)
@@ -237,19 +237,19 @@ public class DebugLogger : MonoBehaviour
                     switch (LogData[i].StringType)
                     {
                         default:
-                            style2.normal.textColor = i % 2 == 0 ? new Color(0.8f, 0.8f, 1.0f) : new Color(0.9f, 0.9f, 1.0f);
+                            textStyle.normal.textColor = i % 2 == 0 ? new Color(0.8f, 0.8f, 1.0f) : new Color(0.9f, 0.9f, 1.0f);
                             break;
                         case LogType.Error:
-                            style2.normal.textColor = Color.red;
+                            textStyle.normal.textColor = Color.red;
                             break;
                         case LogType.Exception:
-                            style2.normal.textColor = Color.cyan;
+                            textStyle.normal.textColor = Color.cyan;
                             break;
                         case LogType.Assert:
-                            style2.normal.textColor = Color.green;
+                            textStyle.normal.textColor = Color.green;
                             break;
                         case LogType.Warning:
-                            style2.normal.textColor = Color.yellow;
+                            textStyle.normal.textColor = Color.yellow;
                             break;
                     }
 
@@ -257,7 +257,7 @@ public class DebugLogger : MonoBehaviour
                     {
                         targetMessage(i);
                     }
-                    if (GUI.Button(messageRect, messageString, style2))
+                    if (GUI.Button(messageRect, messageString, textStyle))
                     {
                         targetMessage(i);
                     }
@@ -272,10 +272,10 @@ public class DebugLogger : MonoBehaviour
 
                         beginningY += extent.y + currentSettings.LabelSpacing;
 
-                        style2.normal.textColor = new Color(0.8f, 0.8f, 1.0f);
+                        textStyle.normal.textColor = new Color(0.8f, 0.8f, 1.0f);
 
                         GUI.Label(blackbox, messageString, style);
-                        GUI.Label(messageRect, messageString, style2);
+                        GUI.Label(messageRect, messageString, textStyle);
                     }
                 }
             }
@@ -285,7 +285,7 @@ public class DebugLogger : MonoBehaviour
         {
             string messageString = "Repeated message clamped! x " + currentSettings.RepeatedMessageCutOff;
 
-            style2.normal.textColor = new Color(0.6f, 01.0f, 1.0f);
+            textStyle.normal.textColor = new Color(0.6f, 01.0f, 1.0f);
 
             var messageExtent = GUI.skin.GetStyle(string.Empty).CalcSize(new GUIContent(messageString));
 
@@ -295,7 +295,7 @@ public class DebugLogger : MonoBehaviour
             beginningY += messageExtent.y + currentSettings.LabelSpacing;
 
             GUI.Label(messageBG, messageString, style);
-            GUI.Label(messageRect, messageString, style2);
+            GUI.Label(messageRect, messageString, textStyle);
         }
 
         int buttonWidthInPixels = 170;
