@@ -22,12 +22,12 @@ public class LookAtPlayer : MonoBehaviour
 	public void InjectJoint ()
 	{
 		this.jointActive = true;
-		GameObject gameObject = new GameObject ();
-		gameObject.name = "Bip01_REPLACEMENT";
-		this.newPivot = gameObject.transform;
-		gameObject.transform.parent = this.armatureNeck.transform.parent;
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localEulerAngles = Vector3.zero;
+		GameObject pivotObject = new GameObject ();
+		pivotObject.name = "Bip01_REPLACEMENT";
+		this.newPivot = pivotObject.transform;
+		pivotObject.transform.parent = this.armatureNeck.transform.parent;
+		pivotObject.transform.localPosition = Vector3.zero;
+		pivotObject.transform.localEulerAngles = Vector3.zero;
 		this.armatureNeck.transform.parent = this.newPivot;
 	}
 
@@ -43,10 +43,9 @@ public class LookAtPlayer : MonoBehaviour
 	private void Update ()
 	{
 		if (Camera.main != null && this.isActive) {
-			Vector3 vector = Camera.main.transform.position - this.armatureNeck.transform.position;
-			Vector3 normalized = vector.normalized;
-			float num = Vector3.Dot (normalized, this.armatureNeckParent.transform.right * -1f);
-			if (num > this.thresh) {
+			Vector3 toCamera = (Camera.main.transform.position - this.armatureNeck.transform.position).normalized;
+			float facing = Vector3.Dot (toCamera, this.armatureNeckParent.transform.right * -1f);
+			if (facing > this.thresh) {
 				if (!this.jointActive) {
 					this.InjectJoint ();
 				}
