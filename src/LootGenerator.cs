@@ -6,52 +6,52 @@ public static class LootGenerator
 {
 	public static Augment[] GenerateLoot (Chest inChest, int inNumItems, bool inAdvantageMiddle = false)
 	{
-		Augment[] array = new Augment[inNumItems];
+		Augment[] loot = new Augment[inNumItems];
 		for (int i = 0; i < inNumItems; i++) {
-			List<AugType> list = new List<AugType> ();
-			for (int j = 1; j < 13; j++) {
+			List<AugType> weightedTypes = new List<AugType> ();
+			for (int j = 1; j < (int)AugType.COUNT; j++) {
 				AugType augType = (AugType)j;
 				Augment augment = AugManager.Instance.DefaultAugForType (augType);
-				int num = 0;
+				int weight = 0;
 				switch (ChestExtension.GetAugType (inChest)) {
 				default:
-					num = augment.ingameLootProbability;
+					weight = augment.ingameLootProbability;
 					break;
 				case AugType.crate_large:
-					num = augment.largeChestLootProbability;
+					weight = augment.largeChestLootProbability;
 					break;
 				case AugType.crate_med:
-					num = augment.medChestLootProbability;
+					weight = augment.medChestLootProbability;
 					break;
 				case AugType.crate_small:
-					num = augment.smallChestLootProbability;
+					weight = augment.smallChestLootProbability;
 					break;
 				}
-				for (int k = 0; k < num; k++) {
-					list.Add (augType);
+				for (int k = 0; k < weight; k++) {
+					weightedTypes.Add (augType);
 				}
 			}
-			int index = UnityEngine.Random.Range (0, list.Count);
-			int index2 = index;
+			int firstPick = UnityEngine.Random.Range (0, weightedTypes.Count);
+			int secondPick = firstPick;
 			if (i == 1 && inAdvantageMiddle) {
-				index2 = UnityEngine.Random.Range (0, list.Count);
+				secondPick = UnityEngine.Random.Range (0, weightedTypes.Count);
 			}
-			AugType augType2 = list [index];
-			AugType augType3 = list [index2];
-			int defactoValue = AugManager.Instance.DefaultAugForType (augType2).defactoValue;
-			int defactoValue2 = AugManager.Instance.DefaultAugForType (augType3).defactoValue;
-			Augment augment2 = (defactoValue <= defactoValue2) ? AugManager.Instance.UniqueAugmentForType (augType3) : AugManager.Instance.UniqueAugmentForType (augType2);
-			if (augment2.isCash) {
-				if (augment2.myType == AugType.gold) {
-					augment2.actualStackSize = UnityEngine.Random.Range (1, 3);
+			AugType firstType = weightedTypes [firstPick];
+			AugType secondType = weightedTypes [secondPick];
+			int firstValue = AugManager.Instance.DefaultAugForType (firstType).defactoValue;
+			int secondValue = AugManager.Instance.DefaultAugForType (secondType).defactoValue;
+			Augment reward = (firstValue <= secondValue) ? AugManager.Instance.UniqueAugmentForType (secondType) : AugManager.Instance.UniqueAugmentForType (firstType);
+			if (reward.isCash) {
+				if (reward.myType == AugType.gold) {
+					reward.actualStackSize = UnityEngine.Random.Range (1, 3);
 				}
-				if (augment2.myType == AugType.silver) {
-					augment2.actualStackSize = UnityEngine.Random.Range (20, 50);
+				if (reward.myType == AugType.silver) {
+					reward.actualStackSize = UnityEngine.Random.Range (20, 50);
 				}
 			}
-			array [i] = augment2;
+			loot [i] = reward;
 		}
-		return array;
+		return loot;
 	}
 
 	public static Augment[] GenerateLoot (int inNumItems, bool inAdvantageMiddle = false)
