@@ -150,13 +150,13 @@ public class PauseUI : MonoBehaviour
 		
 		panel_default.gameObject.SetActive(false);
 		
-		bool foundGame = false;
+		bool foundPanel = false;
 		
 		foreach(GameObject g in messageObjects)
 		{
 			if(g.name.ToLowerInvariant() == inMessage.ToString().ToLowerInvariant() || g.name == inMessage.ToString())
 			{
-				foundGame = true;
+				foundPanel = true;
 				g.gameObject.SetActive(true);
 			}
 			else
@@ -165,7 +165,7 @@ public class PauseUI : MonoBehaviour
 			}
 		}
 		
-		if(!foundGame)
+		if(!foundPanel)
 		{
 			Debug.LogError("Couldn't find a panel with the name " + inMessage + "... Loading Default");
 			panel_default.gameObject.SetActive(true);
