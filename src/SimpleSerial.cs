@@ -64,11 +64,11 @@ public static class SimpleSerial
         {
             return null;
         }
-        Texture2D rv = new Texture2D(2, 2);
-        if (!rv.LoadImage(bytes))
+        Texture2D texture = new Texture2D(2, 2);
+        if (!texture.LoadImage(bytes))
         {
             return null;
         }
-        return rv;
+        return texture;
     }
 }
