@@ -149,10 +149,9 @@ public class Weapon : Selectable
 
 	private Vector3 getActualSpawnPosition()
 	{
-		Weapon w = this;
-		if (w.isSilenced)
+		if (isSilenced)
 		{
-			var muzzle = w.UpgradeForType(UpgradeType.muzzle);
+			var muzzle = UpgradeForType(UpgradeType.muzzle);
 			var previewTier = muzzle.GetUpgradeTier(StatType.PREVIEW);
 			if (!muzzle.onlyChangeMaterials)
 			{
@@ -384,8 +383,7 @@ public class Weapon : Selectable
             maxTiers += upgrade.GetUpgradeTier(StatType.MAXED);
             actualTiers += upgrade.GetUpgradeTier(StatType.ACTUAL);
         }
-        string progress = actualTiers + "/" + maxTiers;
-        return progress;
+        return actualTiers + "/" + maxTiers;
     }
 
     public float GetUpgradedTiersForStat(WeaponStat inStat, StatType inType, bool doDebug = false)
@@ -555,7 +553,7 @@ public class Weapon : Selectable
     public void ShowMaxedValues()
     {
         _actualSpawnPositionDirty = true;
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < (int)UpgradeType.COUNT; i++)
         {
             var slot = (UpgradeType)i;
             var upgrade = UpgradeForType(slot);
