@@ -81,7 +81,7 @@ public class WeaponList : MonoBehaviour {
 			spawnedLabels.Add(thisLabel);
 		};
 
-		for(int i = 0; i < 7; i++){
+		for(int i = 0; i < (int)WeaponStat.NOTHING; i++){
 			WeaponStat thisStat = (WeaponStat)i;
 			SpawnLabel(thisStat);
 		}
@@ -102,7 +102,7 @@ public class WeaponList : MonoBehaviour {
 
 	public void SpawnButtons(){
 		WeaponType lastType = WeaponType.COUNT;
-		int wCount = 14;
+		int wCount = (int)WeaponType.COUNT;
 		int ySpacing = 8;
 		float yPos = -ySpacing;
 
@@ -125,8 +125,8 @@ Debug.Log("making header for type " + inType);
 
 			if(inType != WeaponType.COUNT){
 				List<Weapon> buildArray = WeaponDetails.Instance.ArrayForType(inType);
-				float resultNum = buildArray.Count - 0.5f;
-				thisHeader.myVLine.height = (int)(resultNum * (defaultButton.myWidget.height + ySpacing)) + ySpacing;
+				float lineSpanInButtons = buildArray.Count - 0.5f;
+				thisHeader.myVLine.height = (int)(lineSpanInButtons * (defaultButton.myWidget.height + ySpacing)) + ySpacing;
 			}else{
 				thisHeader.GetComponent<UIWidget>().alpha = 0;
 			}
