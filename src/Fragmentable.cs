@@ -2,8 +2,8 @@
  * A breakable prop (barrel, glass...). When it dies its GibBase pieces are connected to it and
  * start drifting apart from the epicentre (gib mode); after the death damage delay, when a barrel
  * deals its splash damage, they are thrown by the explosion. A prop with a proxy effect instead
- * spawns that effect's prefab as a stand-in copy, which breaks in its place while the prop hides.
- * Respawning restores every piece (the manager destroys the stand-in copies first).
+ * spawns that effect's prefab as a copy, which breaks in its place while the prop hides.
+ * Respawning restores every piece (the manager destroys the copies first).
  */
 using System.Collections;
 using System.Collections.Generic;
