@@ -122,8 +122,8 @@ public class AugParser : MonoBehaviour
     public void ParseDataFromDiskAndSendToAugManager()
     {
         preloadedAugments = new List<Augment>();
-        TextAsset text = Resources.Load<TextAsset>("augs");
-        fgCSVReader.LoadFromString(text.text, ReadLineCallbackV1, true);
+        TextAsset augsCsv = Resources.Load<TextAsset>("augs");
+        fgCSVReader.LoadFromString(augsCsv.text, ReadLineCallbackV1, true);
 
         for (int i = 0; i < preloadedAugments.Count; i++)
         {
@@ -294,24 +294,20 @@ public class AugParser : MonoBehaviour
     {
         if (debugEverything) Debug.Log("Int " + inStat + "(" + (int)inStat + ") | " + inList[(int)inStat]);
         var str = stringData(inStat, inList);
-        int retVal = int.Parse(str, CultureInfo.InvariantCulture);
-        return retVal;
+        return int.Parse(str, CultureInfo.InvariantCulture);
     }
 
     public float floatData(StatsV1 inStat, List<string> inList)
     {
         if (debugEverything) Debug.Log("Float " + inStat + "(" + (int)inStat + ") | " + inList[(int)inStat]);
         var str = stringData(inStat, inList);
-        float retVal = float.Parse(str, CultureInfo.InvariantCulture);
-        return retVal;
+        return float.Parse(str, CultureInfo.InvariantCulture);
     }
 
     public string stringData(StatsV1 inStat, List<string> inList)
     {
-        int portalIndex = (int)inStat;
-        string retVal = inList[portalIndex];
-
-        return retVal;
+        int columnIndex = (int)inStat;
+        return inList[columnIndex];
     }
 }
 public static class AugEnumExtensions
@@ -334,7 +330,7 @@ public static class AugEnumExtensions
 
     public static AugType FromString(this AugType inType, string inString)
     {
-        for (int i = 0; i < 13; i++)
+        for (int i = 0; i < (int)AugType.COUNT; i++)
         {
             AugType type = (AugType)i;
             if( type.ToString().ToLowerInvariant() == inString.ToLowerInvariant())
