@@ -244,11 +244,11 @@ public class ChallengeScreen : IconContainer
 
     void ReloadIcons()
     {
-        List<Challenge> readOnlyAugs = new List<Challenge>();
-        for (int i = 0; i < 49; ++i)
+        List<Challenge> allChallenges = new List<Challenge>();
+        for (int i = 0; i < ChallengeManager.MAX_ITEMS; ++i)
         {
-            Challenge birdyType = (Challenge)i;
-            readOnlyAugs.Add(birdyType);
+            Challenge challenge = (Challenge)i;
+            allChallenges.Add(challenge);
         }
         if (Stats.Instance != null)
         {
@@ -262,7 +262,7 @@ public class ChallengeScreen : IconContainer
         DestroyIcons();
 
         loadedIcons = new List<ItemIcon>();
-        string lastType = String.Empty;
+        string lastHeaderString = String.Empty;
         int headerCounter = 0;
         int typeCounter = 0;
         int columnCounter = 0;
@@ -294,7 +294,7 @@ public class ChallengeScreen : IconContainer
 
             string currentHeaderString = "  " + ChallengeTypeExtension.GetHeader(currentType);
 
-            bool diffString = currentHeaderString != lastType;
+            bool diffString = currentHeaderString != lastHeaderString;
 
             if (diffString || columnCounter >= numColumns)
             {
@@ -324,22 +324,22 @@ public class ChallengeScreen : IconContainer
 
             challengeTypeCounter++;
 
-            lastType = currentHeaderString;
+            lastHeaderString = currentHeaderString;
 
             aHeaderTemplate.gameObject.SetActive(true);
 
             yPos = 0.0f - cellHeight * rowCounter - headerCounter * marginBetweenHeaderAndContainer - halfDailyWindowHeight - cellWidth / 2.0f - 6.0F;
             float xPos = scrollXStart + cellWidth * 0.5f;
 
-            List<Challenge> commandedByType = new List<Challenge>();
+            List<Challenge> challengesOfType = new List<Challenge>();
 
-            for (int i = 0; i < 49; ++i)
+            for (int i = 0; i < ChallengeManager.MAX_ITEMS; ++i)
             {
-                Challenge birdyType = (Challenge)i;
+                Challenge challenge = (Challenge)i;
 
-                if (ChallengeExtension.GetChallengeType(birdyType) == currentType)
+                if (ChallengeExtension.GetChallengeType(challenge) == currentType)
                 {
-                    commandedByType.Add(birdyType);
+                    challengesOfType.Add(challenge);
                 }
             }
 
@@ -347,10 +347,10 @@ public class ChallengeScreen : IconContainer
 
             int challengeIndex = -1;
 
-            for (int i = 0; i < commandedByType.Count; ++i)
+            for (int i = 0; i < challengesOfType.Count; ++i)
             {
 
-                Challenge challenge = commandedByType[i];
+                Challenge challenge = challengesOfType[i];
                 ChallengeState challengeState = ChallengeExtension.GetChallengeState(challenge, false);
 
                 if ((int)ChallengeExtension.GetChallengeType(challenge) == typeCounter)
@@ -366,14 +366,14 @@ public class ChallengeScreen : IconContainer
                 }
             }
 
-            if (commandedByType.Count == 0)
+            if (challengesOfType.Count == 0)
             {
                 Debug.Log("Skipping challenge type " + (ChallengeType)typeCounter);
                 typeCounter++;
             }
             else
             {
-                Debug.Log(" doing challenge id " + typeCounter + " relevant = " + commandedByType.Count + " lu= " + challengeIndex);
+                Debug.Log(" doing challenge id " + typeCounter + " relevant = " + challengesOfType.Count + " lu= " + challengeIndex);
             
 
                 bool complete = false;
@@ -382,21 +382,21 @@ public class ChallengeScreen : IconContainer
 
                 if ( challengeIndex == -1 )
                 {
-                    idToUse = commandedByType.Count - 1;
+                    idToUse = challengesOfType.Count - 1;
                     complete = true;
                     Debug.Log("seems complete");
                 }
 
-                Challenge target = commandedByType[idToUse];
+                Challenge target = challengesOfType[idToUse];
                 
-                int augReplacement = readOnlyAugs.IndexOf(target);
+                int targetIndex = allChallenges.IndexOf(target);
 
                 if ( !complete && isUnclaimed && lowestUnclaimedChallengeType == -1 )
                 {
                     lowestUnclaimedChallengeType = loadedIcons.Count;
                 }
 
-                Augment augment = ChallengeManager.Instance.ItemAt(augReplacement);
+                Augment augment = ChallengeManager.Instance.ItemAt(targetIndex);
                 ItemIcon icon = ItemIcon.CreateForItem(augment, transform, false, false, false, false);
 
                 if ( complete )
@@ -557,7 +557,7 @@ public class ChallengeScreen : IconContainer
 
         if (inType == InventoryButtonType.addStack)
         {
-            int inId = lastSelectedIconIndex;
+            int selectedIndex = lastSelectedIconIndex;
 
             ChallengeTypeExtension.AddCounter(ChallengeExtension.GetChallengeType(lastSelectedChallenge),isDailySelected);
 
@@ -567,7 +567,7 @@ public class ChallengeScreen : IconContainer
             ReloadIcons();
             if (lastSelectedIconIndex > -1)
             {
-                IconClicked(loadedIcons[inId]);
+                IconClicked(loadedIcons[selectedIndex]);
             }
             else
             {
@@ -577,7 +577,7 @@ public class ChallengeScreen : IconContainer
 
         if (inType == InventoryButtonType.subStack)
         {
-            int inId = lastSelectedIconIndex;
+            int selectedIndex = lastSelectedIconIndex;
 
             ChallengeTypeExtension.SetCounter(ChallengeExtension.GetChallengeType(lastSelectedChallenge),ChallengeTypeExtension.GetCounter(ChallengeExtension.GetChallengeType(lastSelectedChallenge),isDailySelected) - 1, isDailySelected);
 
@@ -586,7 +586,7 @@ public class ChallengeScreen : IconContainer
             ReloadIcons();
             if (lastSelectedIconIndex > -1)
             {
-                IconClicked(loadedIcons[inId]);
+                IconClicked(loadedIcons[selectedIndex]);
             }
             else
             {
