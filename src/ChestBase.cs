@@ -140,7 +140,7 @@ public class ChestBase : MonoBehaviour
         pb.transform.position = targetLocation + dir * -0.25f;
         pb.transform.localScale = Vector3.one * 0.01f;
         pb.transform.forward = dir;
-        pb.gameObject.layer = 5;
+        pb.gameObject.layer = (int)Layer.AugGraphics;
         
         pb.destroyOnMainMenu = false;
     }
