@@ -201,13 +201,13 @@ public class IngameUI : MonoBehaviour
     {
         for (int i = 0; i < 5; i++)
         {
-            HitIndicator tLabel = GameObject.Instantiate(prototypeIndicator.gameObject).GetComponent<HitIndicator>();
-            tLabel.transform.parent = prototypeIndicator.transform.parent;
-            tLabel.transform.position = prototypeIndicator.transform.position;
-            tLabel.transform.localEulerAngles = prototypeIndicator.transform.localEulerAngles;
-            tLabel.transform.localScale = prototypeIndicator.transform.localScale;
-            tLabel.LightsOut();
-            hitIndicators.Add(tLabel);
+            HitIndicator tIndicator = GameObject.Instantiate(prototypeIndicator.gameObject).GetComponent<HitIndicator>();
+            tIndicator.transform.parent = prototypeIndicator.transform.parent;
+            tIndicator.transform.position = prototypeIndicator.transform.position;
+            tIndicator.transform.localEulerAngles = prototypeIndicator.transform.localEulerAngles;
+            tIndicator.transform.localScale = prototypeIndicator.transform.localScale;
+            tIndicator.LightsOut();
+            hitIndicators.Add(tIndicator);
         }
     }
 
