@@ -49,12 +49,12 @@ public class InventoryManager: MonoBehaviour
 	public void LoadFromDisk() {
 		items = new List<Augment>(); //empty it out
 		for (int i = 0; i < MAX_ITEMS; ++i) {
-			string presavedAugTypeAsString = (string) SaveDataManager.GetString("inventory_slot_" + i, AugType.none.ToString());
+			string presavedAugTypeAsString = SaveDataManager.GetString("inventory_slot_" + i, AugType.none.ToString());
 			AugType presavedAugType = AugEnumExtensions.FromString(AugType.none, presavedAugTypeAsString);
 			
 			Augment uniqueAug = AugManager.Instance.UniqueAugmentForType(presavedAugType);
 			int defaultSize = uniqueAug.maxStackSize;
-			uniqueAug.actualStackSize = (int) SaveDataManager.GetInt("inventory_size_" + i, defaultSize);
+			uniqueAug.actualStackSize = SaveDataManager.GetInt("inventory_size_" + i, defaultSize);
 			items.Add(uniqueAug);
 		}
 	}
@@ -78,12 +78,12 @@ public class InventoryManager: MonoBehaviour
 	public void FakeLoadFromDisk(bool allEmpty = false) {
 		items = new List<Augment>(); //empty it out
 		for (int i = 0; i < MAX_ITEMS; ++i) {
-			int n = i % 13;
+			int typeIndex = i % (int)AugType.COUNT;
 			if (allEmpty) {
-				n = 0;
+				typeIndex = 0;
 			}
 			
-			AugType presavedAugType = (AugType) n ;
+			AugType presavedAugType = (AugType) typeIndex ;
 			
 			Augment uniqueAug = AugManager.Instance.UniqueAugmentForType(presavedAugType);
 			int defaultSize = uniqueAug.maxStackSize;
@@ -164,7 +164,7 @@ public class InventoryManager: MonoBehaviour
 					Augment swapTwo = items[k];
 
 					items[i] = swapTwo;
-					items[k] = swapOne;;
+					items[k] = swapOne;
 				}
 			}
 		}
@@ -180,7 +180,7 @@ public class InventoryManager: MonoBehaviour
 					Augment swapTwo = items[k];
 
 					items[i] = swapTwo;
-					items[k] = swapOne;;
+					items[k] = swapOne;
 				}
 			}
 		}
@@ -305,13 +305,13 @@ public class InventoryManager: MonoBehaviour
 	}
 
 	public int GetNumChestsCount() {
-		int n = 0;
+		int chestCount = 0;
 		for (int i = 0; i < items.Count; ++i) {
 			if (items[i] != null && items[i].isChest) {
-				n++;
+				chestCount++;
 			}
 		}
-		return n;
+		return chestCount;
 	}
 	
 	public void RemoveChargeOfType(AugType inType) {
@@ -330,29 +330,29 @@ public class InventoryManager: MonoBehaviour
 
 	public int CountChargesForType(AugType inType) {
 		if (inType == AugType.none) {
-			return (int) 0;
+			return 0;
 		}
 
 		if (inType == AugType.gold || inType == AugType.silver) {
-			return (int) 0;
+			return 0;
 		}
 
-		int n = 0;
+		int charges = 0;
 		for (int i = 0; i < items.Count; ++i) {
 			if (items[i] != null && items[i].myType == inType) {
-				n += items[i].actualStackSize;
+				charges += items[i].actualStackSize;
 			}
 		}
-		return n;
+		return charges;
 	}
 
 
 	public List<int> CountChargesForAllTypes() {
-		List<int> o = new List<int>();
-		for (int i = 0; i < 13; ++i) {
-			o.Add(CountChargesForType((AugType) i));
+		List<int> chargeCounts = new List<int>();
+		for (int i = 0; i < (int)AugType.COUNT; ++i) {
+			chargeCounts.Add(CountChargesForType((AugType) i));
 		}
-		return o;
+		return chargeCounts;
 	}
 
 	public void SwapItems(Augment item1, Augment item2) {
@@ -371,21 +371,21 @@ public class InventoryManager: MonoBehaviour
 
 	public int nonNullItemsCount {
 		get {
-			int n = 0;
+			int count = 0;
 			for (int i = 0; i < items.Count; ++i) {
 				if (items[i] != null && items[i].myType != AugType.none) {
-					n++;
+					count++;
 				}
 			}
-			return n;
+			return count;
 		}
 	}
 
 	public void SellItem(Augment inItem, int inQuantity) {
-		int n1 = items.IndexOf(inItem);
-		int n2 = items.LastIndexOf(inItem);
+		int firstIndex = items.IndexOf(inItem);
+		int lastIndex = items.LastIndexOf(inItem);
 
-		if (n1 != n2) {
+		if (firstIndex != lastIndex) {
 			Debug.LogError("First and last indexes don't match! Item may appear in list more than one time!");
 		}
 			
@@ -407,10 +407,10 @@ public class InventoryManager: MonoBehaviour
 		SaveToDisk();
 	}
 	public void SellItem(Augment inItem) {
-		int n1 = items.IndexOf(inItem);
-		int n2 = items.LastIndexOf(inItem);
+		int firstIndex = items.IndexOf(inItem);
+		int lastIndex = items.LastIndexOf(inItem);
 
-		if (n1 != n2) {
+		if (firstIndex != lastIndex) {
 			Debug.LogError("First and last indexes don't match! Item may appear in list more than one time!");
 		}
 
@@ -419,7 +419,7 @@ public class InventoryManager: MonoBehaviour
 		SoundManager.Instance.PlaySound(SoundID.cashbing);
 
 		Augment silverPrefab = AugManager.Instance.UniqueAugmentForType(AugType.silver);
-		items[n1] = silverPrefab;
+		items[firstIndex] = silverPrefab;
 		silverPrefab.actualStackSize = purchaseValue;
 
 		CheckConsistency();
@@ -428,15 +428,15 @@ public class InventoryManager: MonoBehaviour
 	}
 
 	public void DestroyItem(Augment inItem) {
-		int n1 = items.IndexOf(inItem);
-		int n2 = items.LastIndexOf(inItem);
+		int firstIndex = items.IndexOf(inItem);
+		int lastIndex = items.LastIndexOf(inItem);
 
-		if (n1 != n2) {
+		if (firstIndex != lastIndex) {
 			Debug.LogError("First and last indexes don't match! Item may appear in list more than one time!");
 		}
 
 		Augment empty = AugManager.Instance.UniqueAugmentForType(AugType.none);
-		items[n1] = empty;
+		items[firstIndex] = empty;
 		empty.actualStackSize = empty.maxStackSize;
 		
 		CheckConsistency();
@@ -457,64 +457,64 @@ public class InventoryManager: MonoBehaviour
 	}
 
 	public int GetNumEmptyChestSlotsCount() {
-		int n = 0;
+		int emptySlots = 0;
 
-		for (int i = 0; i < 3; i++) {
+		for (int i = 0; i < (int)Chest.COUNT; i++) {
 			Chest box = (Chest) i;
 			if (box.GetAugType() == AugType.none) {
-				n++;
+				emptySlots++;
 			}
 		}
-		return n;	
+		return emptySlots;	
 	}
 
 	public long GetTimeToNextUnlock() {		
-		long lowestNoneZero_Value = 0;
-		bool lowestNoneZero_Found = false;
+		long lowestNonZero_Value = 0;
+		bool lowestNonZero_Found = false;
 		
-		for (int i = 0; i < 3; i++) {
+		for (int i = 0; i < (int)Chest.COUNT; i++) {
 			Chest box = (Chest) i;
 			long timeToExpire = box.GetTimeLeft("inventorymanager_getnexttimetounlock_i=" + i);
 			
-			if (timeToExpire < lowestNoneZero_Value || !lowestNoneZero_Found) {
+			if (timeToExpire < lowestNonZero_Value || !lowestNonZero_Found) {
 				if (box.GetAugType() != AugType.none) {
-					lowestNoneZero_Found = true;
-					lowestNoneZero_Value = timeToExpire;
+					lowestNonZero_Found = true;
+					lowestNonZero_Value = timeToExpire;
 				}
 			}	
 		}
 		
-		return lowestNoneZero_Value;
+		return lowestNonZero_Value;
 		
 	}
 	
 	public bool HasOneUnclaimedChest() {
-		long lowestNoneZero_Value = 0;
-		bool lowestNoneZero_Found = false;
+		long lowestNonZero_Value = 0;
+		bool lowestNonZero_Found = false;
 		
-		for (int i = 0; i < 3; i++) {
+		for (int i = 0; i < (int)Chest.COUNT; i++) {
 			Chest box = (Chest) i;
 			long timeToExpire = box.GetTimeLeft("hasOneUnclaimedChest");			
 			
-			if (timeToExpire < lowestNoneZero_Value || !lowestNoneZero_Found) {
+			if (timeToExpire < lowestNonZero_Value || !lowestNonZero_Found) {
 				if (box.GetAugType() != AugType.none) {
-					lowestNoneZero_Found = true;
-					lowestNoneZero_Value = timeToExpire;
+					lowestNonZero_Found = true;
+					lowestNonZero_Value = timeToExpire;
 				}
 			}
 		}
 		
-		return (lowestNoneZero_Found && lowestNoneZero_Value == 0);
+		return (lowestNonZero_Found && lowestNonZero_Value == 0);
 	}
 	
 	// smart selector for the 3 chests
 	public int GetMostAppropriateChestSelectionIndex() {
 		
-		if (GetNumEmptyChestSlotsCount() == 3) {
+		if (GetNumEmptyChestSlotsCount() == (int)Chest.COUNT) {
 			return -1; //this is the flag for 'need to go in free slot'
 		}
 		
-		for (int i = 0; i < 3; i++) {
+		for (int i = 0; i < (int)Chest.COUNT; i++) {
 			Chest box = (Chest) i;
 			if (box.GetAugType() != AugType.none) {
 				if (box.GetTimeLeft("inventorymanager_getmostappropriate_1") <= 0) {
@@ -527,7 +527,7 @@ public class InventoryManager: MonoBehaviour
 		
 		int lowestIndex = -1;
 		long lowestChestTime = 0;
-		for (int i = 0; i < 3; i++) {
+		for (int i = 0; i < (int)Chest.COUNT; i++) {
 			Chest box = (Chest) i;
 			if (box.GetAugType() != AugType.none) {
 				long timeLeft = box.GetTimeLeft("inventoryManager_getmostappropriate_2");
@@ -542,7 +542,7 @@ public class InventoryManager: MonoBehaviour
 	}
 	
 	public int GetFirstEquippedSlotIndex() {
-		for (int i = 0; i < 3; i++) {
+		for (int i = 0; i < (int)Chest.COUNT; i++) {
 			Chest box = (Chest) i;
 			if (box.GetAugType() != AugType.none) {
 				return i;
@@ -552,7 +552,7 @@ public class InventoryManager: MonoBehaviour
 	}
 	
 	public int GetFirstEmptyChestSlotIndex() {
-		for (int i = 0; i < 3; i++) {
+		for (int i = 0; i < (int)Chest.COUNT; i++) {
 			Chest box = (Chest) i;
 			if (box.GetAugType() == AugType.none) {
 				return i;
@@ -612,7 +612,6 @@ public class InventoryManager: MonoBehaviour
 					PopupChain.pendingLowSpaceMessage = true;
 					if(!uniqueItem.isCash)
 					{
-						 PopupChain.pendingLowSpaceMessage = true;
 						Stats.AddSilver(uniqueItem.defactoValue, true);
 					}
 								
@@ -655,7 +654,7 @@ public class InventoryManager: MonoBehaviour
 		for (int i = 0; i < items.Count; ++i) {
 			if (items [i].myType == AugType.silver) {
 				items [i].actualStackSize += inAmount;
-				break;;
+				break;
 			}
 		}
 	}
@@ -688,10 +687,10 @@ public class InventoryManager: MonoBehaviour
 		
 		if (Random.value > itemChance) {
 			Augment cashPrefab = AugManager.Instance.UniqueAugmentForType(AugType.silver);
-			int cashAmmo = 100 + Random.Range(100, 300);
-			cashAmmo = (int) ((float) cashAmmo * stackSizeMultiplier);
+			int cashAmount = 100 + Random.Range(100, 300);
+			cashAmount = (int) ((float) cashAmount * stackSizeMultiplier);
 			
-			cashPrefab.actualStackSize = cashAmmo;
+			cashPrefab.actualStackSize = cashAmount;
 			return cashPrefab;
 		}
 		
@@ -702,7 +701,7 @@ public class InventoryManager: MonoBehaviour
 	List<Augment> readOnlyRandomList = new List<Augment>();
 	public Augment GetRandomActivatable(bool minimalSize = false) {
 		if (readOnlyRandomList.Count == 0) {
-			for (int i = 0; i < 13; i++) {
+			for (int i = 0; i < (int)AugType.COUNT; i++) {
 				if (i != (int) AugType.none) {
 					Augment aug = AugManager.Instance.DefaultAugForType((AugType) i);
 					if (aug.canActivate) {
@@ -716,9 +715,9 @@ public class InventoryManager: MonoBehaviour
 
 		int randomIndex = UnityEngine.Random.Range(0, readOnlyRandomList.Count);
 		
-		Augment o = readOnlyRandomList[randomIndex].CloneMe();
-		o.actualStackSize = minimalSize ? 1 : o.defaultStackSize;
-		return o;
+		Augment activatable = readOnlyRandomList[randomIndex].CloneMe();
+		activatable.actualStackSize = minimalSize ? 1 : activatable.defaultStackSize;
+		return activatable;
 	}
 
 
