@@ -28,8 +28,8 @@ public class LevelButton : MonoBehaviour {
 	}
 
 	public void Update(){
-		float froot = maxProgress > 0 ? (float)cachedProgress / (float)maxProgress : 0f;
-		myProgressBar.value += (froot - myProgressBar.value) * Time.deltaTime * 6f;
+		float targetValue = maxProgress > 0 ? (float)cachedProgress / (float)maxProgress : 0f;
+		myProgressBar.value += (targetValue - myProgressBar.value) * Time.deltaTime * 6f;
 	}
 
 	public void OnClick(){
