@@ -254,9 +254,9 @@ public class MIAS : MonoBehaviour
     public static bool angryGremlin { get {
         if (Instance == null) return false;
         if (Instance.dbg_gremlinIsAwake == false) return false;        
-        bool rv = UnityEngine.Random.Range(0, 100) > 80;
-        if (rv) Debug.LogError("Angry Gremlin! - the next error MAY be simulated");
-        return rv;
+        bool isAngry = UnityEngine.Random.Range(0, 100) > 80;
+        if (isAngry) Debug.LogError("Angry Gremlin! - the next error MAY be simulated");
+        return isAngry;
         }
 
     }
