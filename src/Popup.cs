@@ -14,7 +14,7 @@ public static class ButtonTypeExtensions
 {
 	public static bool AllowedOnPopupWindow(this ButtonType inVal)
 	{
-		PopupAttribute[] array = inVal.GetType().GetField(inVal.ToString()).GetCustomAttributes(typeof(PopupAttribute), false) as PopupAttribute[];
-		return array.Length != 0 && array[0].allowOnPopupWindow;
+		PopupAttribute[] attributes = inVal.GetType().GetField(inVal.ToString()).GetCustomAttributes(typeof(PopupAttribute), false) as PopupAttribute[];
+		return attributes.Length != 0 && attributes[0].allowOnPopupWindow;
 	}
 }
