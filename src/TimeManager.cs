@@ -108,10 +108,10 @@ public class TimeManager : MonoBehaviour
 
     private static long ReadClockShift()
     {
-        long rv;
-        if (long.TryParse(Environment.GetEnvironmentVariable("GAME_CLOCK_SHIFT"), out rv))
+        long shift;
+        if (long.TryParse(Environment.GetEnvironmentVariable("GAME_CLOCK_SHIFT"), out shift))
         {
-            return rv;
+            return shift;
         }
         return 0;
     }
