@@ -119,26 +119,26 @@ public class WinLosePanel : MonoBehaviour {
 		// Requires lootItems and targetSlots to hold at least MAX_LOOT entries each, otherwise
 		// indexing throws.
 		for(int i=0; i<MAX_LOOT; i++) {
-			ItemIcon ii = ItemIcon.CreateForItem(lootItems[i], targetSlots[i].transform, false, false, false, false);
-			ii.isSelectable = false;
-			ii.myCollider.enabled = true;
-			ii.ShowBackground (false);
-			ii.mainWidget.keepAspectRatio = UIWidget.AspectRatioSource.BasedOnHeight;
+			ItemIcon lootIcon = ItemIcon.CreateForItem(lootItems[i], targetSlots[i].transform, false, false, false, false);
+			lootIcon.isSelectable = false;
+			lootIcon.myCollider.enabled = true;
+			lootIcon.ShowBackground (false);
+			lootIcon.mainWidget.keepAspectRatio = UIWidget.AspectRatioSource.BasedOnHeight;
 			// Sizes the icon to its slot through anchors, then drops the anchor so later tweens
 			// can move it freely.
-			ii.ExpandToGrid (targetSlots [i].transform, targetSlots [i].transform, 0.0f);
-			ii.mainWidget.ResetAndUpdateAnchors ();
-			ii.mainWidget.SetAnchor ((Transform)null);
-			ii.mainWidget.ResetAndUpdateAnchors ();
-			ii.transform.position = targetSlots [i].transform.position;
+			lootIcon.ExpandToGrid (targetSlots [i].transform, targetSlots [i].transform, 0.0f);
+			lootIcon.mainWidget.ResetAndUpdateAnchors ();
+			lootIcon.mainWidget.SetAnchor ((Transform)null);
+			lootIcon.mainWidget.ResetAndUpdateAnchors ();
+			lootIcon.transform.position = targetSlots [i].transform.position;
 			// Zero scale hides the icon until LootSequence tweens it in.
-			ii.transform.localScale = Vector3.one * 0;
-			ii.name = "Icon_" + i + "___" + ii.name;
-			ii.gameObject.SetActive(true);
-			ii.clickAction += IconClicked;
-			lootIcons.Add (ii);
+			lootIcon.transform.localScale = Vector3.one * 0;
+			lootIcon.name = "Icon_" + i + "___" + lootIcon.name;
+			lootIcon.gameObject.SetActive(true);
+			lootIcon.clickAction += IconClicked;
+			lootIcons.Add (lootIcon);
             clicked.Add(false);
-			ii.UpdateWidgets (true);
+			lootIcon.UpdateWidgets (true);
 		}
 
         // Example: 400 damage gives 100, doubled to 200 on a win; on a loss the 0.1 below gives 10
@@ -226,8 +226,8 @@ public class WinLosePanel : MonoBehaviour {
 
         // True, meaning finish the icon flags, unless every loot icon was already clicked by a
         // user-initiated press.
-        bool numClicked = (!clickedAllLoot || !userInitiated);
-		StartCoroutine (CO_OKclicked(numClicked));
+        bool doAnim = (!clickedAllLoot || !userInitiated);
+		StartCoroutine (CO_OKclicked(doAnim));
         return;
     }
 
@@ -353,12 +353,12 @@ public class WinLosePanel : MonoBehaviour {
 
 	public void DoubleRewards() {
 		for(int i = 0; i < lootIcons.Count; i++) {
-			ItemIcon ii = lootIcons[i];
-			if(ii != null) {
+			ItemIcon lootIcon = lootIcons[i];
+			if(lootIcon != null) {
                 // Doubles in place on the icon's augment, for example 5 becomes 10, which
                 // ReturnToMenu later clones into the inventory.
-                ii.readOnlyAugment.actualStackSize *= 2;
-				ii.UpdateWidgets (true);
+                lootIcon.readOnlyAugment.actualStackSize *= 2;
+				lootIcon.UpdateWidgets (true);
 			}
 		}
 		doubleButton.gameObject.SetActive (false);
@@ -435,8 +435,8 @@ public class WinLosePanel : MonoBehaviour {
 
             // Centre of slot i: with edges 0 and 1 and 4 kills, the width is 0.25 and slot 2
             // spawns at 0.625.
-            float numSkulls = Mathf.Floor(i) + 0.5f;
-            float spawnPos = printedTextLeft + skullWidth * numSkulls;
+            float slotCentre = Mathf.Floor(i) + 0.5f;
+            float spawnPos = printedTextLeft + skullWidth * slotCentre;
             if (complete)
             {
                 SoundManager.Instance.PlaySound(SoundID.player_fire_default);
@@ -449,13 +449,13 @@ public class WinLosePanel : MonoBehaviour {
             }
             if (complete)
             {
-                ParticleBase instb = ParticleManager.Instance.SpawnParticle(ExplosionGraphics.Menu_Blood_Cutout,Vector3.zero);
+                ParticleBase blood = ParticleManager.Instance.SpawnParticle(ExplosionGraphics.Menu_Blood_Cutout,Vector3.zero);
                 // Placed 0.34 of the label height below its centre and 0.05 nearer on z, then set
                 // to layer 5 so it renders with the UI.
-                instb.transform.position = new Vector3(spawnPos, labelRect.center.y - rectHeight * 0.34f, labelRect.center.z - 0.05f);
-                instb.transform.localScale = Vector3.one * (0.05f);
-                instb.transform.forward = Vector3.right * (0.9f) + Vector3.up * 0.1f;
-                instb.gameObject.layer = 5; // UI
+                blood.transform.position = new Vector3(spawnPos, labelRect.center.y - rectHeight * 0.34f, labelRect.center.z - 0.05f);
+                blood.transform.localScale = Vector3.one * (0.05f);
+                blood.transform.forward = Vector3.right * (0.9f) + Vector3.up * 0.1f;
+                blood.gameObject.layer = 5; // UI
             }
 
             yield return new WaitForSeconds(0.5f);
