@@ -1,10 +1,9 @@
 /*
- * The game's overall modes, as stored by GameState.SetState (LevelManager passes the same values
- * as plain ints).
+ * The game's overall modes, as stored by GameState.SetState.
  */
 
 /// <summary>
-/// Overall game mode; the values match GameState.State and LevelManager's int states.
+/// Overall game mode; the values match GameState.State.
 /// </summary>
 public enum GameMode
 {
