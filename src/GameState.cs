@@ -1,7 +1,7 @@
 /*
  * The game's current mode (menu, loading, in game, won, lost, returning to the menu) and the
- * pause flag, with the tests the rest of the game asks of them. Every SetState form stores the
- * same int.
+ * pause flag, with the tests the rest of the game asks of them. Both SetState forms store the
+ * same value.
  */
 
 public static class GameState
@@ -26,24 +26,18 @@ public static class GameState
     /// </summary>
     public static bool isPaused { get; private set; }
 
-    public static void SetState(GameMode inMode)
-    {
-        SetState((int)inMode);
-    }
-
     public static void SetState(State inState)
     {
-        SetState((int)inState);
+        SetState((GameMode)inState);
     }
 
     /// <summary>
-    /// 10 menu, 20 loading, 30 in game, 50 won, 60 lost, 70 returning to the menu. Leaving a
-    /// level (menu, returning to the menu, loading) ends its pause.
+    /// Leaving a level (menu, returning to the menu, loading) ends its pause.
     /// </summary>
-    public static void SetState(int inState)
+    public static void SetState(GameMode inMode)
     {
-        currentState = inState;
-        if (inState == (int)GameMode.MENU || inState == (int)GameMode.LEVEL_RESET || inState == (int)GameMode.LOADING)
+        currentState = (int)inMode;
+        if (inMode == GameMode.MENU || inMode == GameMode.LEVEL_RESET || inMode == GameMode.LOADING)
             isPaused = false;
     }
 

@@ -252,11 +252,11 @@ public class SavesTests : IDisposable
         Assert.True(GameState.isMenu);
         Assert.False(GameState.anyInGame);
 
-        GameState.SetState(20);
+        GameState.SetState(GameMode.LOADING);
         Assert.False(GameState.isMenu);
         Assert.False(GameState.anyInGame);
 
-        GameState.SetState(30);
+        GameState.SetState(GameMode.INGAME);
         Assert.True(GameState.anyInGame);
         Assert.True(GameState.isGameplay);
         Assert.False(GameState.isWonOrFailed);
@@ -266,7 +266,7 @@ public class SavesTests : IDisposable
         Assert.False(GameState.isGameplay);
         GameState.Pause(false);
 
-        GameState.SetState(50);
+        GameState.SetState(GameMode.WON);
         Assert.True(GameState.isWon);
         Assert.True(GameState.isWonOrFailed);
         Assert.True(GameState.anyInGame);
